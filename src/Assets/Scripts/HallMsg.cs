@@ -282,7 +282,7 @@ public class HallMsg
                             if (sc.list != null)
                             {
                                 StreamHelper.Self.SaveLocalServerConfig(sc);
-                                DataHelpher.GameIp = DataBox.GlobalData.Self.IntToIpServerOnly(sc.list[0].gip);
+                                DataHelpher.GameIp = GlobalData.Self.IntToIpServerOnly(sc.list[0].gip);
                                 DataHelpher.GamePort = sc.list[0].gport;
                                 b_ret = true;
                             }
@@ -340,7 +340,7 @@ public class HallMsg
 
             Ui_hall_main.StaticHide();
             //清除信息，重新登录
-            if (DataBox.GlobalData.Self.HaveWeixin == true)
+            if (GlobalData.Self.HaveWeixin == true)
             {
                 Ui_hall_Login.Self.Show(1);
             }
@@ -417,7 +417,7 @@ public class HallMsg
             user.tsex = GlobalData.Self.LoginUserInfo.tsex;
             user.uindex = pid;
             user.star = 5;
-            DataBox.IosPay.InitDicPayInfo();
+            IosPay.InitDicPayInfo();
             StreamHelper.Self.SaveUserInfo(GlobalData.Self.LoginUserInfo);
 			GlobalData.Self.CurrClientState = ClientState.ConnectLogin;
 			GetIp();
@@ -427,11 +427,11 @@ public class HallMsg
 				GlobalData.Self.SendEventLogin(1);
 				//获取绑定信息
 
-				if (DataBox.GlobalData.Self.picInfo.list == null || DataBox.GlobalData.Self.picInfo.list.Count == 0)
+				if (GlobalData.Self.picInfo.list == null || GlobalData.Self.picInfo.list.Count == 0)
 				{
 					GetBangdingMsg();
 				}
-				if (DataBox.GlobalData.Self.CurrBf_Room != null)
+				if (GlobalData.Self.CurrBf_Room != null)
 				{
                     send_3_32(GlobalData.Self.CurrBf_Room.bfpwd, 0);
 				}
@@ -1711,7 +1711,7 @@ public class HallMsg
 
                 if (ret.status == 0)
                 {
-                    DataBox.GlobalData.Self.picInfo = JsonMapper.ToObject<PicInfo>(ret.data.ToJson());
+                    GlobalData.Self.picInfo = JsonMapper.ToObject<PicInfo>(ret.data.ToJson());
                 }
                 else
                 {
@@ -1737,7 +1737,7 @@ public class HallMsg
 
                 if (ret.status == 0)
                 {
-                    DataBox.GlobalData.Self.inviteData = JsonMapper.ToObject<InviteData>(ret.data.ToJson());
+                    GlobalData.Self.inviteData = JsonMapper.ToObject<InviteData>(ret.data.ToJson());
 					StreamHelper.Self.SaveInviteData();
                 }
                 else

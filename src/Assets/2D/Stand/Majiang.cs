@@ -641,7 +641,7 @@ public class Majiang : MonoBehaviour {
         }
     }
 
-    public void MoveTo(Transform fromTrans, Transform toTrans, float time)
+    public void MoveTo(Transform fromTrans, Transform toTrans, float time = 0)
     {
         if (time > 0 && Visible)
         {
@@ -654,7 +654,7 @@ public class Majiang : MonoBehaviour {
             this.transform.localScale = toTrans.localScale;
         }
     }
-    public void MoveBack(float time)
+    public void MoveBack(float time = 0.3f)
     {
         if (time > 0 && Visible)
         {

@@ -73,7 +73,7 @@ public class Ui_hall_Tip : UIBase
             Hide();
     }
 
-    public void Show(string msg, int type, CommonEventsInt operRet)
+    public void Show(string msg, int type = 1, CommonEventsInt operRet = null)
     {
         Show(msg, string.Empty, type, operRet);
     }

@@ -1,0 +1,1 @@
+// SKELETON: temporary empty types, replaced by the real classes

@@ -1,0 +1,123 @@
+// Stand-in for NGUI (the UI toolkit): controls that hold a value and notify their onChange
+// listeners (toggle with groups, input, slider/progress bar), the scroll view and the grid layout.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    private Callback callback;
+
+    public EventDelegate(Callback call)
+    {
+        callback = call;
+    }
+
+    // 调用列表中的每个回调（回调里可以修改列表）
+    internal static void Execute(List<EventDelegate> list)
+    {
+        foreach (EventDelegate del in list.ToArray())
+        {
+            if (del.callback != null) del.callback();
+        }
+    }
+}
+
+public class UIToggle : MonoBehaviour
+{
+    public static UIToggle current;
+
+    // 同组（非0）的开关互斥：打开一个会关掉其它
+    public int group;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    private bool isOn;
+
+    public bool value
+    {
+        get { return isOn; }
+        set
+        {
+            if (isOn == value) return;
+            isOn = value;
+            if (value && group != 0)
+            {
+                foreach (GameObject root in GameObject.AllRoots)
+                {
+                    foreach (UIToggle other in root.GetComponentsInChildren<UIToggle>(true))
+                    {
+                        if (other != this && other.group == group) other.value = false;
+                    }
+                }
+            }
+            UIToggle previous = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = previous;
+        }
+    }
+
+    // 点击：组内的开关只能点开，单独的开关切换
+    void OnClick()
+    {
+        if (!enabled) return;
+        value = group != 0 || !value;
+    }
+}
+
+public class UIInput : MonoBehaviour
+{
+    public string value = "";
+}
+
+public class UIProgressBar : MonoBehaviour
+{
+    public static UIProgressBar current;
+
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    private float amount = 1f;
+
+    public float value
+    {
+        get { return amount; }
+        set
+        {
+            float clamped = System.Math.Clamp(value, 0f, 1f);
+            if (amount == clamped) return;
+            amount = clamped;
+            UIProgressBar previous = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = previous;
+        }
+    }
+}
+
+public class UISlider : UIProgressBar { }
+
+// 没有画面可以滚动：复位什么也不做
+public class UIScrollView : MonoBehaviour
+{
+    public void ResetPosition() { }
+}
+
+public class UIGrid : MonoBehaviour
+{
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public int maxPerLine;
+
+    // 激活的子物体按顺序横排，每行 maxPerLine 个（0 = 不换行）
+    public void Reposition()
+    {
+        int index = 0;
+        foreach (Transform child in transform)
+        {
+            if (!child.gameObject.activeSelf) continue;
+            int column = maxPerLine > 0 ? index % maxPerLine : index;
+            int row = maxPerLine > 0 ? index / maxPerLine : 0;
+            child.localPosition = new Vector3(cellWidth * column, cellHeight * -row, child.localPosition.z);
+            index++;
+        }
+    }
+}

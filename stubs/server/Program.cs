@@ -1,0 +1,55 @@
+// Part of the stand-in for the game's servers: starts the HTTP hosts and the TCP game server,
+// as a console program (`dotnet run --project stubs/server`) or inside a test (ServerMain.Start).
+using System;
+using System.Text;
+using System.Threading;
+
+public static class Program
+{
+    static void Main()
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        ServerHost host = ServerMain.Start(Setting("XUELCH_HTTP_PORT", 18080), Setting("XUELCH_GAME_PORT", 18090));
+        Console.WriteLine("server: http on 127.0.0.1:{0}, game on 127.0.0.1:{1}", host.HttpPort, host.GamePort);
+        Thread.Sleep(Timeout.Infinite);
+    }
+
+    // an integer setting from the environment, or the default
+    public static int Setting(string name, int defaultValue)
+    {
+        int value;
+        return int.TryParse(Environment.GetEnvironmentVariable(name), out value) ? value : defaultValue;
+    }
+}
+
+public static class ServerMain
+{
+    // ports 0: free ones are picked (see ServerHost.HttpPort, GamePort)
+    public static ServerHost Start(int httpPort, int gamePort)
+    {
+        ServerHost host = new ServerHost();
+        host.NewestVersion = Program.Setting("XUELCH_NEWEST_VERSION", 1000);
+        host.Hall = new Hall();
+        host.Game = new GameListener(host.Hall, gamePort);
+        host.GamePort = host.Game.Port;
+        host.Http = new HttpFront(host, httpPort);
+        host.HttpPort = host.Http.Port;
+        return host;
+    }
+}
+
+public class ServerHost
+{
+    public int HttpPort;
+    public int GamePort;
+    public int NewestVersion;   // the newest version code the update host knows
+    public Hall Hall;
+    public HttpFront Http;
+    public GameListener Game;
+
+    public void Stop()
+    {
+        Http.Stop();
+        Game.Stop();
+    }
+}
