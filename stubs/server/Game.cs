@@ -565,7 +565,7 @@ public partial class Room
         Echo(site, _PaiOper.CHUPAI, tile, 0, wantOper);
         if (wantOper == 15)
         {
-            Later(ResolveClaim);
+            ResolveClaim();
         }
     }
 

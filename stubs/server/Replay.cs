@@ -157,7 +157,7 @@ public partial class Room
             m.WriteDate((sbyte)0);
             m.WriteDate((short)i);
         }
-        m.WriteDate(drawn);
+        m.WriteDate(phase == HandPhase.Turn && turn == site ? drawn : (sbyte)0);
         for (sbyte s = 0; s < 4; s++)
         {
             m.WriteDate((sbyte)TileCount(hands[s]));

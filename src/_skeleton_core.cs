@@ -1,1 +1,0 @@
-// SKELETON: temporary empty types, replaced by the real classes

@@ -1,0 +1,84 @@
+// Test helper: one servers' stand-in in this process for all tests, and a fresh client per test
+// (engine reset, the project's statics reset, a new data folder), driven through the player's commands.
+extern alias server;
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using ServerHost = server::ServerHost;
+using ServerMain = server::ServerMain;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+    static ServerHost server;
+
+    public static ServerHost Server
+    {
+        get
+        {
+            if (server == null)
+            {
+                server = ServerMain.Start(0, 0);
+                Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.HttpPort);
+            }
+            return server;
+        }
+    }
+
+    // 启动客户端 (新数据目录, 或沿用 dataDir), 跑 seconds 秒
+    public static Player StartClient(string dataDir = null, float seconds = 3)
+    {
+        ServerHost s = Server;
+        Engine.Reset();
+        ResetStatics();
+        Environment.SetEnvironmentVariable("XUELCH_DATA", dataDir ?? Path.Combine(Path.GetTempPath(), "xuelch-" + Guid.NewGuid().ToString("N")));
+        Player player = new Player { RealTime = false, Out = new StringWriter() };
+        player.Start();
+        Engine.Step(seconds);
+        return player;
+    }
+
+    // 执行命令并返回输出
+    public static string Do(this Player player, params string[] commands)
+    {
+        StringWriter sw = new StringWriter();
+        player.Out = sw;
+        foreach (string c in commands) player.Command(c);
+        return sw.ToString();
+    }
+
+    // 跑帧直到 show 的输出含 text, 返回该输出
+    public static string Until(this Player player, string text, string under = "", float seconds = 10)
+    {
+        string shown = null;
+        WaitFor(() => (shown = player.Do("show " + under)).Contains(text), seconds);
+        return shown;
+    }
+
+    // 等到条件成立 (最多 seconds 秒)
+    public static bool WaitFor(Func<bool> done, float seconds = 10)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+        {
+            Engine.Step(0.1f);
+            System.Threading.Thread.Sleep(5);
+        }
+        return done();
+    }
+
+    static void ResetStatics()
+    {
+        foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
+        {
+            if (t.ContainsGenericParameters) continue;
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
+            }
+            if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+        }
+    }
+}
