@@ -78,7 +78,8 @@ public static class Harness
             {
                 if (!f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
             }
-            if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+            // 静态构造函数再跑一次 (TypeInitializer.Invoke 对已初始化的类型什么都不做)
+            if (t.TypeInitializer != null) ((Action)Activator.CreateInstance(typeof(Action), null, t.TypeInitializer.MethodHandle.GetFunctionPointer()))();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace xuelch
 {
@@ -96,11 +97,25 @@ namespace xuelch
         }
 
         /// <summary>
-        /// 听的牌:加上哪些牌可以胡
+        /// 听的牌:加上哪些牌可以胡; 摸牌后(3n+2 张,听牌标记和听按钮用)为打出任一张后听的牌的合集
         /// </summary>
         public List<sbyte> getTingPaiList(sbyte[] hands)
         {
             List<sbyte> list = new List<sbyte>();
+            int count = 0;
+            foreach (sbyte n in hands) count += n;
+            if (count % 3 == 2)
+            {
+                for (sbyte i = 1; i < 46; i++)
+                {
+                    if (hands[i] == 0) continue;
+                    hands[i]--;
+                    list = list.Union(getTingPaiList(hands)).ToList();
+                    hands[i]++;
+                }
+                list.Sort();
+                return list;
+            }
             foreach (sbyte b in suitBase)
             {
                 for (sbyte val = (sbyte)(b + 1); val <= b + 9; val++)

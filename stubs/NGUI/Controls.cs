@@ -32,29 +32,43 @@ public class UIToggle : MonoBehaviour
     public int group;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     private bool isOn;
+    private bool started;
 
+    // 启动前只记下初值，启动后改变时通知
     public bool value
     {
         get { return isOn; }
         set
         {
-            if (isOn == value) return;
-            isOn = value;
-            if (value && group != 0)
+            if (!started) isOn = value;
+            else if (isOn != value) Set(value);
+        }
+    }
+
+    // 启动时按初值（开或关）通知一次监听者，如 NGUI
+    void Start()
+    {
+        started = true;
+        Set(isOn);
+    }
+
+    void Set(bool state)
+    {
+        isOn = state;
+        if (state && group != 0)
+        {
+            foreach (GameObject root in GameObject.AllRoots)
             {
-                foreach (GameObject root in GameObject.AllRoots)
+                foreach (UIToggle other in root.GetComponentsInChildren<UIToggle>(true))
                 {
-                    foreach (UIToggle other in root.GetComponentsInChildren<UIToggle>(true))
-                    {
-                        if (other != this && other.group == group) other.value = false;
-                    }
+                    if (other != this && other.group == group) other.value = false;
                 }
             }
-            UIToggle previous = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = previous;
         }
+        UIToggle previous = current;
+        current = this;
+        EventDelegate.Execute(onChange);
+        current = previous;
     }
 
     // 点击：组内的开关只能点开，单独的开关切换
@@ -85,11 +99,22 @@ public class UIProgressBar : MonoBehaviour
             float clamped = System.Math.Clamp(value, 0f, 1f);
             if (amount == clamped) return;
             amount = clamped;
-            UIProgressBar previous = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = previous;
+            Notify();
         }
+    }
+
+    // 启动时也通知一次监听者，如 NGUI
+    void Start()
+    {
+        Notify();
+    }
+
+    void Notify()
+    {
+        UIProgressBar previous = current;
+        current = this;
+        EventDelegate.Execute(onChange);
+        current = previous;
     }
 }
 

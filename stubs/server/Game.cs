@@ -12,6 +12,7 @@ using xuelch;
 public partial class Room
 {
     public static int BotDelayMs = 700;     // how long a bot thinks before it acts
+    public static Action<sbyte[], sbyte[]> StackNextHand;   // tests: arranges the shuffled wall and the dice of the next hand
     static int lastZjid;
 
     enum HandPhase { Start, Piao, Deal, Swap, SwapEnd, Turn, Claim }
@@ -168,6 +169,11 @@ public partial class Room
             }
         }
         Random.Shared.Shuffle(wall);
+        if (StackNextHand != null)
+        {
+            StackNextHand(wall, dice);
+            StackNextHand = null;
+        }
         wallPos = 0;
         hasHu = new bool[4];
         firstHu = -1;

@@ -562,14 +562,25 @@ public class Hall
         room.OnClientReady(p);
     }
 
-    // 3_40: u8 10; u8 opt (0 ask); i32 bfid; i32 bfidx; u8 site -> the bots agree, the room is dissolved
+    // 3_40: u8 10; u8 opt (0 ask, 1 agree, 2 refuse); i32 bfid; i32 bfidx; u8 site -> the vote (Room.Vote);
+    // the host, not seated, before the first hand: the room is dissolved at once and the diamonds returned
     void Dissolve(User u, MessageDate m)
     {
         m.ReadByte();
         byte opt = m.ReadByte();
         Room room = u.Room;
         Player p = room == null ? null : room.Find(u.Uid);
-        if (opt != 0 || p == null || p.Site < 0 || room.Closed)
+        if (opt == 0 && p != null && p.Site < 0 && room.HostUid == u.Uid && room.CurrJu == 0 && !room.Closed)
+        {
+            u.Coins += room.Cost;
+            MessageDate coin = Conn.NewMessage(2, 12);
+            coin.WriteDate((sbyte)1);
+            coin.WriteDate((long)u.Coins);
+            Send(u, coin);
+            room.Close(1, "房间已解散");
+            return;
+        }
+        if (opt > 2 || p == null || p.Site < 0 || room.Closed || room.Voting == (opt == 0))
         {
             MessageDate r = Conn.NewMessage(3, 40);
             r.WriteDate((sbyte)2);
@@ -578,18 +589,7 @@ public class Hall
             Send(u, r);
             return;
         }
-        sbyte[] states = new sbyte[4];
-        states[p.Site] = 1;
-        room.Broadcast(room.Msg_3_40(p.Site, p.Site, 0, states));
-        for (sbyte i = 0; i < 4; i++)
-        {
-            if (room.Seats[i].IsBot)
-            {
-                states[i] = 1;
-                room.Broadcast(room.Msg_3_40(p.Site, i, 1, states));
-            }
-        }
-        room.Close(2, "房间已解散");
+        room.Vote(p.Site, opt);
     }
 
     // 3_42: u8 n; i32 bfid×n -> the open rooms among them, and those the user made or is in
@@ -616,7 +616,9 @@ public class Hall
         Send(u, r);
     }
 
-    // 3_43: u8 10; i32 bfid; i32 bfidx; s8 state; i64 lat×1e8; i64 lon×1e8 -> every seat's GPS to the room
+    // 3_43: u8 10; i32 bfid; i32 bfidx; s8 state; i64 lat×1e8; i64 lon×1e8 -> every seat's GPS to the room;
+    // the bots take the reporter's state and places from its position: the next seat on the same spot,
+    // the others 0.05° further north each
     void Gps(User u, MessageDate m)
     {
         m.ReadByte();
@@ -631,6 +633,16 @@ public class Hall
         p.GpsState = m.ReadSByte();
         p.Lat = m.ReadInt64() / 100000000.0;
         p.Lon = m.ReadInt64() / 100000000.0;
+        for (int k = 1; p.Site >= 0 && k < 4; k++)
+        {
+            Player bot = room.Seats[(p.Site + k) % 4];
+            if (bot != null && bot.IsBot)
+            {
+                bot.GpsState = p.GpsState;
+                bot.Lat = p.GpsState == 1 ? p.Lat + (k - 1) * 0.05 : 0;
+                bot.Lon = p.GpsState == 1 ? p.Lon : 0;
+            }
+        }
         room.Broadcast(room.Msg_3_43());
     }
     #endregion

@@ -149,7 +149,7 @@ public class HttpFront
             case "api.game.example 10000/39":
                 return Ok(new
                 {
-                    info = "购买房卡请联系客服",
+                    info = string.Empty,   // empty: the shop then asks 10002/5 for its contact text
                     list = new[]
                     {
                         new { coin = 10, name = "10张房卡", givCoin = "0", icon = "fk_1" },
@@ -227,7 +227,7 @@ public class HttpFront
     object SetAgent(User u, NameValueCollection form)
     {
         int code = ToInt(form["code"]);
-        if (u == null || code <= 0)
+        if (u == null || code == u.Uid || hall.FindUser(code) == null)     // a code is another user's id (the agent's)
         {
             return Error("邀请码不存在");
         }

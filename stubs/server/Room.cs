@@ -1,6 +1,6 @@
 // Part of the stand-in for the game's servers: a room of the TCP game server, hall side — its settings,
 // seats and watchers, sending to them, the room messages (3_2, 3_36, 3_37, 3_39, 3_40, 3_41, 3_43) and
-// the end of a hand or of the room. The hand itself is in Game.cs (the other part of this class).
+// the dissolve vote, the end of a hand or of the room. The hand itself is in Game.cs (the other part of this class).
 using System;
 using System.Collections.Generic;
 
@@ -91,6 +91,54 @@ public partial class Room
         HandRunning = false;
         Broadcast(Msg_3_41());
         Broadcast(Msg_3_39(1, res, text));
+    }
+
+    sbyte[] vote;       // the dissolve vote running (null: none): per seat 0 waiting, 1 agreed, 2 refused
+    sbyte voteSite;     // the seat that asked
+
+    public bool Voting
+    {
+        get { return vote != null; }
+    }
+
+    // 3_40 of a seat: opt 0 asks (the bots then agree one after another), 1 agrees, 2 refuses (the vote ends);
+    // all agreed: the room is dissolved
+    public void Vote(sbyte site, byte opt)
+    {
+        if (opt == 0)
+        {
+            vote = new sbyte[4];
+            voteSite = site;
+        }
+        sbyte[] states = vote;
+        states[site] = (sbyte)(opt == 2 ? 2 : 1);
+        Broadcast(Msg_3_40(voteSite, site, (sbyte)opt, states));
+        if (opt == 2 || Array.TrueForAll(states, s => s == 1))
+        {
+            vote = null;
+            if (opt != 2)
+            {
+                Close(2, "房间已解散");
+            }
+            return;
+        }
+        for (int i = 0, k = 1; opt == 0 && i < 4; i++)
+        {
+            sbyte bot = (sbyte)i;
+            if (Seats[i].IsBot && states[i] == 0)
+            {
+                System.Threading.Tasks.Task.Delay(BotDelayMs * k++).ContinueWith(_ =>
+                {
+                    lock (Hall.Sync)
+                    {
+                        if (vote == states && !Closed)
+                        {
+                            Vote(bot, 1);
+                        }
+                    }
+                });
+            }
+        }
     }
 
     #region messages

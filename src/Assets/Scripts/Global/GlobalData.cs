@@ -99,7 +99,7 @@ public class GlobalData
     public ShareData shareData;
     public PicInfo picInfo = new PicInfo();
     public InviteData inviteData = new InviteData();
-    public PayRecord payRecord;
+    public PayRecord payRecord = new PayRecord();
     #endregion
 
     #region 工具

@@ -1,0 +1,173 @@
+// Hall jobs end to end: start-up and update, visitor login, create room, join by number and from the list,
+// settings and switch account, heartbeat and the exit dialog — through the player against the in-process server.
+extern alias server;
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Room = server::Room;
+
+public class HallTests
+{
+    const string Login = "UIRoot/hall_Login(Clone)/root/";
+    const string Hall = "UIRoot/hall_Main(Clone)/root/";
+    const string Create = "UIRoot/hall_CreateRoom(Clone)/root/";
+    const string Join = "UIRoot/hall_JoinRoom(Clone)/root/";
+    const string Setting = "UIRoot/hall_setting(Clone)/root/";
+    const string Tip = "UIRoot/hall_Tip(Clone)/root/";
+    const float Net = 60;   // 帧时间跑得比真实时间快: 等网络的上限放宽
+
+    // 新客户端 (或沿用 data 的) 以游客登录到大厅
+    static Player Visitor(string data = null)
+    {
+        Player p = Harness.StartClient(data);
+        p.Until("btn_Visitors", "", Net);
+        p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
+        p.Until("userInfo/nick", "", Net);
+        Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);   // 3_30 建房选项
+        return p;
+    }
+
+    static Room MyRoom()
+    {
+        lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
+    }
+
+    [Fact]
+    public void NewerVersionOffersUpdateThatCanBeSkippedOrStarted()
+    {
+        Harness.Server.NewestVersion = 1001;
+        TextWriter console = Console.Out;
+        StringWriter android = new StringWriter();
+        try
+        {
+            Player p = Harness.StartClient();
+            Assert.Contains("lbtitle label \"发现新版本\"", p.Until("立即升级", "", Net));
+            p.Do("tap " + Tip + "btnNO2");
+            p.Until("btn_Visitors", "", Net);
+
+            p = Harness.StartClient();
+            p.Until("立即升级", "", Net);
+            Console.SetOut(android);
+            p.Do("tap " + Tip + "btnOK2");
+            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":2,", android.ToString());
+            Assert.Contains("hall_Update(Clone)/root/lbdesMid label \"正在下载最新的游戏包...\"", p.Do("show"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Harness.Server.NewestVersion = 1000;
+        }
+    }
+
+    [Fact]
+    public void VisitorRegistersFindsServerLogsInAndNextStartUsesSavedUser()
+    {
+        Player p = Visitor();
+        string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
+        int uid = GlobalData.Self.MyUID;
+        server::User user = Harness.Server.Hall.FindUser(uid);
+        string hall = p.Do("show");
+        Assert.Contains("userInfo/nick label \"" + user.Nick + "\"", hall);
+        Assert.Contains("userInfo/uid label \"" + uid + "\"", hall);
+        Assert.Contains("bg/lbCoin label \"" + user.Coins + "\"", hall);
+        Assert.Equal(Harness.Server.GamePort, DataHelpher.GamePort);    // only ask_server_config knows it
+
+        p = Harness.StartClient(data);
+        hall = p.Until("userInfo/nick", "", Net);
+        Assert.Contains("userInfo/uid label \"" + uid + "\"", hall);
+        Assert.DoesNotContain("btn_Visitors", hall);
+    }
+
+    [Fact]
+    public void CreateRoomSendsTheChosenOptionsAndEntersTheRoom()
+    {
+        Player p = Visitor();
+        p.Do("tap " + Hall + "btnCreate", "wait 0.5");
+        // 开关在启动时通知: 4局, 全体付费 (钻石 ×4)
+        Assert.Contains("jushuRoot/Toggle0/Label1 label \"(4个钻石)\"", p.Do("show " + Create));
+        p.Do("tap " + Create + "difenRoot/btn_right", "tap " + Create + "jushuRoot/Toggle0", "tap " + Create + "fangfeiRoot/Toggle0",
+            "tap " + Create + "gaojiRoot/Toggle0", "tap " + Create + "gaojiRoot/Toggle1", "tap " + Create + "wanfaRoot/Toggle3",
+            "tap " + Create + "btn_ok");
+        p.Until("game_main(Clone)", "", Net);
+        Room room = MyRoom();
+        Assert.Equal(new[] { 2, 8, (int)BF_PayType.One, (int)BF_Fangzb.Close, (int)GPS_Fangzb.Open, 3 },
+            new[] { room.Dijin, room.MaxJu, room.PayType, room.Fangzb, room.Rule1, room.Rule2 });
+        Assert.Equal(room.Password, GlobalData.Self.CurrBf_Room.bfpwd);
+        Assert.Equal(98, GlobalData.Self.GameUserInfoDic[GlobalData.Self.MyUID].coin);
+    }
+
+    [Fact]
+    public void JoinByNumberShowsErrorForWrongNumberAndEntersFromKeypadAndList()
+    {
+        Player p = Visitor();
+        string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
+        p.Do("tap " + Hall + "btnCreate", "wait 0.5", "tap " + Create + "btn_ok");
+        p.Until("game_main(Clone)", "", Net);
+        Room room = MyRoom();
+        int wrong = 100000;
+        lock (Harness.Server.Hall.Sync) while (Harness.Server.Hall.Rooms.Any(r => r.Password == wrong)) wrong++;
+
+        p = Harness.StartClient(data);
+        p.Until("userInfo/nick", "", Net);
+        p.Do("tap " + Hall + "btnJoin", "wait 0.5");
+        p.Do(wrong.ToString().Select(d => "tap " + Join + "right/Grid/" + d).ToArray());
+        Assert.Contains("left/err label \"房间不存在\"", p.Until("left/err", Join, Net));
+        p.Do("tap " + Join + "right/Grid/11");
+        p.Do(room.Password.ToString().Select(d => "tap " + Join + "right/Grid/" + d).ToArray());
+        p.Until("game_main(Clone)", "", Net);
+        Assert.Equal(room.Id, GlobalData.Self.currBF_id);
+
+        p = Harness.StartClient(data);
+        string list = p.Until("Grid/0/lb_bfid", "", Net);
+        Assert.Contains("Grid/0/lb_bfid label \"" + room.Password + "\"", list);
+        Assert.Contains("Grid/0/lb_ju label \"4\"", list);
+        p.Do("tap " + Hall + "left/roomList/ScrollView/Grid/0");
+        p.Until("game_main(Clone)", "", Net);
+        Assert.Equal(room.Id, GlobalData.Self.currBF_id);
+    }
+
+    [Fact]
+    public void SettingsAreSavedAndReadBackAndSwitchAccountReturnsToLogin()
+    {
+        Player p = Visitor();
+        string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
+        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5",
+            "tap " + Setting + "Sound/sp_sound", "tap " + Setting + "Music/sp_music", "tap " + Setting + "Music/sp_music",
+            "tap " + Setting + "Chupai/tab1", "tap " + Setting + "playOwn/tab0", "tap " + Setting + "btn_close");
+
+        p = Harness.StartClient(data);
+        p.Until("userInfo/nick", "", Net);
+        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5");
+        string shown = p.Do("show " + Setting);
+        Assert.Contains("Sound/Progress Bar slider 0\n", shown.Replace("\r", ""));
+        Assert.Contains("Sound/sp_sound sprite ico_laba0", shown);
+        Assert.Contains("Music/Progress Bar slider 0.2", shown);
+        Assert.Contains("Chupai/tab1 toggle on", shown);
+        Assert.Contains("playOwn/tab0 toggle off", shown);
+        Assert.Contains("playOwn/tab1 toggle on", shown);
+
+        p.Do("tap " + Setting + "btn_ok");
+        Assert.Contains(Login + "btn_Visitors", p.Until("btn_Visitors", "", Net));
+        Assert.DoesNotContain("userInfo/nick", p.Do("show"));
+    }
+
+    [Fact]
+    public void HeartbeatKeepsConnectionAndExitDialogCancelsOrQuits()
+    {
+        Player p = Visitor();
+        Assert.Equal(0, GlobalData.Self.ServerTime);
+        Assert.True(Harness.WaitFor(() => GlobalData.Self.ServerTime > 0, Net));    // 2_100 answered
+        Assert.True(Math.Abs(GlobalData.Self.ServerTime - server::Hall.Now) < 10);
+        Assert.True(MessageManage.IsGameConnected);
+
+        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn4");
+        Assert.Contains("是否要退出游戏？", p.Do("show " + Tip));
+        p.Do("tap " + Tip + "btnNO2");
+        Assert.DoesNotContain("hall_Tip", p.Do("show"));
+        Assert.False(Engine.QuitRequested);
+        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn4", "tap " + Tip + "btnOK2");
+        Assert.True(Engine.QuitRequested);
+    }
+}
