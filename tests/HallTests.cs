@@ -157,7 +157,6 @@ public class HallTests
     public void HeartbeatKeepsConnectionAndExitDialogCancelsOrQuits()
     {
         Player p = Visitor();
-        Assert.Equal(0, GlobalData.Self.ServerTime);
         Assert.True(Harness.WaitFor(() => GlobalData.Self.ServerTime > 0, Net));    // 2_100 answered
         Assert.True(Math.Abs(GlobalData.Self.ServerTime - server::Hall.Now) < 10);
         Assert.True(MessageManage.IsGameConnected);

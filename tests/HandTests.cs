@@ -1,23 +1,73 @@
-// Playing a hand end to end: seat, deal, swap three, discards, peng/gang/hu, scoring, next hand, room over —
-// through the player against the in-process server (bots in the other seats).
+// Playing a hand end to end: seat, stake and deal, swap three, discards, peng/gang, ting, hu and scores, the
+// hand's end and the next hand, the room's end and its record — through the player against the in-process
+// server, which plays the other seats. Hands that need given tiles stack the wall (Room.StackNextHand).
 extern alias server;
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using xuelch;
 using Room = server::Room;
 
-public class HandTests
+public class HandTests : IDisposable
 {
     const string Login = "UIRoot/hall_Login(Clone)/root/";
     const string Hall = "UIRoot/hall_Main(Clone)/root/";
-    const string Create = "UIRoot/hall_CreateRoom(Clone)/root/";
-    const string Indesk = "UIRoot/xuelch_Indesk(Clone)/root/";
-    const string Hand = "GameRunObj/root/keyPoint/tHands0";
+    const string Main = "UIRoot/game_main(Clone)/root/";
+    const string Users = "UIRoot/xuelch_user(Clone)/root/userInfo/";
+    const string Swap = "UIRoot/ui_xuelch_huanpai(Clone)/";
+    const string Oper = "UIRoot/ui_xuelch_gameoper(Clone)/";
+    const string Keys = "GameRunObj/root/keyPoint/";
+    const string Hand = Keys + "tHands0";
     const float Net = 60;
+    readonly int botDelay = Room.BotDelayMs;
 
-    static Player InRoom(params string[] createTaps)
+    public void Dispose()
+    {
+        Room.BotDelayMs = botDelay;
+        Room.StackNextHand = null;
+    }
+
+    // 条 万 筒 r 点的牌值
+    static sbyte T(int r) { return (sbyte)(8 + r); }
+    static sbyte W(int r) { return (sbyte)(19 + r); }
+    static sbyte O(int r) { return (sbyte)(30 + r); }
+
+    // 机器人的牌: 两门单张, 另一门三张用来换 (1 号位给条, 2 号位给筒, 3 号位给万); 换后仍是两门, 摸到第三门就打掉
+    static readonly sbyte[][] Bots =
+    {
+        new[] { W(1), W(3), W(5), W(7), W(9), O(1), O(3), O(5), O(7), O(9), T(2), T(4), T(6) },
+        new[] { T(1), T(3), T(5), T(7), T(9), W(1), W(3), W(5), W(7), W(9), O(2), O(4), O(6) },
+        new[] { O(1), O(3), O(5), O(7), O(9), T(1), T(3), T(5), T(7), T(9), W(2), W(4), W(6) },
+    };
+
+    // 我 (庄, 0 号位) 发到 14 张, 换出 O1 O3 O5, 换进 W2 W4 W6: 打 O8 后听 T8 W8
+    static readonly sbyte[] Ready = { W(3), W(4), W(5), T(6), T(6), T(6), T(8), T(8), W(8), W(8), O(8), O(1), O(3), O(5) };
+
+    // 下一局 (庄家 0 号位) 的牌墙: 各家发到的牌, 然后依次摸的牌, 其余随后; 骰子 5: 换牌给下家
+    static void Stack(sbyte[] mine, params sbyte[] draws)
+    {
+        Room.StackNextHand = (wall, dice) =>
+        {
+            List<sbyte> rest = wall.ToList();
+            sbyte[][] dealt = new[] { mine }.Concat(Bots).ToArray();
+            int[] next = new int[4];
+            for (int i = 0; i < 53; i++)
+            {
+                int seat = i < 48 ? i / 4 % 4 : i < 52 ? i - 48 : 0;
+                wall[i] = dealt[seat][next[seat]++];
+            }
+            draws.CopyTo(wall, 53);
+            foreach (sbyte t in wall.Take(53 + draws.Length)) rest.Remove(t);
+            rest.CopyTo(wall, 53 + draws.Length);
+            dice[0] = dice[1] = 5;
+        };
+    }
+
+    // 游客登录, 建房 (默认: 4局, 漂1), 进房
+    static Player InRoom()
     {
         Room.BotDelayMs = 20;
         Player p = Harness.StartClient();
@@ -25,54 +75,299 @@ public class HandTests
         p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
         p.Until("userInfo/nick", "", Net);
         Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);
-        p.Do("tap " + Hall + "btnCreate");
-        p.Do(createTaps.Select(t => "tap " + Create + t).ToArray());
-        p.Do("tap " + Create + "btn_ok");
-        p.Until(Indesk + "sp_site0", "", Net);
+        p.Do("tap " + Hall + "btnCreate", "wait 0.5", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
+        p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
         return p;
     }
 
-    // 手牌 (按位置从左到右)
+    // 坐 0 号位, 换出 O1 O3 O5, 等到庄家出第一张
+    static Player Seated(sbyte[] mine, params sbyte[] draws)
+    {
+        Stack(mine, draws);
+        Player p = InRoom();
+        p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
+        p.Until("HuanPaiBtnArr/bt1", Swap, Net);
+        TapTiles(p, O(1), O(3), O(5));
+        p.Do("tap " + Swap + "HuanPaiBtnArr/bt1");
+        Harness.WaitFor(() => DeskData.Self.CurrOper == _PaiOper.DAPAI_FIR && p.Resolve(Hand).GetComponentsInChildren<Majiang>(false).Any(m => m.EventsEnable), Net);
+        return p;
+    }
+
+    static Room MyRoom()
+    {
+        lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
+    }
+
+    // 我的手牌, 从左到右
     static sbyte[] Tiles(Player p)
     {
         return p.Resolve(Hand).GetComponentsInChildren<Majiang>(false).OrderBy(m => m.transform.localPosition.x).Select(m => m.PaiVal).ToArray();
     }
 
-    static void TapTile(Player p, int value)
+    // 某组牌 (tDachu1, tCpg0 ...) 显示的牌值
+    static string[] Shown(Player p, string group)
     {
-        string line = p.Do("show " + Hand).Split('\n').First(l => l.EndsWith("/Child0 mesh " + value));
-        p.Do("tap " + (int.Parse(line.Split(' ')[0]) - 1));
+        string mesh = " " + Keys + group + "/mj(Clone)/Child0 mesh ";
+        return p.Do("show " + Keys + group).Split('\n').Where(l => l.Contains(mesh)).Select(l => l.Substring(l.IndexOf(mesh) + mesh.Length).Trim()).ToArray();
     }
 
-    static void LogLine(string s) { System.IO.File.AppendAllText("/tmp/hand/probe.log", s + "\n"); }
-    static void Log(string s) { System.IO.File.AppendAllText("/tmp/hand/probe.log", s); }
+    // 点手牌, 每个值点一张 (同值的依次点不同的牌)
+    static void TapTiles(Player p, params sbyte[] values)
+    {
+        string[] lines = p.Do("show " + Hand).Split('\n');
+        List<string> used = new List<string>();
+        foreach (sbyte v in values)
+        {
+            string line = lines.First(l => l.EndsWith("/Child0 mesh " + v) && !used.Contains(l));
+            used.Add(line);
+            p.Do("tap " + (int.Parse(line.Split(' ')[0]) - 1));
+        }
+    }
+
+    // 出牌设置为点两下 (先选中): 点两下打出, 等它出现在我的出牌里
+    static void Discard(Player p, sbyte v)
+    {
+        int before = Shown(p, "tDachu0").Length;
+        TapTiles(p, v);
+        TapTiles(p, v);
+        Harness.WaitFor(() => Shown(p, "tDachu0").Length > before, Net);
+    }
+
+    // 面板 i 号位的子物体是否显示
+    static bool UserMark(Player p, int i, string mark)
+    {
+        return p.Resolve(Users + i + "/user").transform.Find(mark).gameObject.activeSelf;
+    }
 
     [Fact]
-    public void Probe()
+    public void SeatPickerSeatsMeAndBotsFillThePlayersPanelWithDealer()
     {
         Player p = InRoom();
-        p.Do("tap " + Indesk + "sp_site0");
-        p.Until("HuanPaiBtnArr/bt1", "", Net);
-        LogLine("xoffset " + _PaiArr.xoffset + " " + _PaiArr.yoffset + " " + _PaiArr.LaiziArr);
-        typeof(_PaiArr).TypeInitializer.Invoke(null, null);
-        LogLine("xoffset " + _PaiArr.xoffset);
-        sbyte[] hand = Tiles(p);
-        LogLine("hand " + string.Join(",", hand));
-        var all = (System.Collections.Generic.List<Majiang>[])typeof(_HandsPai).GetField("AllPai", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_HandsPai.Self);
-        foreach (Majiang m in all[0]) Log(m.PaiVal + (m.Visible ? "" : "h") + "@" + m.transform.localPosition + "|" + m.transform.parent.name + m.transform.parent.localScale + " ");
-        LogLine("");
-        var bySuit = hand.GroupBy(v => (v - 8) / 11).First(g => g.Count() >= 3).Take(3).ToArray();
-        foreach (sbyte v in bySuit) TapTile(p, v);
-        p.Do("tap UIRoot/ui_xuelch_huanpai(Clone)/HuanPaiBtnArr/bt1");
-        p.Until("showHuanpai/flagBtn", "", Net);
-        Harness.WaitFor(() => false, 3);
-        hand = Tiles(p);
-        LogLine("hand " + string.Join(",", hand) + " left " + DeskData.Self.DeskLeftPai + " canchu " + _HandsPai.Self.CanChupai);
-        foreach (Majiang m in p.Resolve(Hand).GetComponentsInChildren<Majiang>(false)) Log(m.PaiVal + ":" + m.EventsEnable + " ");
-        TapTile(p, hand[0]);
-        LogLine("sel " + (GameSDK.Self.CurrSelectPai == null ? "-" : GameSDK.Self.CurrSelectPai.PaiVal.ToString()));
-        TapTile(p, hand[0]);
-        Harness.WaitFor(() => false, 1);
-        LogLine("hand " + string.Join(",", Tiles(p)));
+        string picker = p.Do("show UIRoot/xuelch_Indesk(Clone)");
+        Assert.Equal(4, Enumerable.Range(0, 4).Count(i => picker.Contains("root/sp_site" + i + " [tap]")));
+        p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site2");
+        string panel = p.Until("机器人4", Users, Net);
+        Assert.DoesNotContain("sp_site", p.Do("show"));
+        Assert.Equal(GlobalData.Self.MyUID, MyRoom().Seats[2].Uid);     // 3_34
+        // 面板从我起逆时针: 我(2), 3, 0, 1 号位
+        string[] names = { "游客" + GlobalData.Self.MyUID, "机器人4", "机器人1", "机器人2" };
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.Contains(i + "/user/lb_name label \"" + names[i] + "\"", panel);
+            Assert.Contains(i + "/user/lb_fen label \"0\"", panel);
+        }
+        Harness.WaitFor(() => DeskHelper.Self.ZhuangSite == 2, Net);   // 房主坐庄
+        Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(0, 4).Select(i => UserMark(p, i, "sp_zhuang")).ToArray());
+    }
+
+    [Fact]
+    public void StakePiaoRoundAndDiceDealShowTheHandSorted()
+    {
+        Stack(Ready);
+        Player p = InRoom();
+        p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
+        string shown = p.Until("HuanPaiBtnArr/bt1", "", Net);
+        Assert.Contains(Main + "TopLeftAnchor/lb_jushu label \"第1/4局\"", shown);     // 4_13
+        Assert.Equal(1, MyRoom().Rule2);                                             // 漂: 4_14, 我 4_15 不漂, 4_18 后才发牌
+        Assert.All(Enumerable.Range(0, 4), i => Assert.False(UserMark(p, i, "sp_piao")));
+        Assert.Equal(new sbyte[] { 5, 5 }, DeskData.Self.SaiziArr.Take(2));          // 4_10
+        Assert.Equal(108 - 53, shown.Split('\n').Count(l => l.Contains("/kp/mj(Clone)/Child0 mesh")));
+        // 筒 万 条, 各自从小到大
+        Assert.Equal(Ready.OrderByDescending(v => v).GroupBy(v => (v - 8) / 11).SelectMany(g => g.OrderBy(v => v)), Tiles(p));
+    }
+
+    [Fact]
+    public void SwapThreeOfOneSuitLocksTheOthersReselectsAndReceivesThree()
+    {
+        Stack(Ready);
+        Player p = InRoom();
+        p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
+        p.Until("HuanPaiBtnArr/bt1", Swap, Net);
+        Majiang[] mine = p.Resolve(Hand).GetComponentsInChildren<Majiang>(false);
+        TapTiles(p, O(1), T(6));
+        Assert.Equal(new[] { O(1) }, _HandsPai.Self.GetAllSelectPaiInMyHands().Select(m => m.PaiVal));
+        Assert.All(mine, m => Assert.Equal(m.Huase == 4, m.EventsEnable));        // 其它花色锁住
+        p.Do("tap " + Swap + "HuanPaiBtnArr/bt0");
+        Assert.Empty(_HandsPai.Self.GetAllSelectPaiInMyHands());
+        Assert.All(mine, m => Assert.True(m.EventsEnable));
+        TapTiles(p, O(3), O(5), O(1), O(8));                                       // 第四张选不上
+        Assert.Equal(new[] { O(1), O(3), O(5) }, _HandsPai.Self.GetAllSelectPaiInMyHands().Select(m => m.PaiVal).OrderBy(v => v));
+        p.Do("tap " + Swap + "HuanPaiBtnArr/bt1");
+        Harness.WaitFor(() => Tiles(p).Length == 11, Net);                         // 4_16
+        Assert.Equal(3, Shown(p, "Huanpai0").Length);
+        string shown = p.Until("flagBtn sprite g_huanpaiflag1", Swap, Net);        // 4_17: 换给下家
+        Assert.DoesNotContain("HuanPaiBtnArr", shown);
+        Harness.WaitFor(() => Tiles(p).Length == 14, Net);
+        Assert.Equal(new[] { O(1), O(3), O(5) }, DeskData.Self.MyHuanpaiValList);
+        Assert.Equal(new[] { O(8), W(2), W(3), W(4), W(4), W(5), W(6), W(8), W(8), T(6), T(6), T(6), T(8), T(8) }, Tiles(p));
+    }
+
+    [Fact]
+    public void DiscardByTwoTapsOrOneAfterTheSettingAndBotsDiscardsAndDrawsShow()
+    {
+        Player p = Seated(Ready, T(2), O(2), W(9), O(4));
+        TapTiles(p, O(8));
+        Assert.Equal(14, Tiles(p).Length);                 // 第一下只选中
+        Assert.Equal(O(8), GameSDK.Self.CurrSelectPai.PaiVal);
+        TapTiles(p, O(8));
+        Assert.True(Harness.WaitFor(() => Shown(p, "tDachu3").Length == 1 && Tiles(p).Contains(O(4)), Net));
+        Assert.Equal(new[] { "38" }, Shown(p, "tDachu0"));
+        Assert.Equal(new[] { "10" }, Shown(p, "tDachu1"));
+        Assert.Equal(new[] { "32" }, Shown(p, "tDachu2"));
+        Assert.Equal(new[] { "28" }, Shown(p, "tDachu3"));
+        Assert.Contains("lb_leftnum label \"剩余51张\"", p.Do("show " + Main));
+
+        p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap UIRoot/game_menu(Clone)/root/TopRightAnchor/sp_setting", "wait 0.2",
+            "tap UIRoot/hall_setting(Clone)/root/Chupai/tab1", "tap UIRoot/hall_setting(Clone)/root/btn_close");
+        TapTiles(p, O(4));
+        Assert.True(Harness.WaitFor(() => Shown(p, "tDachu0").Length == 2, Net));
+        Assert.Equal(new[] { "38", "34" }, Shown(p, "tDachu0"));
+        Assert.Equal(13, Tiles(p).Length);
+    }
+
+    [Fact]
+    public void PengAndGangsAreOfferedWhenAllowedAndTakenOrPassed()
+    {
+        // 换后: O8×4 (暗杠), T8×3 (明杠), W8×2 (碰后补杠), W2×2 (碰, 过)
+        sbyte[] mine = { O(8), O(8), O(8), O(8), T(8), T(8), T(8), W(8), W(8), W(2), T(5), O(1), O(3), O(5) };
+        Player p = Seated(mine, T(9), T(8), T(6), T(2), O(2), W(2), T(4), T(2), O(4), W(8), T(4), O(6), W(4), W(8), T(7));
+        string gang = Oper + "left/btns/Grid/2", peng = Oper + "left/btns/Grid/1", guo = Oper + "left/btns/Grid/5";
+        Assert.Contains(gang, p.Until(gang, Oper, Net));
+        p.Do("tap " + gang);                                                  // 暗杠, 补一张 T9
+        Assert.True(Harness.WaitFor(() => Shown(p, "tCpg0").Length == 4 && Tiles(p).Contains(T(9)), Net));
+        Discard(p, T(5));
+        string offer = p.Until(gang, Oper, Net);                             // 1 号位打 T8
+        Assert.Contains(peng, offer);
+        Assert.Contains(guo, offer);
+        p.Do("tap " + gang);                                                  // 明杠, 补 T6
+        Assert.True(Harness.WaitFor(() => Shown(p, "tCpg0").Length == 8 && Tiles(p).Contains(T(6)), Net));
+        Discard(p, T(9));
+        offer = p.Until(peng, Oper, Net);                                    // 3 号位打 W2
+        Assert.DoesNotContain(gang, offer);
+        p.Do("tap " + guo);                                                   // 过, 摸 T4
+        Assert.True(Harness.WaitFor(() => Tiles(p).Contains(T(4)), Net));
+        Assert.Equal(2, Tiles(p).Count(v => v == W(2)));
+        Discard(p, T(4));
+        p.Until(peng, Oper, Net);                                             // 3 号位打 W8
+        p.Do("tap " + peng);
+        Assert.True(Harness.WaitFor(() => Shown(p, "tCpg0").Length == 11 && Tiles(p).Length == 5, Net));
+        Discard(p, T(6));
+        p.Until(gang, Oper, Net);                                             // 摸到第四张 W8
+        p.Do("tap " + gang);                                                  // 补杠, 补 T7
+        Assert.True(Harness.WaitFor(() => Shown(p, "tCpg0").Length == 12 && Tiles(p).Contains(T(7)), Net));
+        Assert.Equal(new[] { "16", "16", "16", "16", "27", "27", "27", "27", "38", "38", "38", "38" }, Shown(p, "tCpg0").OrderBy(v => v));
+    }
+
+    [Fact]
+    public void WaitingHandShowsTingMarkAndTheWaitsWithTilesLeft()
+    {
+        Player p = Seated(Ready);
+        string shown = p.Do("show");
+        Assert.Contains(Main + "BottomAnchor/sp_ting [tap]", shown);
+        Assert.Contains(Oper + "left/btns/Grid/4 [tap]", shown);            // 听
+        p.Do("tap " + Oper + "left/btns/Grid/4");
+        TapTiles(p, O(8));                                                   // 选中: 打它听哪些
+        string waits = p.Do("show " + Oper + "bottom/ctingpais");
+        Assert.Contains("anchor/Grid/0 sprite 16", waits);
+        Assert.Contains("anchor/Grid/0/num label \"2\"", waits);
+        Assert.Contains("anchor/Grid/1 sprite 27", waits);
+        TapTiles(p, O(8));
+        Assert.True(Harness.WaitFor(() => Tiles(p).Length == 13, Net));
+        p.Resolve(Main + "BottomAnchor/sp_ting").SendMessage("OnPress", true);  // 按住听牌标记
+        waits = p.Do("show " + Main + "BottomAnchor/tingpais");
+        Assert.Contains("anchor/Grid/0 sprite 16", waits);
+        Assert.Contains("anchor/Grid/1 sprite 27", waits);
+    }
+
+    [Fact]
+    public void HuOnADiscardAndSelfDrawnScoreAndPlayGoesOn()
+    {
+        Player p = Seated(Ready, T(8), T(2), O(2), W(9), W(8), T(4));
+        Discard(p, O(8));
+        string hu = Oper + "left/btns/Grid/3";
+        string offer = p.Until(hu, Oper, Net);                               // 1 号位打 T8
+        Assert.Contains(Oper + "left/btns/Grid/1", offer);
+        p.Do("tap " + hu);
+        string panel = p.Until("0/user/piaofen/text label \"+3\"", Users, Net);   // 4_40
+        Assert.Contains("0/user/piaofen/huname label \"屁胡\"", panel);
+        Assert.Contains("1/user/piaofen/text label \"-1\"", panel);
+        Assert.Contains("0/user/lb_fen label \"3\"", panel);
+        Assert.Equal(new[] { "16" }, Shown(p, "tBuh0"));
+        // 血流: 接着打, 我自摸 W8
+        p.Until(hu, Oper, Net);
+        p.Do("tap " + hu);
+        panel = p.Until("0/user/piaofen/text label \"+6\"", Users, Net);
+        Assert.Contains("0/user/lb_fen label \"9\"", panel);
+        Assert.Contains("3/user/lb_fen label \"-3\"", panel);
+        Assert.Equal(new[] { "16", "27" }, Shown(p, "tBuh0"));
+        Assert.True(Harness.WaitFor(() => Shown(p, "tDachu1").Length == 3, Net));   // 1 号位接着摸打
+        Assert.True(MyRoom().HandRunning);
+    }
+
+    [Fact]
+    public void WallRunsOutHandsAreShownAndNextHandStartsOnTheButton()
+    {
+        Player p = Seated(Ready, T(8));
+        Discard(p, O(8));
+        p.Until(Oper + "left/btns/Grid/3", Oper, Net);
+        p.Do("tap " + Oper + "left/btns/Grid/3");                           // 胡了以后自动摸打到底
+        string shown = p.Until(Main + "BottomAnchor/btn_next", Main, Net);   // 4_49, 3_39
+        Assert.Contains("lb_leftnum label \"剩余0张\"", shown);
+        string[] others = Shown(p, "tHands1");
+        Assert.NotEmpty(others);
+        Assert.DoesNotContain("1", others);                                  // 亮牌
+        Assert.False(MyRoom().HandRunning);
+
+        p.Do("tap " + Main + "BottomAnchor/btn_next");                       // 3_37
+        shown = p.Until("lb_jushu label \"第2/4局\"", Main, Net);
+        Assert.DoesNotContain("btn_next", shown);
+        p.Until("HuanPaiBtnArr/bt1", Swap, Net);
+        Assert.Equal(0, DeskHelper.Self.ZhuangSite);                         // 先胡的坐庄
+        Assert.Equal(14, Tiles(p).Length);
+    }
+
+    [Fact]
+    public void LastHandEndsTheRoomWithRecordShareAndBackToHall()
+    {
+        Player p = Seated(Ready, T(8));
+        Room room = MyRoom();
+        lock (Harness.Server.Hall.Sync) room.MaxJu = 1;                      // 这一局就是最后一局
+        Discard(p, O(8));
+        p.Until(Oper + "left/btns/Grid/3", Oper, Net);
+        p.Do("tap " + Oper + "left/btns/Grid/3");
+        string shown = p.Until(Main + "BottomAnchor/btn_zhanji", Main, Net); // 3_41, 3_39
+        Assert.DoesNotContain("btn_next", shown);
+
+        p.Do("tap " + Main + "BottomAnchor/btn_zhanji");
+        const string Record = "UIRoot/xuelch_zhanji(Clone)/root/";
+        string record = p.Until("lbid", Record, Net);
+        Assert.Contains("info/lbid label \"" + room.Password + "\"", record);
+        Assert.Contains("info/lbwanfa label \"漂1\"", record);
+        int[] scores = room.Seats.Select(s => s.Score).ToArray();
+        Assert.Contains("user0/nick label \"游客" + GlobalData.Self.MyUID + "\"", record);   // 分高的在前
+        Assert.Contains("user0/lbdefen label \"" + scores.Max() + "\"", record);
+        Assert.Contains("user3/lbdefen label \"" + scores.Min() + "\"", record);
+
+        TextWriter console = Console.Out;
+        StringWriter android = new StringWriter();
+        string jpg = Path.Combine(Application.persistentDataPath, "shareImg.png");
+        try
+        {
+            Console.SetOut(android);
+            p.Do("tap " + Record + "btn_share");
+            Harness.WaitFor(() => android.ToString().Contains("doAndroidMessage 6"), Net);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("\"showtype\":2,\"sharetype\":0,\"title\":\"约战血流成河\"", android.ToString());
+        Assert.Contains("\"url\":\"" + jpg + "\"", android.ToString());
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpg).Take(2));
+
+        p.Do("tap " + Record + "btn_back");
+        shown = p.Until(Hall + "btnCreate", "", Net);
+        Assert.DoesNotContain("game_main", shown);
+        Assert.DoesNotContain("xuelch_zhanji", shown);
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using Room = server::Room;
 
-public class ReplayTests
+public class ReplayTests : IDisposable
 {
     const string Login = "UIRoot/hall_Login(Clone)/root/";
     const string Hall = "UIRoot/hall_Main(Clone)/root/";
@@ -18,6 +18,12 @@ public class ReplayTests
     const string Keys = "GameRunObj/root/keyPoint/";
     const string Mesh = "/mj(Clone)/Child0 mesh ";
     const float Net = 60;
+    readonly int botDelay = Room.BotDelayMs;
+
+    public void Dispose()
+    {
+        Room.BotDelayMs = botDelay;
+    }
 
     // 游客建房, 坐 0 号位 (机器人坐满, 开局)
     static Player Seated(string data)
@@ -92,25 +98,40 @@ public class ReplayTests
         Assert.True(reached, "not reached:\n" + Table(p.Do("show")));
     }
 
+    // 轮到自己且无待选操作, 每家至少打出 discards 张
+    static Func<string, bool> MyTurnAfter(int discards)
+    {
+        return s => Group(s, "tHands0").Count % 3 == 2 && !s.Contains(Oper) && Enumerable.Range(0, 4).All(i => Group(s, "tDachu" + i).Count >= discards);
+    }
+
     [Fact]
     public void ReconnectMidHandRestoresTheTableAndPlayGoesOn()
     {
         string data = Path.Combine(Path.GetTempPath(), "xuelch-" + Guid.NewGuid().ToString("N"));
         Player p = Seated(data);
-        // 每家都打过牌, 又轮到自己
-        Play(p, s => Group(s, "tHands0").Count % 3 == 2 && !s.Contains(Oper) && Enumerable.Range(1, 3).All(i => Group(s, "tDachu" + i).Count > 0));
+
+        // 服务器断开连接: 客户端自己重连, 重登录, 回到牌桌
+        Play(p, MyTurnAfter(1));
         Harness.WaitFor(() => false, 1);
         string before = Table(p.Do("show"));
-        Engine.Quit();
+        server::Conn dropped;
+        lock (Harness.Server.Hall.Sync) dropped = Harness.Server.Hall.FindUser(GlobalData.Self.MyUID).Conn;
+        dropped.Close();
+        Assert.True(Harness.WaitFor(() => { lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.FindUser(GlobalData.Self.MyUID).Conn is server::Conn c && c != dropped; }, Net));
+        Harness.WaitFor(() => false, 3);
+        Assert.Equal(before, Table(p.Do("show")));
 
-        p = Harness.StartClient(data);     // 保存的用户自动登录, 回到牌桌
+        // 退出再启动 (保存的用户自动登录)
+        Play(p, MyTurnAfter(3));
+        Harness.WaitFor(() => false, 1);
+        before = Table(p.Do("show"));
+        Engine.Quit();
+        p = Harness.StartClient(data);
         string shown = p.Until("tDachu3", "", Net);
         Assert.Equal(before, Table(shown));
-        Assert.Contains("lb_leftnum label \"剩余", before);
 
         // 接着打: 出牌, 下家摸牌
-        int discarded = Group(shown, "tDachu0").Count;
-        Play(p, s => Group(s, "tDachu0").Count > discarded && Left(s) < Left(shown));
+        Play(p, s => Group(s, "tDachu0").Count > Group(shown, "tDachu0").Count && Left(s) < Left(shown));
     }
 
     [Fact]

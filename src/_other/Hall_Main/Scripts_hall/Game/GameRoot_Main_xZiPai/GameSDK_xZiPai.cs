@@ -186,6 +186,7 @@ namespace xuelch
             GlobalData.Self.IsReplay = false;
             ReplaySDK.Self.gameObject.SetActive(false);
             DeskHelper.Self.IsGameBegin = false;
+            DeskData.Self.isbegingame = false;
             SoundHelper.Self.CurrSoundValBack = 1f;
             SoundHelper.Self.SmoothBackSound(1f, 1f);
             HideAllGameUI();
