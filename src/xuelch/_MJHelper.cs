@@ -38,17 +38,24 @@ namespace xuelch
         /// </summary>
         public bool CanHu(sbyte[] hands, sbyte pai)
         {
+            return CanHu(hands, pai, DeskData.Self.MyCpgHuase);
+        }
+
+        /// <summary>
+        /// 同上, 吃碰杠的花色 huase 由调用者给出(会被加入手牌的花色)
+        /// </summary>
+        public bool CanHu(sbyte[] hands, sbyte pai, List<_HuaSe> huase)
+        {
             if (pai > 0) hands[pai]++;
-            bool ret = checkHu(hands);
+            bool ret = checkHu(hands, huase);
             if (pai > 0) hands[pai]--;
             return ret;
         }
 
         //手牌 = n 组(刻子或同花色的顺子) + 1 对将; 手牌加上吃碰杠不能有三门花色
-        private bool checkHu(sbyte[] hands)
+        private bool checkHu(sbyte[] hands, List<_HuaSe> huase)
         {
             int count = 0;
-            List<_HuaSe> huase = DeskData.Self.MyCpgHuase;
             for (sbyte i = 1; i < 46; i++)
             {
                 if (hands[i] > 0)

@@ -779,68 +779,16 @@ public partial class Room
         return (sbyte)Array.FindIndex(hand, c => c > 0);
     }
 
-    // the hand (with pai, if given) is sets and one pair, and with the melds holds at most two suits
+    // the hand (with pai, if given) is sets and one pair, and with the melds holds at most two suits:
+    // judged by the project's own rules
     bool CanHu(sbyte site, sbyte pai)
     {
-        sbyte[] c = (sbyte[])hands[site].Clone();
-        if (pai > 0)
-        {
-            c[pai]++;
-        }
-        bool[] suits = new bool[3];
-        for (int v = 1; v < 46; v++)
-        {
-            if (c[v] > 0)
-            {
-                suits[Suit(v)] = true;
-            }
-        }
+        List<_HuaSe> meldSuits = new List<_HuaSe>();
         foreach (HandOp meld in melds[site])
         {
-            suits[Suit(meld.Val)] = true;
+            meldSuits.Add(_MJHelper.Self.GetHuaseByPaiVal(meld.Val));
         }
-        if (TileCount(c) % 3 != 2 || Array.TrueForAll(suits, x => x))
-        {
-            return false;
-        }
-        for (int v = 1; v < 46; v++)
-        {
-            if (c[v] >= 2)
-            {
-                c[v] -= 2;
-                bool ok = AllSets(c);
-                c[v] += 2;
-                if (ok)
-                {
-                    return true;
-                }
-            }
-        }
-        return false;
-    }
-
-    // the counts split into pungs and chows (the empty values between suits keep chows inside one)
-    static bool AllSets(sbyte[] c)
-    {
-        int v = Array.FindIndex(c, x => x > 0);
-        if (v < 0)
-        {
-            return true;
-        }
-        bool ok = false;
-        if (c[v] >= 3)
-        {
-            c[v] -= 3;
-            ok = AllSets(c);
-            c[v] += 3;
-        }
-        if (!ok && v + 2 < c.Length && c[v + 1] > 0 && c[v + 2] > 0)
-        {
-            c[v]--; c[v + 1]--; c[v + 2]--;
-            ok = AllSets(c);
-            c[v]++; c[v + 1]++; c[v + 2]++;
-        }
-        return ok;
+        return _MJHelper.Self.CanHu((sbyte[])hands[site].Clone(), pai, meldSuits);
     }
 
     // 1 屁胡, 2 碰碰胡 (pungs and a pair), 3 清一色 (one suit), 4 清碰 (both)
