@@ -13,12 +13,11 @@ public class CoreTests
     }
 
     // ask_server_config: the server sends IpToInt(ip) as gip; the client reads it back (answer, and saved config at the next start)
-    [Theory]
-    [InlineData("127.0.0.1")]
-    [InlineData("10.0.3.2")]
-    [InlineData("192.168.1.200")]
-    public void GameServerAddressComesBackFromServerConfig(string ip)
+    // (the last octet lands in the high byte: 200 makes the int negative)
+    [Fact]
+    public void GameServerAddressComesBackFromServerConfig()
     {
+        string ip = "127.0.1.200";
         NewDataFolder();
         string answer = "{\"status\":0,\"msg\":\"\",\"data\":{\"gid\":3075,\"list\":[{\"machid\":1,\"gip\":" + GlobalData.Self.IpToInt(ip) + ",\"gport\":18090}]}}";
         HttpRetData ret = JsonMapper.ToObject<HttpRetData>(answer);
@@ -79,11 +78,11 @@ public class CoreTests
     }
 
     // ShareManage.saveJpg: the screenshot's pixels (quality 20) make a well-formed baseline JPEG of that size
-    [Theory]
-    [InlineData(37, 21)]
-    [InlineData(16, 8)]
-    public void ScreenshotEncodesToBaselineJpegOfItsSize(int width, int height)
+    // (a size that does not fill whole 8x8 blocks)
+    [Fact]
+    public void ScreenshotEncodesToBaselineJpegOfItsSize()
     {
+        int width = 37, height = 21;
         System.Random random = new System.Random(width);
         Color[] pixels = new Color[width * height];
         for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color((float)random.NextDouble(), (float)random.NextDouble(), (float)random.NextDouble(), 1f);

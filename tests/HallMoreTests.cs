@@ -16,17 +16,7 @@ public class HallMoreTests
     const string Agent = "UIRoot/hall_Agent(Clone)/root/";
     const string Feedback = "UIRoot/hall_Feedback(Clone)/root/";
     const string Tip = "UIRoot/hall_Tip(Clone)/root/";
-    const float Net = 60;   // 帧时间跑得比真实时间快: 等网络的上限放宽
-
-    // 新客户端以游客登录到大厅
-    static Player Visitor()
-    {
-        Player p = Harness.StartClient();
-        p.Until("btn_Visitors", "", Net);
-        p.Do("tap UIRoot/hall_Login(Clone)/root/agreement/Toggle", "tap UIRoot/hall_Login(Clone)/root/btn_Visitors");
-        p.Until("userInfo/nick", "", Net);
-        return p;
-    }
+    const float Net = Harness.Net;
 
     // 命令的输出加上其间控制台的输出 (安卓替身的调用, 服务器替身的短信验证码, 引擎打印的异常)
     static string Console(Func<string> action, string until = null)
@@ -51,7 +41,7 @@ public class HallMoreTests
     [Fact]
     public void RecordsListAndDetailsOfAFinishedRoomShowEachHandsScores()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         int uid = GlobalData.Self.MyUID;
         // 服务器保存着一个打完的房间 (4 局), 玩家坐 0 号位
         Room room = new Room { Hall = Harness.Server.Hall, Dijin = 2, MaxJu = 4, CurrJu = 4, HostUid = uid, HostNick = "游客" + uid, CreateTime = server::Hall.Now - 3600, Closed = true };
@@ -96,7 +86,7 @@ public class HallMoreTests
     [Fact]
     public void ShopListsItemsBuyingHandsPayToAndroidAndRecordTabShows()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Main + "top/btnShop");
         string shop = p.Until("lb_contact label \"购买房卡请联系客服\"", Shop, Net);    // 10002/5
         Assert.Contains("shop/ScrollView/Grid/1/lb_name label \"30张房卡\"", shop);
@@ -120,7 +110,7 @@ public class HallMoreTests
     [Fact]
     public void PhoneBindingRejectsBadNumberAndWrongCodeThenShowsBoundNumber()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Main + "top/btnArr/btn4", "tap " + Main + "top/menu/btn1");
         Assert.Contains("请填写正确的手机号！", p.Do("type " + Phone + "right/root/phoneNum/Input 1381234567", "tap " + Phone + "right/root/btn_achieveCode", "show " + Phone));
         string sms = Console(() => p.Do("type " + Phone + "right/root/phoneNum/Input 13812345678", "tap " + Phone + "right/root/btn_achieveCode"), "sms ");
@@ -137,9 +127,9 @@ public class HallMoreTests
     [Fact]
     public void AgentCodeUnknownShowsErrorAndAnotherUsersIdBinds()
     {
-        Visitor();
+        Harness.Visitor();
         int agent = GlobalData.Self.MyUID;     // 邀请码: 另一个用户 (代理) 的 id
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Main + "top/btnArr/btn0", "type " + Agent + "right/Input " + GlobalData.Self.MyUID, "tap " + Agent + "btn_ok");
         Assert.Contains("right/err label \"邀请码不存在\"", p.Until("邀请码不存在", Agent, Net));
         p.Do("type " + Agent + "right/Input " + agent, "tap " + Agent + "btn_ok");
@@ -151,7 +141,7 @@ public class HallMoreTests
     [Fact]
     public void FeedbackChecksFieldsAndPhoneThenReachesServer()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Main + "top/btnArr/btn4", "tap " + Main + "top/menu/btn2");
         Assert.Contains("err label \"请输入您的问题或建议！\"", p.Do("tap " + Feedback + "btn_ok", "show " + Feedback));
         Assert.Contains("err label \"请输入您的联系方式！\"", p.Do("type " + Feedback + "InputDetails 出牌按钮太小", "tap " + Feedback + "btn_ok", "show " + Feedback));
@@ -169,7 +159,7 @@ public class HallMoreTests
         p.Until("btn_Visitors", "", Net);
         Assert.Contains("hall_Agreement(Clone)/root/btn_close", p.Do("tap UIRoot/hall_Login(Clone)/root/agreement/lb_agreement", "show"));
         Assert.DoesNotContain("hall_Agreement", p.Do("tap UIRoot/hall_Agreement(Clone)/root/btn_close", "show"));
-        p = Visitor();
+        p = Harness.Visitor();
         int uid = GlobalData.Self.MyUID;
 
         p.Do("tap " + Main + "top/btnArr/btn2");

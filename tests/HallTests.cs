@@ -16,18 +16,7 @@ public class HallTests
     const string Join = "UIRoot/hall_JoinRoom(Clone)/root/";
     const string Setting = "UIRoot/hall_setting(Clone)/root/";
     const string Tip = "UIRoot/hall_Tip(Clone)/root/";
-    const float Net = 60;   // 帧时间跑得比真实时间快: 等网络的上限放宽
-
-    // 新客户端 (或沿用 data 的) 以游客登录到大厅
-    static Player Visitor(string data = null)
-    {
-        Player p = Harness.StartClient(data);
-        p.Until("btn_Visitors", "", Net);
-        p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
-        p.Until("userInfo/nick", "", Net);
-        Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);   // 3_30 建房选项
-        return p;
-    }
+    const float Net = Harness.Net;
 
     static Room MyRoom()
     {
@@ -64,7 +53,7 @@ public class HallTests
     [Fact]
     public void VisitorRegistersFindsServerLogsInAndNextStartUsesSavedUser()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
         int uid = GlobalData.Self.MyUID;
         server::User user = Harness.Server.Hall.FindUser(uid);
@@ -83,7 +72,7 @@ public class HallTests
     [Fact]
     public void CreateRoomSendsTheChosenOptionsAndEntersTheRoom()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Hall + "btnCreate", "wait 0.5");
         // 开关在启动时通知: 4局, 全体付费 (钻石 ×4)
         Assert.Contains("jushuRoot/Toggle0/Label1 label \"(4个钻石)\"", p.Do("show " + Create));
@@ -101,7 +90,7 @@ public class HallTests
     [Fact]
     public void JoinByNumberShowsErrorForWrongNumberAndEntersFromKeypadAndList()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
         p.Do("tap " + Hall + "btnCreate", "wait 0.5", "tap " + Create + "btn_ok");
         p.Until("game_main(Clone)", "", Net);
@@ -131,7 +120,7 @@ public class HallTests
     [Fact]
     public void SettingsAreSavedAndReadBackAndSwitchAccountReturnsToLogin()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
         p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5",
             "tap " + Setting + "Sound/sp_sound", "tap " + Setting + "Music/sp_music", "tap " + Setting + "Music/sp_music",
@@ -156,7 +145,7 @@ public class HallTests
     [Fact]
     public void HeartbeatKeepsConnectionAndExitDialogCancelsOrQuits()
     {
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         Assert.True(Harness.WaitFor(() => GlobalData.Self.ServerTime > 0, Net));    // 2_100 answered
         Assert.True(Math.Abs(GlobalData.Self.ServerTime - server::Hall.Now) < 10);
         Assert.True(MessageManage.IsGameConnected);

@@ -13,7 +13,6 @@ using Room = server::Room;
 
 public class HandTests : IDisposable
 {
-    const string Login = "UIRoot/hall_Login(Clone)/root/";
     const string Hall = "UIRoot/hall_Main(Clone)/root/";
     const string Main = "UIRoot/game_main(Clone)/root/";
     const string Users = "UIRoot/xuelch_user(Clone)/root/userInfo/";
@@ -21,7 +20,7 @@ public class HandTests : IDisposable
     const string Oper = "UIRoot/ui_xuelch_gameoper(Clone)/";
     const string Keys = "GameRunObj/root/keyPoint/";
     const string Hand = Keys + "tHands0";
-    const float Net = 60;
+    const float Net = Harness.Net;
     readonly int botDelay = Room.BotDelayMs;
 
     public void Dispose()
@@ -70,14 +69,7 @@ public class HandTests : IDisposable
     static Player InRoom()
     {
         Room.BotDelayMs = 20;
-        Player p = Harness.StartClient();
-        p.Until("btn_Visitors", "", Net);
-        p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
-        p.Until("userInfo/nick", "", Net);
-        Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);
-        p.Do("tap " + Hall + "btnCreate", "wait 0.5", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
-        p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
-        return p;
+        return Harness.InRoom();
     }
 
     // 坐 0 号位, 换出 O1 O3 O5, 等到庄家出第一张

@@ -41,6 +41,28 @@ public static class Harness
         return player;
     }
 
+    public const float Net = 60;   // 帧时间跑得比真实时间快: 等网络的上限放宽
+
+    // 新客户端 (或沿用 dataDir 的) 以游客登录到大厅, 等到建房选项 (3_30)
+    public static Player Visitor(string dataDir = null)
+    {
+        Player p = StartClient(dataDir);
+        p.Until("btn_Visitors", "", Net);
+        p.Do("tap UIRoot/hall_Login(Clone)/root/agreement/Toggle", "tap UIRoot/hall_Login(Clone)/root/btn_Visitors");
+        p.Until("userInfo/nick", "", Net);
+        WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);
+        return p;
+    }
+
+    // 游客以建房界面的默认选项 (4局, 漂1) 建房, 进房到选座
+    public static Player InRoom(string dataDir = null)
+    {
+        Player p = Visitor(dataDir);
+        p.Do("tap UIRoot/hall_Main(Clone)/root/btnCreate", "wait 0.5", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
+        p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
+        return p;
+    }
+
     // 执行命令并返回输出
     public static string Do(this Player player, params string[] commands)
     {

@@ -11,13 +11,12 @@ using Room = server::Room;
 
 public class ReplayTests : IDisposable
 {
-    const string Login = "UIRoot/hall_Login(Clone)/root/";
     const string Hall = "UIRoot/hall_Main(Clone)/root/";
     const string Main = "UIRoot/game_main(Clone)/root/";
     const string Oper = "UIRoot/ui_xuelch_gameoper(Clone)/left/btns/Grid/";
     const string Keys = "GameRunObj/root/keyPoint/";
     const string Mesh = "/mj(Clone)/Child0 mesh ";
-    const float Net = 60;
+    const float Net = Harness.Net;
     readonly int botDelay = Room.BotDelayMs;
 
     public void Dispose()
@@ -29,13 +28,7 @@ public class ReplayTests : IDisposable
     static Player Seated(string data)
     {
         Room.BotDelayMs = 20;
-        Player p = Harness.StartClient(data);
-        p.Until("btn_Visitors", "", Net);
-        p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
-        p.Until("userInfo/nick", "", Net);
-        Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);
-        p.Do("tap " + Hall + "btnCreate", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
-        p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
+        Player p = Harness.InRoom(data);
         p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
         return p;
     }

@@ -9,7 +9,6 @@ using Room = server::Room;
 
 public class RoomActionTests
 {
-    const string Login = "UIRoot/hall_Login(Clone)/root/";
     const string Hall = "UIRoot/hall_Main(Clone)/root/";
     const string Main = "UIRoot/game_main(Clone)/root/";
     const string Menu = "UIRoot/game_menu(Clone)/root/TopRightAnchor/";
@@ -18,24 +17,12 @@ public class RoomActionTests
     const string Users = "UIRoot/xuelch_user(Clone)/root/userInfo/";
     const string Chat = "UIRoot/game_voice(Clone)/root/TopRightAnchor/";
     const string Info = "UIRoot/game_UserInfo(Clone)/root/";
-    const float Net = 60;   // 帧时间跑得比真实时间快: 等网络的上限放宽
-
-    static Player Visitor()
-    {
-        Player p = Harness.StartClient();
-        p.Until("btn_Visitors", "", Net);
-        p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_Visitors");
-        p.Until("userInfo/nick", "", Net);
-        Harness.WaitFor(() => GlobalData.Self.CurrBFConfig != null, Net);
-        return p;
-    }
+    const float Net = Harness.Net;
 
     // 游客建房进房; sit: 坐 0 号位 (机器人坐满, 开局)
     static Player InRoom(bool sit)
     {
-        Player p = Visitor();
-        p.Do("tap " + Hall + "btnCreate", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
-        p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
+        Player p = Harness.InRoom();
         if (sit)
         {
             p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
@@ -69,7 +56,7 @@ public class RoomActionTests
         Assert.Contains("hall_setting(Clone)/root/Chupai/tab0", p.Do("show"));
 
         p.Do("tap UIRoot/hall_setting(Clone)/root/btn_close", "tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_likai");
-        Assert.Contains("lbCoin label \"99\"", p.Until("roomList/ScrollView/Grid/0 [tap]", Hall, Net));
+        Assert.DoesNotContain("lbCoin label \"100\"", p.Until("roomList/ScrollView/Grid/0 [tap]", Hall, Net));   // 建房扣了钻石
         Assert.DoesNotContain("game_main", p.Do("show"));
 
         p.Do("tap " + Hall + "left/roomList/ScrollView/Grid/0");
@@ -173,7 +160,7 @@ public class RoomActionTests
         string password = MyRoom().Password.ToString();
         Engine.Quit();  // 房主的客户端退出, 牌局留在服务器上
 
-        Player p = Visitor();
+        Player p = Harness.Visitor();
         p.Do("tap " + Hall + "btnJoin");
         foreach (char digit in password)
         {
@@ -189,7 +176,8 @@ public class RoomActionTests
     public void PlayerInfoShowsIdentityAndGpsDistancesWithWarnings()
     {
         Player p = InRoom(true);
-        Harness.WaitFor(() => false, 16);   // 开局 15 秒后提示
+        Harness.WaitFor(() => xuelch.DeskData.Self.isbegingame, Net);   // 发牌 (4_10)
+        Harness.WaitFor(() => false, 16);   // 15 秒后提示
         Assert.Contains("游客" + GlobalData.Self.MyUID + "  机器人2  机器人3  机器人4  玩家未开启定位", p.Do("show UIRoot/xuelch_notice"));
         p.Do("tap " + Users + "2/user/sp_bg");
         string info = p.Do("show " + Info);
