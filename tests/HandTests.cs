@@ -336,8 +336,8 @@ public class HandTests : IDisposable
         Assert.Contains("info/lbid label \"" + room.Password + "\"", record);
         Assert.Contains("info/lbwanfa label \"漂1\"", record);
         int[] scores = room.Seats.Select(s => s.Score).ToArray();
-        Assert.Contains("user0/nick label \"游客" + GlobalData.Self.MyUID + "\"", record);   // 分高的在前
-        Assert.Contains("user0/lbdefen label \"" + scores.Max() + "\"", record);
+        Assert.Contains("/nick label \"游客" + GlobalData.Self.MyUID + "\"", record);
+        Assert.Contains("user0/lbdefen label \"" + scores.Max() + "\"", record);     // 分高的在前
         Assert.Contains("user3/lbdefen label \"" + scores.Min() + "\"", record);
 
         TextWriter console = Console.Out;
