@@ -135,20 +135,15 @@ public class ReplayTests : IDisposable
         Play(p, s =>
         {
             if (dealt == null && s.Contains("HuanPaiBtnArr/bt1 ")) dealt = Table(s).Split('\n').First(l => l.StartsWith("tHands0:"));
-            return s.Contains(Main + "BottomAnchor/btn_next") || s.Contains(Main + "BottomAnchor/btn_zhanji");
+            return s.Contains(Main + "BottomAnchor/btn_next");
         }, 300);
         Harness.WaitFor(() => false, 3);
         string live = Table(p.Do("show"));
 
-        // 房间结束 (未打完就解散), 回大厅, 战绩 → 详情 → 回放
-        Room room;
-        lock (Harness.Server.Hall.Sync) room = Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
-        if (!room.Closed)
-        {
-            p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap UIRoot/game_menu(Clone)/root/TopRightAnchor/sp_jiesan");
-            p.Until("房间已解散", "UIRoot/hall_Tip", Net);
-            p.Do("tap UIRoot/hall_Tip(Clone)/root/btnOK");
-        }
+        // 房间结束 (4 局只打了 1 局就解散), 回大厅, 战绩 → 详情 → 回放
+        p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap UIRoot/game_menu(Clone)/root/TopRightAnchor/sp_jiesan");
+        p.Until("房间已解散", "UIRoot/hall_Tip", Net);
+        p.Do("tap UIRoot/hall_Tip(Clone)/root/btnOK");
         p.Until("btn_zhanji", Main, Net);
         p.Do("tap " + Main + "BottomAnchor/btn_zhanji", "tap UIRoot/xuelch_zhanji(Clone)/root/btn_back");
         p.Until("btnCreate", Hall, Net);

@@ -56,7 +56,7 @@ public class RoomActionTests
         Assert.Contains("hall_setting(Clone)/root/Chupai/tab0", p.Do("show"));
 
         p.Do("tap UIRoot/hall_setting(Clone)/root/btn_close", "tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_likai");
-        Assert.DoesNotContain("lbCoin label \"100\"", p.Until("roomList/ScrollView/Grid/0 [tap]", Hall, Net));   // 建房扣了钻石
+        Assert.Contains("lbCoin label \"96\"", p.Until("roomList/ScrollView/Grid/0 [tap]", Hall, Net));   // 建房扣了钻石 (4局 1 钻, 房主付四人的)
         Assert.DoesNotContain("game_main", p.Do("show"));
 
         p.Do("tap " + Hall + "left/roomList/ScrollView/Grid/0");

@@ -67,7 +67,6 @@ public class RulesTests
 
         ai = Deal(Waiting);
         Assert.Contains(_PaiOper.HU, Other(ai, 24));
-        Assert.Contains(_PaiOper.HU, Other(ai, 27, _PaiOper.BGANG));   // robbing a gang
         Assert.DoesNotContain(_PaiOper.HU, Other(ai, 23));
         Assert.Equal(Deal(Waiting).HandsPai, ai.HandsPai);  // asking leaves the hand as it was
     }

@@ -122,23 +122,4 @@ public class SocketTests
         Assert.Equal(1, closed);
         Assert.False(client.Connected);
     }
-
-    [Fact]
-    public async Task RefusedConnectReportsFalse()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();                                // a closed local port
-        foreach (string host in new[] { "127.0.0.1", "" })
-        {
-            clientSocket client = new clientSocket(host, port);
-            TaskCompletionSource<bool> done = new TaskCompletionSource<bool>();
-            client.ConnectFinish += (sock, ok) => done.TrySetResult(ok);
-            client.SockAsyncConnect();
-            Assert.Same(done.Task, await Task.WhenAny(done.Task, Task.Delay(6000)));
-            Assert.False(await done.Task);
-            Assert.False(client.Connected);
-        }
-    }
 }

@@ -14,9 +14,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(Object target, float time)> pendingDestroys = new List<(Object, float)>();
 
-        // raised once per frame after Update (tween drivers use it)
-        public static event Action OnFrame;
-
         // set by Application.Quit: the host should end the program
         public static bool QuitRequested { get; internal set; }
 
@@ -35,8 +32,8 @@ namespace UnityEngine
             pendingDestroys.Add((target, time));
         }
 
-        // one frame: Time += dt, Start pending, Update, coroutines, OnFrame, LateUpdate, end of frame, Destroy
-        public static void Frame(float dt)
+        // one frame: Time += dt, Start pending, Update, coroutines, LateUpdate, end of frame, Destroy
+        static void Frame(float dt)
         {
             Time.frameCount++;
             Time.deltaTime = dt;
@@ -56,7 +53,6 @@ namespace UnityEngine
                 if (behaviour.EngineUpdating && behaviour.engineStarted) LifeCycle.Call(behaviour, "Update");
             }
             ResumeCoroutines(false);
-            OnFrame?.Invoke();
             foreach (MonoBehaviour behaviour in current)
             {
                 if (behaviour.EngineUpdating && behaviour.engineStarted) LifeCycle.Call(behaviour, "LateUpdate");
@@ -141,11 +137,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly Stopwatch sinceStartup = Stopwatch.StartNew();
-
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         internal static int frameCount { get; set; }
-        public static float realtimeSinceStartup { get { return (float)sinceStartup.Elapsed.TotalSeconds; } }
     }
 }

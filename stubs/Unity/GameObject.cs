@@ -83,7 +83,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return isActiveSelf; } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {
@@ -135,7 +135,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.engineOwner = this;
@@ -160,7 +160,7 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components)
             {
@@ -178,12 +178,6 @@ namespace UnityEngine
                 if (c is T t) found.Add(t);
             }
             return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] found = GetComponentsInChildren<T>(includeInactive);
-            return found.Length > 0 ? found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -247,12 +241,11 @@ namespace UnityEngine
         }
 
         // deep copy of this object, its children and components; Awake/OnEnable run on the active copies
-        internal GameObject CloneInto(Transform parent)
+        internal GameObject CloneInto()
         {
             GameObject copy = CloneTree();
             copy.name = name + "(Clone)";
-            if (parent != null) copy.transform.AttachTo(parent);
-            else roots.Add(copy);
+            roots.Add(copy);
             copy.RefreshActive();
             return copy;
         }

@@ -100,19 +100,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null && coroutine.engineOwner == this) coroutine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in engineCoroutines.ToArray())
-            {
-                if (c.routine == routine) c.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in engineCoroutines.ToArray()) c.Stop();

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine (the Unity engine): Object (identity, null after Destroy, Destroy, Instantiate,
-// FindObjectOfType), Component and Behaviour.
+// Stand-in for UnityEngine (the Unity engine): Object (identity, null after Destroy, Destroy, Instantiate),
+// Component and Behaviour.
 using System;
 using System.Collections.Generic;
 
@@ -34,11 +34,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
-        }
-
         public override bool Equals(object other)
         {
             if (other is Object o) return this == o;
@@ -67,7 +62,7 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj)
+        internal static void DestroyImmediate(Object obj)
         {
             if (!IsAlive(obj)) return;
             if (obj is GameObject go) go.DestroyNow();
@@ -77,41 +72,25 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Copy(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Copy(original, parent);
+            return Copy(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Copy(original, null);
+            return (T)Copy(original);
         }
 
-        static Object Copy(Object original, Transform parent)
+        static Object Copy(Object original)
         {
-            if (original is GameObject go) return go.CloneInto(parent);
+            if (original is GameObject go) return go.CloneInto();
             if (original is Component c)
             {
                 int index = c.gameObject.components.IndexOf(c);
-                return c.gameObject.CloneInto(parent).components[index];
+                return c.gameObject.CloneInto().components[index];
             }
             Object copy = original.ShallowCopy();
             copy.name = original.name + "(Clone)";
             return copy;
-        }
-
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject root in GameObject.AllRoots)
-            {
-                if (!root.activeInHierarchy) continue;
-                foreach (T c in root.GetComponentsInChildren<T>()) return c;
-            }
-            return null;
         }
     }
 
@@ -129,15 +108,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return engineOwner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return engineOwner.GetComponent(type); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return engineOwner.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponents<T>() { return engineOwner.GetComponents<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return engineOwner.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            engineOwner.SendMessage(methodName, value, options);
-        }
+        internal T[] GetComponents<T>() { return engineOwner.GetComponents<T>(); }
 
         // engine state of a copy made by Instantiate
         internal virtual void ResetForClone(GameObject newOwner)
@@ -167,11 +138,6 @@ namespace UnityEngine
                 isEnabled = value;
                 EnabledChanged();
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && !engineDestroyed && engineOwner.activeInHierarchy; }
         }
 
         internal virtual void EnabledChanged() { }

@@ -12,8 +12,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
     }
 
     public static class Application
@@ -180,7 +179,7 @@ namespace UnityEngine
             Console.Error.WriteLine("ERROR: " + message);
         }
 
-        public static void LogException(Exception exception)
+        internal static void LogException(Exception exception)
         {
             Console.Error.WriteLine("EXCEPTION: " + exception);
         }

@@ -145,11 +145,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
     }
 

@@ -85,6 +85,5 @@ namespace UnityEngine
         }
 
         public string text { get { return new UTF8Encoding(false).GetString(content).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return content; } }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
             SetParent(newParent, true);
         }
 
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (ReferenceEquals(newParent, parentTransform)) return;
             Vector3 worldPosition = position;

@@ -16,14 +16,9 @@ namespace UnityEngine
         {
             fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = true, Proxy = HttpClient.DefaultProxy });
 
@@ -68,7 +63,5 @@ namespace UnityEngine
         public string error { get { return done ? responseError : null; } }
 
         public string text { get { return done ? Encoding.UTF8.GetString(responseBytes) : ""; } }
-
-        public void Dispose() { }
     }
 }

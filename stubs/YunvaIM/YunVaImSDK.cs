@@ -30,7 +30,7 @@ namespace YunvaIM
             listeners[protocol].Add(callback);
         }
 
-        public static void Invoke(ProtocolEnum protocol, object data)
+        internal static void Invoke(ProtocolEnum protocol, object data)
         {
             if (!listeners.ContainsKey(protocol))
                 return;
@@ -63,7 +63,6 @@ namespace YunvaIM
 
     public class ImRecordStopResp
     {
-        public int result;
         public string strfilepath;
         public uint time;   // held time in ms
     }
@@ -76,19 +75,16 @@ namespace YunvaIM
 
     public class ImChannelSendMsgResp
     {
-        public int result;
     }
 
     public class ImRecordFinishPlayResp
     {
-        public int result;
     }
 
     public class ImChannelMessageNotify
     {
         public string nickname;        // the sender's uid (the code parses it as one)
         public string ext1;            // the sender's uid
-        public string wildcard;
         public string messageBody;     // the voice file path / url
         public uint voiceDuration;     // ms
         public string attach;          // the sender's expand
@@ -142,7 +138,7 @@ namespace YunvaIM
             File.WriteAllText(path, "#!AMR\n");
             uint held = (uint)((Time.time - recordStartTime) * 1000f);
             if (response != null)
-                response(new ImRecordStopResp { result = 0, strfilepath = path, time = held });
+                response(new ImRecordStopResp { strfilepath = path, time = held });
         }
 
         // Speech to text: nothing is recognised here.
@@ -154,12 +150,11 @@ namespace YunvaIM
         public void SendChannelVoiceMessage(string voiceFilePath, int voiceDurationTime, string wildcard, string text,
             Action<ImChannelSendMsgResp> response, string expand, string flag)
         {
-            response(new ImChannelSendMsgResp { result = 0 });
+            response(new ImChannelSendMsgResp());
             EventListenerManager.Invoke(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, new ImChannelMessageNotify
             {
                 nickname = userId,
                 ext1 = userId,
-                wildcard = wildcard,
                 messageBody = voiceFilePath,
                 voiceDuration = (uint)voiceDurationTime,
                 attach = expand,
@@ -168,7 +163,7 @@ namespace YunvaIM
 
         public void RecordStartPlayRequest(string filePath, string url, string ext, Action<ImRecordFinishPlayResp> response)
         {
-            response(new ImRecordFinishPlayResp { result = 0 });
+            response(new ImRecordFinishPlayResp());
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Buffers.Binary;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -46,49 +45,60 @@ public class MessageDate
     }
 
     #region 写
-    //在消息体末尾留出n字节（不够时扩容）
-    Span<byte> Reserve(int n)
+    //在消息体末尾留出n字节（不够时扩容），返回其起点；扩容换掉 body，先取起点再用 body
+    int Reserve(int n)
     {
         if (writePos + n > body.Length)
         {
             Array.Resize(ref body, Math.Max(body.Length * 2, writePos + n));
         }
-        Span<byte> span = body.AsSpan(writePos, n);
+        int pos = writePos;
         writePos += n;
-        return span;
+        return pos;
+    }
+
+    //小端序写入n字节
+    void WriteLittle(long val, int n)
+    {
+        int pos = Reserve(n);
+        for (int i = 0; i < n; i++)
+        {
+            body[pos + i] = (byte)(val >> (8 * i));
+        }
     }
 
     public void WriteDate(sbyte val)
     {
-        Reserve(1)[0] = (byte)val;
+        WriteLittle(val, 1);
     }
     public void WriteDate(byte val)
     {
-        Reserve(1)[0] = val;
+        WriteLittle(val, 1);
     }
     public void WriteDate(short val)
     {
-        BinaryPrimitives.WriteInt16LittleEndian(Reserve(2), val);
+        WriteLittle(val, 2);
     }
     public void WriteDate(int val)
     {
-        BinaryPrimitives.WriteInt32LittleEndian(Reserve(4), val);
+        WriteLittle(val, 4);
     }
     public void WriteDate(long val)
     {
-        BinaryPrimitives.WriteInt64LittleEndian(Reserve(8), val);
+        WriteLittle(val, 8);
     }
     public void WriteDate(byte[] val)
     {
-        val.CopyTo(Reserve(val.Length));
+        int pos = Reserve(val.Length);
+        Array.Copy(val, 0, body, pos, val.Length);
     }
     //定长字符串：UTF-8，不足补0，超长截断
     public void WriteDate(string val, int len)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(val ?? string.Empty);
-        Span<byte> span = Reserve(len);
-        span.Clear();
-        bytes.AsSpan(0, Math.Min(bytes.Length, len)).CopyTo(span);
+        int pos = Reserve(len);
+        Array.Clear(body, pos, len);
+        Array.Copy(bytes, 0, body, pos, Math.Min(bytes.Length, len));
     }
     //变长字符串：i16长度 + UTF-8
     public void WriteStringLen(string val)
@@ -100,43 +110,59 @@ public class MessageDate
     #endregion
 
     #region 读
-    //读出n字节（超出已写长度时抛异常）
-    ReadOnlySpan<byte> Take(int n)
+    //读出n字节，返回其起点（超出已写长度时抛异常）
+    int Take(int n)
     {
-        ReadOnlySpan<byte> span = new ReadOnlySpan<byte>(body, 0, writePos).Slice(readPos, n);
+        if (n < 0 || readPos + n > writePos)
+        {
+            throw new ArgumentOutOfRangeException("n");
+        }
+        int pos = readPos;
         readPos += n;
-        return span;
+        return pos;
+    }
+
+    //小端序读出n字节
+    long ReadLittle(int n)
+    {
+        int pos = Take(n);
+        long val = 0;
+        for (int i = 0; i < n; i++)
+        {
+            val |= (long)body[pos + i] << (8 * i);
+        }
+        return val;
     }
 
     public sbyte ReadSByte()
     {
-        return (sbyte)Take(1)[0];
+        return (sbyte)body[Take(1)];
     }
     public byte ReadByte()
     {
-        return Take(1)[0];
+        return body[Take(1)];
     }
     public short ReadInt16()
     {
-        return BinaryPrimitives.ReadInt16LittleEndian(Take(2));
+        return (short)ReadLittle(2);
     }
     public int ReadInt32()
     {
-        return BinaryPrimitives.ReadInt32LittleEndian(Take(4));
+        return (int)ReadLittle(4);
     }
     public long ReadInt64()
     {
-        return BinaryPrimitives.ReadInt64LittleEndian(Take(8));
+        return ReadLittle(8);
     }
     //读满整个数组
     public void ReadDate(ref byte[] val)
     {
-        Take(val.Length).CopyTo(val);
+        Array.Copy(body, Take(val.Length), val, 0, val.Length);
     }
     //定长字符串，去掉末尾的0
     public string ReadString(int len, Encoding encoding)
     {
-        return encoding.GetString(Take(len)).TrimEnd('\0');
+        return encoding.GetString(body, Take(len), len).TrimEnd('\0');
     }
     public string ReadUTf8String(int len)
     {
@@ -145,17 +171,24 @@ public class MessageDate
     #endregion
 
     #region 收发：消息头 + 消息体
+    //小端序的 i32
+    static int ToInt32(byte[] buffer, int pos)
+    {
+        return buffer[pos] | (buffer[pos + 1] << 8) | (buffer[pos + 2] << 16) | (buffer[pos + 3] << 24);
+    }
+
     public byte[] ToBytes()
     {
-        byte[] bytes = new byte[HeadSize + writePos];
-        Span<byte> span = bytes;
-        BinaryPrimitives.WriteUInt16LittleEndian(span, cmd);
-        BinaryPrimitives.WriteUInt16LittleEndian(span.Slice(2), scmd);
-        BinaryPrimitives.WriteInt32LittleEndian(span.Slice(4), writePos);
-        BinaryPrimitives.WriteInt32LittleEndian(span.Slice(8), uid);
-        BinaryPrimitives.WriteInt32LittleEndian(span.Slice(12), token);
-        Array.Copy(body, 0, bytes, HeadSize, writePos);
-        return bytes;
+        //整条消息写进一个正好大小的 MessageDate
+        MessageDate whole = new MessageDate();
+        whole.InitMessageHead(cmd, scmd, HeadSize + writePos, uid, token);
+        whole.WriteLittle(cmd, 2);
+        whole.WriteLittle(scmd, 2);
+        whole.WriteDate(writePos);
+        whole.WriteDate(uid);
+        whole.WriteDate(token);
+        Array.Copy(body, 0, whole.body, HeadSize, writePos);
+        return whole.body;
     }
 
     //从缓冲区前count字节中取出一条完整消息；不完整时返回null。used：消息占用的字节数
@@ -166,16 +199,16 @@ public class MessageDate
         {
             return null;
         }
-        ReadOnlySpan<byte> span = buffer;
-        int size = BinaryPrimitives.ReadInt32LittleEndian(span.Slice(4));
+        int size = ToInt32(buffer, 4);
         if (count < HeadSize + size)
         {
             return null;
         }
         MessageDate msg = new MessageDate();
-        msg.InitMessageHead(BinaryPrimitives.ReadUInt16LittleEndian(span), BinaryPrimitives.ReadUInt16LittleEndian(span.Slice(2)),
-            size, BinaryPrimitives.ReadInt32LittleEndian(span.Slice(8)), BinaryPrimitives.ReadInt32LittleEndian(span.Slice(12)));
-        msg.WriteDate(span.Slice(HeadSize, size).ToArray());
+        msg.InitMessageHead((ushort)(buffer[0] | (buffer[1] << 8)), (ushort)(buffer[2] | (buffer[3] << 8)),
+            size, ToInt32(buffer, 8), ToInt32(buffer, 12));
+        Array.Copy(buffer, HeadSize, msg.body, 0, size);
+        msg.writePos = size;
         used = HeadSize + size;
         return msg;
     }
@@ -184,6 +217,12 @@ public class MessageDate
     //MD5（UTF-8），小写十六进制
     public static string JalrevexPwdMd5(string str)
     {
-        return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(str)));
+        byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(str));
+        StringBuilder sb = new StringBuilder();
+        for (int i = 0; i < hash.Length; i++)
+        {
+            sb.Append(hash[i].ToString("x2"));
+        }
+        return sb.ToString();
     }
 }

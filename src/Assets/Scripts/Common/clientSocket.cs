@@ -48,23 +48,33 @@ public class clientSocket
         get { return tcp.Connected; }
     }
 
-    //异步连接，ConnectTimeOut 毫秒超时
-    public async void SockAsyncConnect()
+    //异步连接（连接线程），ConnectTimeOut 毫秒超时
+    public void SockAsyncConnect()
+    {
+        new Thread(Connect) { IsBackground = true }.Start();
+    }
+
+    void Connect()
     {
         bool ok = false;
         if (!string.IsNullOrEmpty(host))
         {
-            using (CancellationTokenSource cts = new CancellationTokenSource(ConnectTimeOut))
+            try
             {
-                try
+                IAsyncResult ar = tcp.BeginConnect(host, port, null, null);
+                if (ar.AsyncWaitHandle.WaitOne(ConnectTimeOut))
                 {
-                    await tcp.ConnectAsync(host, port, cts.Token);
+                    tcp.EndConnect(ar);
                     ok = true;
                 }
-                catch (Exception)
+                else
                 {
                     tcp.Close();
                 }
+            }
+            catch (Exception)
+            {
+                tcp.Close();
             }
         }
         if (ok)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 所有界面的基类：子类在 LoadGame 里设 formName，载入预制体 UIPrefabs/formName（不激活），
-/// 挂在名为 "UIRoot" 的根物体下（启动物体创建它，没有时在这里创建）
+/// 挂在名为 "UIRoot" 的根物体下（场景根 SceneRoot 创建它）
 /// </summary>
 public class UIBase
 {
@@ -15,12 +15,7 @@ public class UIBase
     {
         if (uiRoot == null)
         {
-            GameObject root = GameObject.Find("UIRoot");
-            if (root == null)
-            {
-                root = new GameObject("UIRoot");
-            }
-            uiRoot = root.transform;
+            uiRoot = GameObject.Find("UIRoot").transform;
         }
         TranSelf = ResHelper.Self.LoadUi(formName, uiRoot).transform;
     }
