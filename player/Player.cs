@@ -1,6 +1,6 @@
 // The Unity player's part (what the engine's player does for a built game): it adds the scene's
 // start object to a new object, runs frames, and reads typed commands (README: show, tap, type,
-// drag, wait, native, quit), printing what the running code shows.
+// drag, press, move, release, wait, native, quit), printing what the running code shows.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ public class Player
                 case "type":
                     {
                         string[] a = rest.Split(new[] { ' ' }, 2);
-                        Resolve(a[0]).GetComponent<UIInput>().value = a.Length > 1 ? a[1] : string.Empty;
+                        TypeValue(Resolve(a[0]), a.Length > 1 ? a[1] : string.Empty);
                         break;
                     }
                 case "drag":
@@ -71,6 +71,14 @@ public class Player
                         UICamera.Drag(Resolve(a[0]), new Vector2(float.Parse(a[1]), float.Parse(a[2])));
                         break;
                     }
+                case "press": UICamera.Press(Resolve(rest)); break;
+                case "move":
+                    {
+                        string[] a = rest.Split(' ');
+                        UICamera.Move(Resolve(a[0]), new Vector2(float.Parse(a[1]), float.Parse(a[2])));
+                        break;
+                    }
+                case "release": UICamera.Release(Resolve(rest)); break;
                 case "wait": Wait(float.Parse(rest)); break;
                 case "native": VelnetraSDK.Self.PlatCallUnity3d_API(rest); break;
                 case "quit": return false;
@@ -82,6 +90,14 @@ public class Player
             Out.WriteLine("error: " + ex.Message);
         }
         return true;
+    }
+
+    // 滑动条: 值 (0–1) 如拖动滑块到那里; 否则输入框的文字
+    static void TypeValue(GameObject go, string text)
+    {
+        UIProgressBar bar = go.GetComponents<UIProgressBar>().FirstOrDefault();
+        if (bar != null) bar.value = float.Parse(text);
+        else go.GetComponent<UIInput>().value = text;
     }
 
     public void Wait(float seconds)

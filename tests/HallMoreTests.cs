@@ -98,11 +98,15 @@ public class HallMoreTests
         Assert.Contains("android: doAndroidMessage 4 {\"status\":1,\"data\":{\"title\":\"30张房卡\",\"text\":\"30张房卡\",\"price\":\"30\",\"unlockid\":\"0\",\"uid\":\"" + GlobalData.Self.MyUID + "\",\"payt\":\"1\"}}", android);
 
         // 购买记录: 心跳前只显示已有的 (空), 之后向服务器要 (没有支付过: 空表)
-        string records = Console(() => p.Do("tap " + Shop + "Toggle0", "show " + Shop));
+        string records = Console(() => p.Do("tap " + Shop + "Toggle1", "show " + Shop));
         Assert.DoesNotContain("shop/ScrollView", records);
+        Assert.Contains("root/Toggle0 toggle off", records);
         Assert.DoesNotContain("EXCEPTION", records);
         Assert.True(Harness.WaitFor(() => GlobalData.Self.ServerTime > 0, Net));
-        p.Do("tap " + Shop + "Toggle0", "tap " + Shop + "Toggle0");
+        string back = p.Do("tap " + Shop + "Toggle0", "show " + Shop);
+        Assert.Contains("shop/ScrollView", back);
+        Assert.Contains("root/Toggle1 toggle off", back);
+        p.Do("tap " + Shop + "Toggle1");
         Assert.True(Harness.WaitFor(() => GlobalData.Self.payRecord.code == 0, Net));
         Assert.Equal(GlobalData.Self.ServerTime, Ui_hall_Shop.Self.lastflashTime);
     }
@@ -157,7 +161,7 @@ public class HallMoreTests
     {
         Player p = Harness.StartClient();
         p.Until("btn_Visitors", "", Net);
-        Assert.Contains("hall_Agreement(Clone)/root/btn_close", p.Do("tap UIRoot/hall_Login(Clone)/root/agreement/lb_agreement", "show"));
+        Assert.Contains("hall_Agreement(Clone)/root/ScrollView/lb_agreement label \"用户协议\n欢迎使用约战血流成河。", p.Do("tap UIRoot/hall_Login(Clone)/root/agreement/lb_agreement", "show"));
         Assert.DoesNotContain("hall_Agreement", p.Do("tap UIRoot/hall_Agreement(Clone)/root/btn_close", "show"));
         p = Harness.Visitor();
         int uid = GlobalData.Self.MyUID;
@@ -174,6 +178,8 @@ public class HallMoreTests
         Assert.Contains("root/lb_agent label \"未绑定代理\"", info);
         Assert.Contains("root/lb_phone label \"未绑定手机\"", info);
 
-        Assert.Contains("hall_Rule(Clone)/root/ScrollView/lb_rule", p.Do("tap " + Main + "top/btnArr/btn4", "tap " + Main + "top/menu/btn0", "show"));
+        string rule = p.Do("tap " + Main + "top/btnArr/btn4", "tap " + Main + "top/menu/btn0", "show");
+        Assert.Contains("hall_Rule(Clone)/root/ScrollView/lb_rule label \"约战血流成河玩法\n1. 只用条、万、筒三门牌", rule);
+        Assert.Contains("\n5. 一家胡牌后牌局继续", rule);
     }
 }

@@ -76,9 +76,13 @@ public class HallTests
         p.Do("tap " + Hall + "btnCreate", "wait 0.5");
         // 开关在启动时通知: 4局, 全体付费 (钻石 ×4)
         Assert.Contains("jushuRoot/Toggle0/Label1 label \"(4个钻石)\"", p.Do("show " + Create));
-        p.Do("tap " + Create + "difenRoot/btn_right", "tap " + Create + "jushuRoot/Toggle0", "tap " + Create + "fangfeiRoot/Toggle0",
-            "tap " + Create + "gaojiRoot/Toggle0", "tap " + Create + "gaojiRoot/Toggle1", "tap " + Create + "wanfaRoot/Toggle3",
-            "tap " + Create + "btn_ok");
+        string chosen = p.Do("tap " + Create + "difenRoot/btn_right", "tap " + Create + "jushuRoot/Toggle1", "tap " + Create + "fangfeiRoot/Toggle0",
+            "tap " + Create + "gaojiRoot/Toggle0", "tap " + Create + "gaojiRoot/Toggle1", "tap " + Create + "wanfaRoot/Toggle3", "show " + Create);
+        // 一行的开关只选一个
+        Assert.Contains("jushuRoot/Toggle0 toggle off", chosen);
+        Assert.Contains("fangfeiRoot/Toggle1 toggle off", chosen);
+        Assert.Contains("wanfaRoot/Toggle1 toggle off", chosen);
+        p.Do("tap " + Create + "btn_ok");
         p.Until("game_main(Clone)", "", Net);
         Room room = MyRoom();
         Assert.Equal(new[] { 2, 8, (int)BF_PayType.One, (int)BF_Fangzb.Close, (int)GPS_Fangzb.Open, 3 },
@@ -122,17 +126,17 @@ public class HallTests
     {
         Player p = Harness.Visitor();
         string data = Environment.GetEnvironmentVariable("XUELCH_DATA");
-        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5",
-            "tap " + Setting + "Sound/sp_sound", "tap " + Setting + "Music/sp_music", "tap " + Setting + "Music/sp_music",
+        p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5", "show " + Setting + "Sound/Progress Bar", "type 1 0.7",
+            "tap " + Setting + "Music/sp_music", "tap " + Setting + "Music/sp_music",
             "tap " + Setting + "Chupai/tab1", "tap " + Setting + "playOwn/tab0", "tap " + Setting + "btn_close");
 
         p = Harness.StartClient(data);
         p.Until("userInfo/nick", "", Net);
         p.Do("tap " + Hall + "top/btnArr/btn4", "tap " + Hall + "top/menu/btn3", "wait 0.5");
         string shown = p.Do("show " + Setting);
-        Assert.Contains("Sound/Progress Bar slider 0\n", shown.Replace("\r", ""));
-        Assert.Contains("Sound/sp_sound sprite ico_laba0", shown);
+        Assert.Contains("Sound/Progress Bar slider 0.7", shown);
         Assert.Contains("Music/Progress Bar slider 0.2", shown);
+        Assert.Contains("Chupai/tab0 toggle off", shown);
         Assert.Contains("Chupai/tab1 toggle on", shown);
         Assert.Contains("playOwn/tab0 toggle off", shown);
         Assert.Contains("playOwn/tab1 toggle on", shown);

@@ -106,13 +106,19 @@ public class HandTests : IDisposable
     // 点手牌, 每个值点一张 (同值的依次点不同的牌)
     static void TapTiles(Player p, params sbyte[] values)
     {
+        TouchTiles(p, "tap {0}", values);
+    }
+
+    // 对手牌执行命令 ({0} 为牌的编号), 每个值一张
+    static void TouchTiles(Player p, string command, params sbyte[] values)
+    {
         string[] lines = p.Do("show " + Hand).Split('\n');
         List<string> used = new List<string>();
         foreach (sbyte v in values)
         {
             string line = lines.First(l => l.EndsWith("/Child0 mesh " + v) && !used.Contains(l));
             used.Add(line);
-            p.Do("tap " + (int.Parse(line.Split(' ')[0]) - 1));
+            p.Do(string.Format(command, int.Parse(line.Split(' ')[0]) - 1));
         }
     }
 
@@ -195,13 +201,13 @@ public class HandTests : IDisposable
     }
 
     [Fact]
-    public void DiscardByTwoTapsOrOneAfterTheSettingAndBotsDiscardsAndDrawsShow()
+    public void DiscardByTwoDragsOrOneTapAfterTheSettingAndBotsDiscardsAndDrawsShow()
     {
         Player p = Seated(Ready, T(2), O(2), W(9), O(4));
-        TapTiles(p, O(8));
+        TouchTiles(p, "drag {0} 0 120", O(8));
         Assert.Equal(14, Tiles(p).Length);                 // 第一下只选中
         Assert.Equal(O(8), GameSDK.Self.CurrSelectPai.PaiVal);
-        TapTiles(p, O(8));
+        TouchTiles(p, "drag {0} 0 120", O(8));
         Assert.True(Harness.WaitFor(() => Shown(p, "tDachu3").Length == 1 && Tiles(p).Contains(O(4)), Net));
         Assert.Equal(new[] { "38" }, Shown(p, "tDachu0"));
         Assert.Equal(new[] { "10" }, Shown(p, "tDachu1"));

@@ -114,7 +114,9 @@ public class RoomActionTests
         p.Do("tap " + Main + "RightAnchor/btn_chat", "tap " + Chat + "rootvoice/ScrollView/grid/2/bg");
         Assert.True(Active(p, Chat + "rootvoice", "prompt"));   // 冷却中: 提示, 不发送
 
-        p.Do("tap " + Chat + "title0", "tap " + Chat + "rootface/grid/3");
+        Assert.Contains(Chat + "title0 toggle off", p.Do("tap " + Chat + "title1", "show " + Chat));
+        Assert.False(Active(p, Chat.TrimEnd('/'), "rootvoice"));
+        p.Do("tap " + Chat + "rootface/grid/3");
         Assert.Contains("0/user/effani/img sprite bq_3_", p.Until("bq_3_", Users, Net));
 
         p.Do("tap " + Users + "2/user/sp_bg", "tap " + Info + "ScrollView/Grid/2");
@@ -125,27 +127,18 @@ public class RoomActionTests
     public void VoiceHeldIsSentAndShownDraggedAwayOrTooShortIsDropped()
     {
         Player p = InRoom(true);
-        GameObject button = p.Resolve(Main + "RightAnchor/btn_voice");
+        string button = Main + "RightAnchor/btn_voice";
         Func<bool> spoke = () => Ui_game_speak.Self.dicspeakHistory.ContainsKey(GlobalData.Self.MyUID);
 
-        button.SendMessage("OnPress", true);
-        Engine.Step(0.5f);
-        button.SendMessage("OnPress", false);
-        Engine.Step(0.5f);
+        p.Do("press " + button, "wait 0.5", "release " + button, "wait 0.5");
         Assert.False(spoke());      // 太短
 
-        button.SendMessage("OnPress", true);
-        button.SendMessage("OnDrag", new Vector2(0, 150));
+        p.Do("press " + button, "move " + button + " 0 150");
         Assert.True(Active(p, "UIRoot/game_speak(Clone)/root", "break"));
-        Engine.Step(2);
-        button.SendMessage("OnPress", false);
-        Engine.Step(0.5f);
+        p.Do("wait 2", "release " + button, "wait 0.5");
         Assert.False(spoke());      // 拖开取消
 
-        button.SendMessage("OnPress", true);
-        Engine.Step(2);
-        button.SendMessage("OnPress", false);
-        Engine.Step(0.1f);
+        p.Do("press " + button, "wait 2", "release " + button, "wait 0.1");
         Assert.True(spoke());
         Assert.InRange(Ui_game_speak.Self.dicspeakHistory[GlobalData.Self.MyUID].Time, 1900, 2100);
         Assert.True(Active(p, Users + "0/user", "speaker"));

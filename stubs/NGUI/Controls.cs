@@ -71,6 +71,13 @@ public class UIToggle : MonoBehaviour
         current = previous;
     }
 
+    // 预制体的复制品有自己的监听列表
+    internal override void ResetForClone(GameObject newOwner)
+    {
+        base.ResetForClone(newOwner);
+        onChange = new List<EventDelegate>(onChange);
+    }
+
     // 点击：组内的开关只能点开，单独的开关切换
     void OnClick()
     {

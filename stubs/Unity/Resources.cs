@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine (the Unity engine): Resources — assets are files under Resources/ in the build
 // output (.txt/.json TextAsset, .anim AnimationClip, .mat Material, .wav AudioClip, .png Texture2D,
 // .ttf Font). With no file, an untyped or GameObject load gives a blank prefab placeholder (outside the
-// scene) named after the path; other types give null.
+// scene) named after the path, holding the values of a file path.prefab if there is one; other types give null.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -51,9 +52,24 @@ namespace UnityEngine
             if (!loaded.TryGetValue(key, out Object prefab))
             {
                 prefab = new GameObject(assetName, true);
+                string values = Path.Combine(folder, path + ".prefab");
+                if (File.Exists(values)) SetValues((GameObject)prefab, File.ReadAllLines(values));
                 loaded[key] = prefab;
             }
             return prefab;
+        }
+
+        // 占位预制体的值: 每行 "子物体路径 组件 字段 值" (值里的 \n 为换行)
+        static void SetValues(GameObject prefab, string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                string[] part = line.Split(new[] { ' ' }, 4);
+                if (part.Length < 4) continue;
+                Component component = prefab.transform.Find(part[0]).gameObject.GetComponent(Type.GetType(part[1]));
+                FieldInfo field = component.GetType().GetField(part[2]);
+                field.SetValue(component, Convert.ChangeType(part[3].Replace("\\n", "\n"), field.FieldType));
+            }
         }
 
         static Object ReadAsset(string file, Type kind)
