@@ -271,7 +271,7 @@ public class HandTests : IDisposable
         Assert.Contains("anchor/Grid/1 sprite 27", waits);
         TapTiles(p, O(8));
         Assert.True(Harness.WaitFor(() => Tiles(p).Length == 13, Net));
-        p.Resolve(Main + "BottomAnchor/sp_ting").SendMessage("OnPress", true);  // 按住听牌标记
+        p.Do("press " + Main + "BottomAnchor/sp_ting");                    // 按住听牌标记
         waits = p.Do("show " + Main + "BottomAnchor/tingpais");
         Assert.Contains("anchor/Grid/0 sprite 16", waits);
         Assert.Contains("anchor/Grid/1 sprite 27", waits);

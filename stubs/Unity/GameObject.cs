@@ -198,7 +198,7 @@ namespace UnityEngine
         }
 
         // calls the method of that name on every MonoBehaviour of this object
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        internal void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
             if (activeInHierarchy)
