@@ -171,6 +171,7 @@ public class HallMoreTests
         string info = p.Do("tap " + Main + "top/userInfo", "show UIRoot/hall_UserInfo");
         Assert.Contains("root/lb_name label \"游客" + uid + "\"", info);
         Assert.Contains("root/lb_id label \"" + uid + "\"", info);
+        Assert.Contains("root/lb_ip label \"127.0.0.1\"", info);       // 第一次登录的 2_10 就带着 IP
         Assert.Contains("root/lb_agent label \"未绑定代理\"", info);
         Assert.Contains("root/lb_phone label \"未绑定手机\"", info);
 

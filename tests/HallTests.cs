@@ -2,8 +2,11 @@
 // settings and switch account, heartbeat and the exit dialog — through the player against the in-process server.
 extern alias server;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 using Room = server::Room;
@@ -23,12 +26,27 @@ public class HallTests
         lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
     }
 
-    [Fact]
-    public void NewerVersionOffersUpdateThatCanBeSkippedOrStarted()
+    // 命令期间安卓替身 (壳) 打印的调用
+    static string Android(Player p, params string[] commands)
     {
-        Harness.Server.NewestVersion = 1001;
         TextWriter console = Console.Out;
         StringWriter android = new StringWriter();
+        Console.SetOut(android);
+        try
+        {
+            p.Do(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return android.ToString();
+    }
+
+    [Fact]
+    public void NewerVersionOffersUpdateThatCanBeSkippedOrStartedBelowTheMinimumItIsForced()
+    {
+        Harness.Server.NewestVersion = 1001;
         try
         {
             Player p = Harness.StartClient();
@@ -38,16 +56,58 @@ public class HallTests
 
             p = Harness.StartClient();
             p.Until("立即升级", "", Net);
-            Console.SetOut(android);
-            p.Do("tap " + Tip + "btnOK2");
-            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":2,", android.ToString());
+            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":2,", Android(p, "tap " + Tip + "btnOK2"));
             Assert.Contains("hall_Update(Clone)/root/lbdesMid label \"正在下载最新的游戏包...\"", p.Do("show"));
+
+            Harness.Server.MinVersion = 1001;       // 低于最低版本: 一个按钮, 只能升级
+            p = Harness.StartClient();
+            string tip = p.Until("立即升级", Tip, Net);
+            Assert.Contains(Tip + "btnOK/Label label \"立即升级\"", tip);
+            Assert.DoesNotContain("btnNO2", tip);
+            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":1,", Android(p, "tap " + Tip + "btnOK"));
         }
         finally
         {
-            Console.SetOut(console);
             Harness.Server.NewestVersion = 1000;
+            Harness.Server.MinVersion = 0;
         }
+    }
+
+    [Fact]
+    public void NoticeScrollsInTheHallAfterLogin()
+    {
+        Harness.Server.Hall.Notice = "今晚八点比赛，欢迎参加";
+        try
+        {
+            Player p = Harness.Visitor();
+            const string Notice = Hall + "top/bgNotice/ScrollView/sysNotice";
+            Assert.Contains(Notice + " label \"今晚八点比赛，欢迎参加\"", p.Until("sysNotice", Hall, Net));   // 2_52
+            float x = p.Resolve(Notice).transform.localPosition.x;
+            p.Do("wait 1");
+            Assert.True(p.Resolve(Notice).transform.localPosition.x < x);
+        }
+        finally
+        {
+            Harness.Server.Hall.Notice = null;
+        }
+    }
+
+    [Fact]
+    public void WeChatButtonFromPacketInfoAndTheShellsRegistrationLogIn()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "xuelch-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "packetInfo.json"), "{\"haveWeixin\":\"1\",\"versionCode\":\"1000\",\"packageid\":\"10010\",\"android_ClassName\":\"xuelch\"}");
+        Player p = Harness.StartClient(data);
+        p.Until(Login + "btn_WeChat", "", Net);
+        Assert.DoesNotContain("btn_Visitors", p.Do("show"));
+        Assert.Contains("android: doAndroidMessage 5 ", Android(p, "tap " + Login + "agreement/Toggle", "tap " + Login + "btn_WeChat"));  // 壳去微信登录
+        // 壳向注册服务器注册, 把回答交给客户端 (8880)
+        Dictionary<string, string> form = new Dictionary<string, string> { { "com", "10000" }, { "task", "3" }, { "uname", "微信玩家" }, { "uuid", "wx-" + Guid.NewGuid().ToString("N") }, { "tsex", "1" } };
+        string answer = new HttpClient().PostAsync("http://api.gamehall.example/", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+        p.Do("native {\"type\":\"8880\",\"jsonstr\":" + JsonSerializer.Serialize(answer) + "}");
+        Assert.Contains("userInfo/nick label \"微信玩家\"", p.Until("userInfo/nick", "", Net));
+        Assert.Equal(1, GlobalData.Self.LoginUserInfo.type);
     }
 
     [Fact]

@@ -45,13 +45,16 @@ public class HandTests : IDisposable
     // 我 (庄, 0 号位) 发到 14 张, 换出 O1 O3 O5, 换进 W2 W4 W6: 打 O8 后听 T8 W8
     static readonly sbyte[] Ready = { W(3), W(4), W(5), T(6), T(6), T(6), T(8), T(8), W(8), W(8), O(8), O(1), O(3), O(5) };
 
+    // 这个测试里 1..3 号位发到的牌 (可以改)
+    readonly sbyte[][] bots = (sbyte[][])Bots.Clone();
+
     // 下一局 (庄家 0 号位) 的牌墙: 各家发到的牌, 然后依次摸的牌, 其余随后; 骰子 5: 换牌给下家
-    static void Stack(sbyte[] mine, params sbyte[] draws)
+    void Stack(sbyte[] mine, params sbyte[] draws)
     {
         Room.StackNextHand = (wall, dice) =>
         {
             List<sbyte> rest = wall.ToList();
-            sbyte[][] dealt = new[] { mine }.Concat(Bots).ToArray();
+            sbyte[][] dealt = new[] { mine }.Concat(bots).ToArray();
             int[] next = new int[4];
             for (int i = 0; i < 53; i++)
             {
@@ -65,18 +68,22 @@ public class HandTests : IDisposable
         };
     }
 
-    // 游客登录, 建房 (默认: 4局, 漂1), 进房
-    static Player InRoom()
+    // 游客登录, 建房 (默认: 4局, 漂1; 另外点 options), 进房
+    static Player InRoom(params string[] options)
     {
         Room.BotDelayMs = 20;
-        return Harness.InRoom();
+        return Harness.InRoom(null, options);
+    }
+
+    Player Seated(sbyte[] mine, params sbyte[] draws)
+    {
+        Stack(mine, draws);
+        return SitAndSwap(InRoom());
     }
 
     // 坐 0 号位, 换出 O1 O3 O5, 等到庄家出第一张
-    static Player Seated(sbyte[] mine, params sbyte[] draws)
+    static Player SitAndSwap(Player p)
     {
-        Stack(mine, draws);
-        Player p = InRoom();
         p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
         p.Until("HuanPaiBtnArr/bt1", Swap, Net);
         TapTiles(p, O(1), O(3), O(5));
@@ -272,28 +279,66 @@ public class HandTests : IDisposable
     }
 
     [Fact]
-    public void HuOnADiscardAndSelfDrawnScoreAndPlayGoesOn()
+    public void HuOnADiscardCostsTheDiscarderTwoHusShowTogetherSelfDrawnCostsAllAndPlayGoesOn()
     {
+        bots[1] = new[] { T(3), T(7), W(1), W(2), W(3), W(4), W(5), W(6), W(9), W(9), O(2), O(4), O(6) };  // 换后听 T5 T8
         Player p = Seated(Ready, T(8), T(2), O(2), W(9), W(8), T(4));
         Discard(p, O(8));
         string hu = Oper + "left/btns/Grid/3";
         string offer = p.Until(hu, Oper, Net);                               // 1 号位打 T8
         Assert.Contains(Oper + "left/btns/Grid/1", offer);
         p.Do("tap " + hu);
-        string panel = p.Until("0/user/piaofen/text label \"+3\"", Users, Net);   // 4_40
+        string panel = p.Until("1/user/piaofen/text label \"-2\"", Users, Net);   // 4_40 ×2, 一起显示: 只有 1 号位付
+        Assert.Contains("0/user/piaofen/text label \"+1\"", panel);
         Assert.Contains("0/user/piaofen/huname label \"屁胡\"", panel);
-        Assert.Contains("1/user/piaofen/text label \"-1\"", panel);
-        Assert.Contains("0/user/lb_fen label \"3\"", panel);
+        Assert.Contains("2/user/piaofen/text label \"+1\"", panel);
+        Assert.Contains("0/user/lb_fen label \"1\"", panel);
+        Assert.Contains("3/user/lb_fen label \"0\"", panel);
         Assert.Equal(new[] { "16" }, Shown(p, "tBuh0"));
-        // 血流: 接着打, 我自摸 W8
+        // 血流: 接着打, 我自摸 W8, 其他三家各付 2
         p.Until(hu, Oper, Net);
         p.Do("tap " + hu);
         panel = p.Until("0/user/piaofen/text label \"+6\"", Users, Net);
-        Assert.Contains("0/user/lb_fen label \"9\"", panel);
-        Assert.Contains("3/user/lb_fen label \"-3\"", panel);
+        Assert.Contains("0/user/lb_fen label \"7\"", panel);
+        Assert.Contains("2/user/lb_fen label \"-1\"", panel);
+        Assert.Contains("3/user/lb_fen label \"-2\"", panel);
         Assert.Equal(new[] { "16", "27" }, Shown(p, "tBuh0"));
         Assert.True(Harness.WaitFor(() => Shown(p, "tDachu1").Length == 3, Net));   // 1 号位接着摸打
         Assert.True(MyRoom().HandRunning);
+    }
+
+    [Fact]
+    public void FriendsWaitForEachOtherThenPlayAHandSeeingEachOthersMovesAndDrop()
+    {
+        Stack(Ready, T(2), T(8));
+        Player p = InRoom("tap UIRoot/hall_CreateRoom(Clone)/root/gaojiRoot/Toggle0");   // 同一台机器: 关掉防作弊 (同 IP 不能同桌)
+        Room room = MyRoom();
+        using Friend friend = new Friend("好友");
+        friend.Enter(room.Password);
+        friend.Sit(room.Id, 2);
+        string table = p.Until(Users + "2/user/lb_name label \"好友\"", "", Net);  // 3_2: 好友坐下, 机器人等我
+        Assert.Contains("root/sp_site1 [tap]", table);
+        Assert.DoesNotContain("root/sp_site2 [tap]", table);
+        Assert.DoesNotContain("机器人", table);
+
+        SitAndSwap(p);                                                       // 我坐下: 机器人坐满, 开局
+        Discard(p, O(8));
+        string hu = Oper + "left/btns/Grid/3";
+        p.Until(hu, Oper, Net);                                              // 1 号位打 T2, 好友摸 T8 打出
+        Assert.Equal(new[] { "16" }, Shown(p, "tDachu2"));
+        Assert.Equal(new[] { "10" }, Shown(p, "tDachu1"));
+        Assert.True(friend.Saw("4_21 0 " + (int)_PaiOper.CHUPAI + " " + O(8)));
+
+        Func<bool> dropped = () => p.Resolve("UIRoot/xuelch_user(Clone)/root/sp_netstate").transform.Find("sp_state2").gameObject.activeSelf;
+        friend.Drop();
+        Assert.True(Harness.WaitFor(dropped, Net));
+        friend.Login();                                                      // 重连: 回到牌局
+        Assert.True(Harness.WaitFor(() => !dropped(), Net));
+
+        p.Do("tap " + hu);
+        string panel = p.Until("2/user/piaofen/text label \"-1\"", Users, Net);
+        Assert.Contains("0/user/piaofen/text label \"+1\"", panel);
+        Assert.True(Harness.WaitFor(() => friend.Saw("4_40 0 1 0 -1 0"), Net));
     }
 
     [Fact]

@@ -54,11 +54,13 @@ public static class Harness
         return p;
     }
 
-    // 游客以建房界面的默认选项 (4局, 漂1) 建房, 进房到选座
-    public static Player InRoom(string dataDir = null)
+    // 游客以建房界面的默认选项 (4局, 漂1) 或另外点了 options 建房, 进房到选座
+    public static Player InRoom(string dataDir = null, params string[] options)
     {
         Player p = Visitor(dataDir);
-        p.Do("tap UIRoot/hall_Main(Clone)/root/btnCreate", "wait 0.5", "tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
+        p.Do("tap UIRoot/hall_Main(Clone)/root/btnCreate", "wait 0.5");
+        p.Do(options);
+        p.Do("tap UIRoot/hall_CreateRoom(Clone)/root/btn_ok");
         p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
         return p;
     }

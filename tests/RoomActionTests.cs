@@ -36,6 +36,12 @@ public class RoomActionTests
         lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
     }
 
+    // 坐下报的位置 (3_43) 回来了: 机器人照着它摆好了
+    static bool GpsReported()
+    {
+        return GpsManager.Self.PlayerGPS[3] != null && GpsManager.Self.PlayerGPS[3].openstate == 1;
+    }
+
     static bool Enabled(Player p, string item)
     {
         return p.Resolve(Menu + item).GetComponent<BoxCollider2D>().enabled;
@@ -154,9 +160,18 @@ public class RoomActionTests
     }
 
     [Fact]
-    public void SpectatorSeesVisitorViewAndTurnsTheTable()
+    public void SpectatorSeesVisitorViewGpsDistancesAndTurnsTheTable()
     {
-        InRoom(true);
+        Environment.SetEnvironmentVariable("XUELCH_GPS", "30.5,104");
+        try
+        {
+            InRoom(true);
+            Harness.WaitFor(GpsReported, Net);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XUELCH_GPS", null);
+        }
         string password = MyRoom().Password.ToString();
         Engine.Quit();  // 房主的客户端退出, 牌局留在服务器上
 
@@ -167,6 +182,11 @@ public class RoomActionTests
             p.Do("tap UIRoot/hall_JoinRoom(Clone)/root/right/Grid/" + digit);
         }
         Assert.Contains(Users + "1/user/lb_name label \"机器人2\"", p.Until("game_Vistor(Clone)/root/1 [tap]", "", Net));
+        p.Do("tap " + Users + "0/user/sp_bg", "tap " + Info + "bg1/GPS");   // 进房时收到 3_43
+        string shown = p.Until("3/user/sp_gps_show/gps_dis", Users, Net);
+        Assert.Contains("1/user/sp_gps_show/gps_dis label \"0m\"", shown);
+        Assert.Contains("2/user/sp_gps_show/gps_dis label \"6km\"", shown);
+        Assert.Contains("3/user/sp_gps_show/gps_dis label \"11km\"", shown);
         p.Do("tap UIRoot/game_Vistor(Clone)/root/1");
         Assert.Contains(Users + "0/user/lb_name label \"机器人2\"", p.Until("game_Vistor(Clone)/root/1 [tap]", "", Net));
         Assert.Equal(270f, xuelch.GameRunObj.Self.root.localEulerAngles.y, 1);
@@ -189,7 +209,7 @@ public class RoomActionTests
         try
         {
             p = InRoom(true);
-            Harness.WaitFor(() => GpsManager.Self.PlayerGPS[3] != null, Net);     // 3_43
+            Harness.WaitFor(GpsReported, Net);
             p.Do("tap " + Users + "0/user/sp_bg", "tap " + Info + "bg1/GPS");
             string shown = p.Until("3/user/sp_gps_show/gps_dis", Users, Net);
             Assert.Contains("1/user/sp_gps_show/gps_dis label \"0m\"", shown);

@@ -1,5 +1,5 @@
 // Part of the stand-in for the game's servers: the hand engine of a room (the other part of Room) —
-// base stake, piao, the deal from a shuffled wall, the swap of three, turns with bots, hu and plain scores,
+// base stake, piao, the deal from a shuffled wall, the swap of three, turns with bots and humans, hu and plain scores,
 // the hand's end — as the cmd 4 messages the client reads (xuelch.GameMsg.DealMsg_4_x).
 // Everything runs under Hall.Sync: the hall's calls already hold it, the bots' timers take it.
 using System;
@@ -476,7 +476,7 @@ public partial class Room
                 }
                 if (CanHu(site, 0))
                 {
-                    Hu(site, drawn > 0 && hands[site][drawn] > 0 ? drawn : FirstTile(hands[site]), site);
+                    Hu(site, drawn > 0 && hands[site][drawn] > 0 ? drawn : FirstTile(hands[site]), site, 1);
                     Draw(Next(site));
                 }
                 else
@@ -527,7 +527,7 @@ public partial class Room
                 case _PaiOper.HU:
                     if (hand[tile] > 0 && CanHu(site, 0))
                     {
-                        Hu(site, tile, site);
+                        Hu(site, tile, site, 1);
                         Draw(Next(site));
                     }
                     break;
@@ -575,26 +575,30 @@ public partial class Room
         }
     }
 
-    // every answer is in: hu (bots whenever they can) before kong and peng, else the next seat draws
+    // every answer is in: hu (bots whenever they can; several on one discard are scored together) before kong
+    // and peng, else the next seat draws
     void ResolveClaim()
     {
         if (phase != HandPhase.Claim)
         {
             return;
         }
-        sbyte last = -1;
+        List<sbyte> hus = new List<sbyte>();
         for (int k = 1; k < 4; k++)
         {
             sbyte s = (sbyte)((discardSite + k) % 4);
             if (Seats[s].IsBot ? CanHu(s, discard) : answers[s] == _PaiOper.HU)
             {
-                Hu(s, discard, discardSite);
-                last = s;
+                hus.Add(s);
             }
         }
-        if (last >= 0)
+        foreach (sbyte s in hus)
         {
-            Draw(Next(last));
+            Hu(s, discard, discardSite, hus.Count);
+        }
+        if (hus.Count > 0)
+        {
+            Draw(Next(hus[hus.Count - 1]));
             return;
         }
         for (int k = 1; k < 4; k++)
@@ -622,8 +626,9 @@ public partial class Room
         Draw(Next(discardSite));
     }
 
-    // a hu (from == site: self-drawn) and its plain score: dijin from each other seat, twice for self-drawn
-    void Hu(sbyte site, sbyte tile, sbyte from)
+    // a hu (from == site: self-drawn) and its plain score: dijin from the discarder, or twice dijin from each
+    // other seat for self-drawn; huNum: the hus on this discard, which the client shows together
+    void Hu(sbyte site, sbyte tile, sbyte from, int huNum)
     {
         int kind = HuKind(site, from == site ? (sbyte)0 : tile);
         if (from == site)
@@ -642,7 +647,7 @@ public partial class Room
         int[] kinds = new int[4];
         for (int i = 0; i < 4; i++)
         {
-            if (i != site)
+            if (i != site && (from == site || i == from))
             {
                 change[i] = -win;
                 change[site] += win;
@@ -654,7 +659,7 @@ public partial class Room
             Seats[i].Score += change[i];
             handScores[i] += change[i];
         }
-        ops.Add(new HandOp { Index = 1, Oper = _PaiOper.SUANFEN, Site = site, Hold = (sbyte)suanfenChange.Count });
+        ops.Add(new HandOp { Index = (byte)huNum, Oper = _PaiOper.SUANFEN, Site = site, Hold = (sbyte)suanfenChange.Count });
         suanfenChange.Add(change);
         suanfenKind.Add(kinds);
 
@@ -678,7 +683,7 @@ public partial class Room
             m.WriteDate(Seats[i].Score);
             m.WriteDate(change[i]);
         }
-        m.WriteDate((sbyte)1);  // hus shown together (GameSDK.G_Piaofen's maybeHuNum)
+        m.WriteDate((sbyte)huNum);  // hus shown together (GameSDK.G_Piaofen's maybeHuNum)
         Broadcast(m);
     }
 

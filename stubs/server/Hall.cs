@@ -1,7 +1,7 @@
 // Part of the stand-in for the game's servers: the hall of the TCP game server — accounts (made by the
-// HTTP visitor registration), login, user info, heartbeat, and rooms: create, enter, leave, sit (bots fill
-// the other seats), ready, dissolve, room list, GPS; cmd 4 goes to the room's game. Layouts are those
-// HallMsg.cs reads and writes.
+// HTTP visitor and WeChat registrations), login, user info, the notice, heartbeat, and rooms: create, enter,
+// leave, sit (bots fill the empty seats once every human in the room sat), ready, dissolve, room list, GPS;
+// cmd 4 goes to the room's game. Layouts are those HallMsg.cs reads and writes.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -30,6 +30,7 @@ public class Hall
 {
     public readonly object Sync = new object();    // every handler runs under it
     public List<Room> Rooms = new List<Room>();     // open and closed
+    public string Notice;                           // the hall's scrolling notice sent after login (2_52); empty: none
     Dictionary<int, User> users = new Dictionary<int, User>();
 
     static int nextUid = 100000;
@@ -44,8 +45,8 @@ public class Hall
     }
 
     #region accounts and rooms
-    // visitor registration: one user per uuid
-    public User Register(string uuid, string pwd, string thead, string tsex)
+    // visitor or WeChat registration: one user per uuid (WeChat: the openid); nick empty: a visitor's name
+    public User Register(string uuid, string pwd, string nick, string thead, string tsex)
     {
         foreach (User old in users.Values)
         {
@@ -60,7 +61,7 @@ public class Hall
         u.Uuid = uuid;
         u.UserId = uuid != string.Empty ? uuid : "visitor" + u.Uid;
         u.Pwd = pwd;
-        u.Nick = "游客" + u.Uid;
+        u.Nick = string.IsNullOrEmpty(nick) ? "游客" + u.Uid : nick;
         u.Thead = thead;
         sbyte.TryParse(tsex, out u.Sex);
         users.Add(u.Uid, u);
@@ -200,6 +201,7 @@ public class Hall
         }
         conn.User = u;
         u.Conn = conn;
+        u.Ip = conn.Ip;
         u.Sex = sex;
         if (thead != string.Empty)
         {
@@ -212,6 +214,15 @@ public class Hall
         r.WriteDate(Now);
         Send(u, r);
         Send(u, Msg_2_10(u));
+        if (!string.IsNullOrEmpty(Notice))
+        {
+            MessageDate notice = Conn.NewMessage(2, 52);
+            notice.WriteDate((sbyte)1);     // 1: the hall's scrolling notice
+            notice.WriteDate((sbyte)1);
+            notice.WriteDate(0);
+            notice.WriteStringLen(Notice);
+            Send(u, notice);
+        }
         // back into a hand that is running
         Room room = SeatRoomOf(u.Uid);
         if (room != null && room.HandRunning)
@@ -413,7 +424,8 @@ public class Hall
         EnterRoom(u, room, enter);
     }
 
-    // into the room, as a watcher unless the user has a seat there: 3_36, 3_32, 3_2, and the running hand
+    // into the room, as a watcher unless the user has a seat there: 3_36, 3_32, 3_2 (to all: a seat that comes
+    // back is no longer shown dropped), the room's GPS (3_43), and the running hand
     void EnterRoom(User u, Room room, byte ret)
     {
         if (u.Room != null && u.Room != room)
@@ -436,7 +448,8 @@ public class Hall
         r.WriteDate(room.Id);
         r.WriteDate(room.Index);
         Send(u, r);
-        Send(u, room.Msg_3_2());
+        room.Broadcast(room.Msg_3_2());
+        Send(u, room.Msg_3_43());
         if (room.HandRunning)
         {
             room.SendSnapshot(p);
@@ -447,19 +460,25 @@ public class Hall
         }
     }
 
-    // the user stops looking at the room: a watcher goes, a seat stays (without a connection)
+    // the user stops looking at the room: a watcher goes (the seated may no longer wait for it), a seat stays
+    // without a connection (shown dropped to the others)
     void LeaveView(User u)
     {
-        Player p = u.Room.Find(u.Uid);
+        Room room = u.Room;
+        Player p = room.Find(u.Uid);
+        u.Room = null;
         if (p != null && p.Site < 0)
         {
-            u.Room.Watchers.Remove(p);
+            room.Watchers.Remove(p);
         }
         else if (p != null)
         {
             p.Conn = null;
         }
-        u.Room = null;
+        if (p != null && !room.Closed)
+        {
+            FillWhenAllSat(room);
+        }
     }
 
     // 3_33: s8 10; i32 bfid; s8 type (0 leave the seat, 1 back to the hall)
@@ -493,7 +512,7 @@ public class Hall
         Send(u, r);
     }
 
-    // 3_34: u8 10; i32 bfid; i32 bfidx; u8 2; u8 site -> seated; bots take the other seats; the hand starts
+    // 3_34: u8 10; i32 bfid; i32 bfidx; u8 2; u8 site -> seated; once all have sat bots take the other seats
     void Sit(User u, MessageDate m)
     {
         m.ReadByte();
@@ -537,15 +556,28 @@ public class Hall
         r.WriteDate(room.Index);
         r.WriteDate(p.Site);
         Send(u, r);
-        for (int i = 0; i < 4; i++)
+        FillWhenAllSat(room);
+    }
+
+    // the seats to all (3_2); before the first hand, once every human in the room has sat (the host too) bots take
+    // the empty seats and the hand starts; until then the seated wait
+    void FillWhenAllSat(Room room)
+    {
+        if (room.CurrJu == 0 && room.Watchers.Count == 0 && room.IsSeated(room.HostUid))
         {
-            if (room.Seats[i] == null)
+            for (int i = 0; i < 4; i++)
             {
-                room.Seats[i] = NewBot(i);
+                if (room.Seats[i] == null)
+                {
+                    room.Seats[i] = NewBot(i);
+                }
             }
         }
         room.Broadcast(room.Msg_3_2());
-        room.OnSeatsFull();
+        if (room.SeatedCount == 4)
+        {
+            room.OnSeatsFull();
+        }
     }
 
     // 3_37: u8 10; u8 1; i32 bfid; i32 bfidx; u8 1 -> ready for the next hand

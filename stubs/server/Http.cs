@@ -143,6 +143,7 @@ public class HttpFront
         switch (hostName + " " + form["com"] + "/" + form["task"])
         {
             case "api.gamehall.example 10000/2":
+            case "api.gamehall.example 10000/3":   // WeChat (the Android shell's call): uname the WeChat nick, uuid the openid
                 return Visitor(form);
             case "api.example 10000/38":
                 return Ok(new { gid = ToInt(form["gid"]), list = new[] { new { machid = 1, gip = GlobalData.Self.IpToInt("127.0.0.1"), gport = host.GamePort } } });
@@ -193,12 +194,13 @@ public class HttpFront
         return null;
     }
 
-    // update check: 0 up to date, 2 a newer version that may be skipped
+    // update check: 0 up to date, 1 below the minimum (must update), 2 a newer version that may be skipped
     object Update(NameValueCollection form)
     {
+        int vercode = ToInt(form["vercode"]);
         return new
         {
-            upstate = ToInt(form["vercode"]) >= host.NewestVersion ? 0 : 2,
+            upstate = vercode < host.MinVersion ? 1 : vercode >= host.NewestVersion ? 0 : 2,
             url = "http://up2016.jalrevex.example/xuelch.apk",
             md5code = string.Empty,
             des = "发现新版本|修正了一些问题",
@@ -206,10 +208,10 @@ public class HttpFront
         };
     }
 
-    // visitor registration: uname, pwd, lqd, uuid, thead, tsex -> LocalUserInfo
+    // visitor or WeChat registration: uname, pwd, lqd, uuid, thead, tsex -> LocalUserInfo
     object Visitor(NameValueCollection form)
     {
-        User u = hall.Register(form["uuid"] ?? string.Empty, form["pwd"] ?? string.Empty, form["thead"] ?? string.Empty, form["tsex"]);
+        User u = hall.Register(form["uuid"] ?? string.Empty, form["pwd"] ?? string.Empty, form["uname"], form["thead"] ?? string.Empty, form["tsex"]);
         return Ok(new
         {
             uid = u.Uid,

@@ -74,6 +74,7 @@ public class GameListener
 public class Conn
 {
     public User User;   // null until 2_1 succeeds
+    public int Ip;      // the peer's address (GlobalData.IpToInt)
     TcpClient client;
     NetworkStream stream;
     Hall hall;
@@ -86,6 +87,7 @@ public class Conn
         this.hall = hall;
         this.owner = owner;
         stream = client.GetStream();
+        Ip = GlobalData.Self.IpToInt(((IPEndPoint)client.Client.RemoteEndPoint).Address.MapToIPv4().ToString());
     }
 
     public void Start()

@@ -29,7 +29,9 @@ public static class ServerMain
     {
         ServerHost host = new ServerHost();
         host.NewestVersion = Program.Setting("XUELCH_NEWEST_VERSION", 1000);
+        host.MinVersion = Program.Setting("XUELCH_MIN_VERSION", 0);
         host.Hall = new Hall();
+        host.Hall.Notice = Environment.GetEnvironmentVariable("XUELCH_NOTICE");
         host.Game = new GameListener(host.Hall, gamePort);
         host.GamePort = host.Game.Port;
         host.Http = new HttpFront(host, httpPort);
@@ -43,6 +45,7 @@ public class ServerHost
     public int HttpPort;
     public int GamePort;
     public int NewestVersion;   // the newest version code the update host knows
+    public int MinVersion;      // a client below it must update
     public Hall Hall;
     public HttpFront Http;
     public GameListener Game;
