@@ -37,7 +37,7 @@ public static class Harness
         Environment.SetEnvironmentVariable("XUELCH_DATA", dataDir ?? Path.Combine(Path.GetTempPath(), "xuelch-" + Guid.NewGuid().ToString("N")));
         Player player = new Player { RealTime = false, Out = new StringWriter() };
         player.Start();
-        Engine.Step(seconds);
+        WaitFor(() => false, seconds);
         return player;
     }
 
@@ -82,15 +82,21 @@ public static class Harness
         return shown;
     }
 
-    // 等到条件成立 (最多 seconds 秒)
+    // 等到条件成立 (最多 seconds 秒); HTTP 请求在途时帧按真实时间跑 (HttpHelper 等 5 秒帧时间就放弃)
     public static bool WaitFor(Func<bool> done, float seconds = 10)
     {
         for (float t = 0; t < seconds && !done(); t += 0.1f)
         {
             Engine.Step(0.1f);
-            System.Threading.Thread.Sleep(5);
+            System.Threading.Thread.Sleep(HttpPending() ? 100 : 5);
         }
         return done();
+    }
+
+    static bool HttpPending()
+    {
+        FieldInfo tasks = typeof(HttpHelper).GetField("currTask", BindingFlags.NonPublic | BindingFlags.Instance);
+        return HttpHelper.Self != null && ((System.Collections.IList)tasks.GetValue(HttpHelper.Self)).Count > 0;
     }
 
     static void ResetStatics()
