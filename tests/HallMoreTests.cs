@@ -18,26 +18,6 @@ public class HallMoreTests
     const string Tip = "UIRoot/hall_Tip(Clone)/root/";
     const float Net = Harness.Net;
 
-    // 命令的输出加上其间控制台的输出 (安卓替身的调用, 服务器替身的短信验证码, 引擎打印的异常)
-    static string Console(Func<string> action, string until = null)
-    {
-        TextWriter console = System.Console.Out, error = System.Console.Error;
-        StringWriter output = new StringWriter();
-        System.Console.SetOut(output);
-        System.Console.SetError(output);
-        try
-        {
-            string shown = action();
-            if (until != null) Harness.WaitFor(() => output.ToString().Contains(until), Net);
-            return shown + output;
-        }
-        finally
-        {
-            System.Console.SetOut(console);
-            System.Console.SetError(error);
-        }
-    }
-
     [Fact]
     public void RecordsListAndDetailsOfAFinishedRoomShowEachHandsScores()
     {
@@ -93,12 +73,12 @@ public class HallMoreTests
         Assert.Contains("shop/ScrollView/Grid/1/Button/label label \"¥30\"", shop);
         Assert.Contains("shop/lb_details label \"绑定邀请码充值更优惠！\"", shop);
 
-        string android = Console(() => p.Do("tap " + Shop + "shop/ScrollView/Grid/1/Button", "show " + Tip, "tap " + Tip + "btnOK"));
+        string android = Harness.Console(() => p.Do("tap " + Shop + "shop/ScrollView/Grid/1/Button", "show " + Tip, "tap " + Tip + "btnOK"));
         Assert.Contains("绑定代理推荐码充值更优惠哦！", android);
         Assert.Contains("android: doAndroidMessage 4 {\"status\":1,\"data\":{\"title\":\"30张房卡\",\"text\":\"30张房卡\",\"price\":\"30\",\"unlockid\":\"0\",\"uid\":\"" + GlobalData.Self.MyUID + "\",\"payt\":\"1\"}}", android);
 
         // 购买记录: 心跳前只显示已有的 (空), 之后向服务器要 (没有支付过: 空表)
-        string records = Console(() => p.Do("tap " + Shop + "Toggle1", "show " + Shop));
+        string records = Harness.Console(() => p.Do("tap " + Shop + "Toggle1", "show " + Shop));
         Assert.DoesNotContain("shop/ScrollView", records);
         Assert.Contains("root/Toggle0 toggle off", records);
         Assert.DoesNotContain("EXCEPTION", records);
@@ -117,7 +97,7 @@ public class HallMoreTests
         Player p = Harness.Visitor();
         p.Do("tap " + Main + "top/btnArr/btn4", "tap " + Main + "top/menu/btn1");
         Assert.Contains("请填写正确的手机号！", p.Do("type " + Phone + "right/root/phoneNum/Input 1381234567", "tap " + Phone + "right/root/btn_achieveCode", "show " + Phone));
-        string sms = Console(() => p.Do("type " + Phone + "right/root/phoneNum/Input 13812345678", "tap " + Phone + "right/root/btn_achieveCode"), "sms ");
+        string sms = Harness.Console(() => p.Do("type " + Phone + "right/root/phoneNum/Input 13812345678", "tap " + Phone + "right/root/btn_achieveCode"), "sms ");
         string code = Regex.Match(sms, @"sms 13812345678 (\d+)").Groups[1].Value;
         Assert.NotEqual(string.Empty, code);
 
@@ -150,7 +130,7 @@ public class HallMoreTests
         Assert.Contains("err label \"请输入您的问题或建议！\"", p.Do("tap " + Feedback + "btn_ok", "show " + Feedback));
         Assert.Contains("err label \"请输入您的联系方式！\"", p.Do("type " + Feedback + "InputDetails 出牌按钮太小", "tap " + Feedback + "btn_ok", "show " + Feedback));
         Assert.Contains("err label \"请填写正确的手机号！\"", p.Do("type " + Feedback + "InputContact 2381234567", "tap " + Feedback + "btn_ok", "show " + Feedback));
-        string sent = Console(() => p.Do("type " + Feedback + "InputContact 13812345678", "tap " + Feedback + "btn_ok"), "feedback");
+        string sent = Harness.Console(() => p.Do("type " + Feedback + "InputContact 13812345678", "tap " + Feedback + "btn_ok"), "feedback");
         Assert.Contains("server: feedback from " + GlobalData.Self.MyUID + ": tel 13812345678: 出牌按钮太小", sent);
         Assert.Contains("err label \"反馈成功！\"", p.Until("反馈成功", Feedback, Net));
         Assert.Contains("InputDetails input \"\"", p.Do("show " + Feedback));
@@ -169,7 +149,7 @@ public class HallMoreTests
         p.Do("tap " + Main + "top/btnArr/btn2");
         Assert.Contains("hall_news(Clone)/root/ScrollView/lb_news label \"欢迎来到约战血流成河！\"", p.Until("lb_news", "", Net));
 
-        string share = Console(() => p.Do("tap " + Main + "top/btnArr/btn3", "tap UIRoot/hall_share(Clone)/root/iconWeChat"));
+        string share = Harness.Console(() => p.Do("tap " + Main + "top/btnArr/btn3", "tap UIRoot/hall_share(Clone)/root/iconWeChat"));
         Assert.Contains("android: doAndroidMessage 6 {\"status\":1,\"data\":{\"showtype\":1,\"sharetype\":0,\"title\":\"约战血流成河\",\"text\":\"四川血流成河麻将，好友约战，快来一起玩！\",\"imageUrl\":\"\",\"url\":\"http://games.example/download?uid=" + uid + "&", share);
 
         string info = p.Do("tap " + Main + "top/userInfo", "show UIRoot/hall_UserInfo");

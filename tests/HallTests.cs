@@ -26,23 +26,6 @@ public class HallTests
         lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
     }
 
-    // 命令期间安卓替身 (壳) 打印的调用
-    static string Android(Player p, params string[] commands)
-    {
-        TextWriter console = Console.Out;
-        StringWriter android = new StringWriter();
-        Console.SetOut(android);
-        try
-        {
-            p.Do(commands);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return android.ToString();
-    }
-
     [Fact]
     public void NewerVersionOffersUpdateThatCanBeSkippedOrStartedBelowTheMinimumItIsForced()
     {
@@ -56,7 +39,7 @@ public class HallTests
 
             p = Harness.StartClient();
             p.Until("立即升级", "", Net);
-            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":2,", Android(p, "tap " + Tip + "btnOK2"));
+            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":2,", Harness.Console(() => p.Do("tap " + Tip + "btnOK2")));
             Assert.Contains("hall_Update(Clone)/root/lbdesMid label \"正在下载最新的游戏包...\"", p.Do("show"));
 
             Harness.Server.MinVersion = 1001;       // 低于最低版本: 一个按钮, 只能升级
@@ -64,7 +47,7 @@ public class HallTests
             string tip = p.Until("立即升级", Tip, Net);
             Assert.Contains(Tip + "btnOK/Label label \"立即升级\"", tip);
             Assert.DoesNotContain("btnNO2", tip);
-            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":1,", Android(p, "tap " + Tip + "btnOK"));
+            Assert.Contains("android: doAndroidMessage 3 {\"upstate\":1,", Harness.Console(() => p.Do("tap " + Tip + "btnOK")));
         }
         finally
         {
@@ -101,7 +84,7 @@ public class HallTests
         Player p = Harness.StartClient(data);
         p.Until(Login + "btn_WeChat", "", Net);
         Assert.DoesNotContain("btn_Visitors", p.Do("show"));
-        Assert.Contains("android: doAndroidMessage 5 ", Android(p, "tap " + Login + "agreement/Toggle", "tap " + Login + "btn_WeChat"));  // 壳去微信登录
+        Assert.Contains("android: doAndroidMessage 5 ", Harness.Console(() => p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_WeChat")));  // 壳去微信登录
         // 壳向注册服务器注册, 把回答交给客户端 (8880)
         Dictionary<string, string> form = new Dictionary<string, string> { { "com", "10000" }, { "task", "3" }, { "uname", "微信玩家" }, { "uuid", "wx-" + Guid.NewGuid().ToString("N") }, { "tsex", "1" } };
         string answer = new HttpClient().PostAsync("http://api.gamehall.example/", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;

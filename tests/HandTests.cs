@@ -391,21 +391,10 @@ public class HandTests : IDisposable
         Assert.Contains("user0/lbdefen label \"" + scores.Max() + "\"", record);     // 分高的在前
         Assert.Contains("user3/lbdefen label \"" + scores.Min() + "\"", record);
 
-        TextWriter console = Console.Out;
-        StringWriter android = new StringWriter();
         string jpg = Path.Combine(Application.persistentDataPath, "shareImg.png");
-        try
-        {
-            Console.SetOut(android);
-            p.Do("tap " + Record + "btn_share");
-            Harness.WaitFor(() => android.ToString().Contains("doAndroidMessage 6"), Net);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("\"showtype\":2,\"sharetype\":0,\"title\":\"约战血流成河\"", android.ToString());
-        Assert.Contains("\"url\":\"" + jpg + "\"", android.ToString());
+        string android = Harness.Console(() => p.Do("tap " + Record + "btn_share"), "doAndroidMessage 6");
+        Assert.Contains("\"showtype\":2,\"sharetype\":0,\"title\":\"约战血流成河\"", android);
+        Assert.Contains("\"url\":\"" + jpg + "\"", android);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpg).Take(2));
 
         p.Do("tap " + Record + "btn_back");

@@ -82,6 +82,26 @@ public static class Harness
         return shown;
     }
 
+    // 命令的输出加上其间控制台的输出 (安卓替身的调用, 服务器替身的短信验证码, 引擎打印的异常); until: 等到它出现
+    public static string Console(Func<string> action, string until = null)
+    {
+        TextWriter console = System.Console.Out, error = System.Console.Error;
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        System.Console.SetError(output);
+        try
+        {
+            string shown = action();
+            if (until != null) WaitFor(() => output.ToString().Contains(until), Net);
+            return shown + output;
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+            System.Console.SetError(error);
+        }
+    }
+
     // 等到条件成立 (最多 seconds 秒); HTTP 请求在途时帧按真实时间跑 (HttpHelper 等 5 秒帧时间就放弃)
     public static bool WaitFor(Func<bool> done, float seconds = 10)
     {
@@ -93,10 +113,11 @@ public static class Harness
         return done();
     }
 
+    static readonly FieldInfo httpTasks = typeof(HttpHelper).GetField("currTask", BindingFlags.NonPublic | BindingFlags.Instance);
+
     static bool HttpPending()
     {
-        FieldInfo tasks = typeof(HttpHelper).GetField("currTask", BindingFlags.NonPublic | BindingFlags.Instance);
-        return HttpHelper.Self != null && ((System.Collections.IList)tasks.GetValue(HttpHelper.Self)).Count > 0;
+        return HttpHelper.Self != null && ((System.Collections.IList)httpTasks.GetValue(HttpHelper.Self)).Count > 0;
     }
 
     static void ResetStatics()
