@@ -137,6 +137,7 @@ public class ReplayTests : IDisposable
             if (dealt == null && s.Contains("HuanPaiBtnArr/bt1 ")) dealt = Table(s).Split('\n').First(l => l.StartsWith("tHands0:"));
             return s.Contains(Main + "BottomAnchor/btn_next");
         }, 300);
+        Assert.NotNull(dealt);
         Harness.WaitFor(() => false, 3);
         string live = Table(p.Do("show"));
 

@@ -110,6 +110,7 @@ public class Ui_game_Main : UIBase
         btn_menu.SetActive(true);
         btn_chat.SetActive(true);
         btn_voice.SetActive(true);
+        SetJushu();
     }
 
     /// <summary>

@@ -26,8 +26,6 @@ public class EventDelegate
 
 public class UIToggle : MonoBehaviour
 {
-    public static UIToggle current;
-
     // 同组（非0）的开关互斥：打开一个会关掉其它
     public int group;
     public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -65,10 +63,7 @@ public class UIToggle : MonoBehaviour
                 }
             }
         }
-        UIToggle previous = current;
-        current = this;
         EventDelegate.Execute(onChange);
-        current = previous;
     }
 
     // 预制体的复制品有自己的监听列表
@@ -93,8 +88,6 @@ public class UIInput : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
-    public static UIProgressBar current;
-
     public List<EventDelegate> onChange = new List<EventDelegate>();
     private float amount = 1f;
 
@@ -118,10 +111,7 @@ public class UIProgressBar : MonoBehaviour
 
     void Notify()
     {
-        UIProgressBar previous = current;
-        current = this;
         EventDelegate.Execute(onChange);
-        current = previous;
     }
 }
 
@@ -135,20 +125,14 @@ public class UIScrollView : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public int maxPerLine;
-
-    // 激活的子物体按顺序横排，每行 maxPerLine 个（0 = 不换行）
+    // 激活的子物体按顺序横排
     public void Reposition()
     {
         int index = 0;
         foreach (Transform child in transform)
         {
             if (!child.gameObject.activeSelf) continue;
-            int column = maxPerLine > 0 ? index % maxPerLine : index;
-            int row = maxPerLine > 0 ? index / maxPerLine : 0;
-            child.localPosition = new Vector3(cellWidth * column, cellHeight * -row, child.localPosition.z);
+            child.localPosition = new Vector3(200f * index, 0f, child.localPosition.z);
             index++;
         }
     }

@@ -125,8 +125,8 @@ public class TweenAlpha : UITweener
 
 public class TweenPosition : UITweener
 {
-    public Vector3 from;
-    public Vector3 to;
+    internal Vector3 from;
+    internal Vector3 to;
 
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
     {
@@ -145,8 +145,8 @@ public class TweenPosition : UITweener
 
 public class TweenScale : UITweener
 {
-    public Vector3 from = new Vector3(1f, 1f, 1f);
-    public Vector3 to = new Vector3(1f, 1f, 1f);
+    internal Vector3 from = new Vector3(1f, 1f, 1f);
+    internal Vector3 to = new Vector3(1f, 1f, 1f);
 
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
@@ -165,8 +165,8 @@ public class TweenScale : UITweener
 
 public class TweenRotation : UITweener
 {
-    public Quaternion from;
-    public Quaternion to;
+    internal Quaternion from;
+    internal Quaternion to;
 
     public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
     {
@@ -186,8 +186,8 @@ public class TweenRotation : UITweener
 // 从 from（为空时从开始时自身的位置）到 to 的世界位置、旋转与缩放
 public class TweenTransform : UITweener
 {
-    public Transform from;
-    public Transform to;
+    internal Transform from;
+    internal Transform to;
     private Vector3 startPosition;
     private Quaternion startRotation;
     private Vector3 startScale;
@@ -225,8 +225,8 @@ public class TweenTransform : UITweener
 
 public class TweenVolume : UITweener
 {
-    public float from = 1f;
-    public float to = 1f;
+    internal float from = 1f;
+    internal float to = 1f;
 
     public static TweenVolume Begin(GameObject go, float duration, float targetVolume)
     {

@@ -143,5 +143,5 @@ namespace UnityEngine
         internal virtual void EnabledChanged() { }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    internal enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -165,7 +165,7 @@ namespace UnityEngine
     {
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-        public AnimationClip clip;
+        internal AnimationClip clip;
 
         public AnimationState this[string name]
         {
