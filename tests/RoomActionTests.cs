@@ -56,6 +56,7 @@ public class RoomActionTests
     public void MenuBeforeFirstHandOpensSettingsLeavesAndDissolvesBackToHall()
     {
         Player p = InRoom(false);
+        Assert.Contains("lb_room label \"房号:" + MyRoom().Password + "\"", p.Do("show " + Main + "TopLeftAnchor"));   // 进房就显示本房的房号
         p.Do("tap " + Main + "TopRightAnchor/btn_menu");
         Assert.True(Enabled(p, "sp_likai") && Enabled(p, "sp_jiesan"));     // 房主, 未开局
         p.Do("tap " + Menu + "sp_setting");
