@@ -1,12 +1,14 @@
 // Test helper: a second human at the table. The harness runs one Unity client per process, so this one speaks the
 // protocol itself with the project's MessageDate and clientSocket: it logs in, enters a room by its number and sits;
 // in a hand it stakes no piao, gives three of its shortest suit, discards what it draws and passes on every discard
-// it may take. What it is told of the moves is kept (Saw).
+// it may take. What it is told of the moves is kept (Saw). It speaks on the voice channel as the client's YunvaIM stand-in does.
 extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
+using UnityEngine;
 using xuelch;
 
 public class Friend : IDisposable
@@ -165,6 +167,22 @@ public class Friend : IDisposable
                     break;
                 }
         }
+    }
+
+    // 2 秒的语音, 如客户端的云娃替身所发: 登录时进 0x001, 0x002; 通配符是 Ui_game_speak 的 (只在登录时已在房里才进房间频道, 否则为空: 发到所在的频道)
+    public void Speak()
+    {
+        Voice("login", "wildcard", "0x001", "wildcard", "0x002");
+        Voice("send", "wildcard", "", "duration", "2000", "expand", "12:00", "file", Convert.ToBase64String(Encoding.ASCII.GetBytes("#!AMR\n")));
+    }
+
+    void Voice(string what, params string[] fields)
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("uid", User.Uid.ToString());
+        for (int i = 0; i < fields.Length; i += 2) form.AddField(fields[i], fields[i + 1]);
+        WWW www = new WWW("http://yunva.example/" + what, form);
+        SpinWait.SpinUntil(() => www.isDone, 5000);
     }
 
     // 收到过: "4_21 site oper tile" (出牌, 碰杠胡), "4_40 site change×4" (胡的算分)

@@ -148,8 +148,30 @@ public class RoomActionTests
         Assert.True(spoke());
         Assert.InRange(Ui_game_speak.Self.dicspeakHistory[GlobalData.Self.MyUID].Time, 1900, 2100);
         Assert.True(Active(p, Users + "0/user", "speaker"));
+        Assert.True(Harness.WaitFor(() => Ui_game_speak.Self.dicspeakHistory[GlobalData.Self.MyUID].Url.StartsWith("http://yunva.example/"), Net));  // 频道也送给发送者
         Engine.Step(2.5f);
         Assert.False(Active(p, Users + "0/user", "speaker"));   // 播完
+    }
+
+    [Fact]
+    public void FriendsVoiceShowsTheSpeakerAtTheFriendsSeatUnlessOthersVoiceIsOff()
+    {
+        Player p = Harness.InRoom(null, "tap UIRoot/hall_CreateRoom(Clone)/root/gaojiRoot/Toggle0");   // 同一台机器: 关掉防作弊
+        Room room = MyRoom();
+        using Friend friend = new Friend("好友");
+        friend.Enter(room.Password);
+        friend.Sit(room.Id, 2);
+        p.Until(Users + "2/user/lb_name label \"好友\"", "", Net);
+        string[] otherVoice = { "tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_setting", "wait 0.1", "tap UIRoot/hall_setting(Clone)/root/playOwn/tab1", "tap UIRoot/hall_setting(Clone)/root/btn_close" };
+
+        p.Do(otherVoice);                                       // 别人语音 关
+        friend.Speak();
+        Harness.WaitFor(() => { lock (Harness.Server.Voice.Sync) return !Harness.Server.Voice.Held.ContainsKey(GlobalData.Self.MyUID.ToString()); }, Net);
+        Assert.False(Harness.WaitFor(() => Active(p, Users + "2/user", "speaker"), 3));
+
+        p.Do(otherVoice);                                       // 开
+        friend.Speak();
+        Assert.True(Harness.WaitFor(() => Active(p, Users + "2/user", "speaker"), Net));
     }
 
     [Fact]

@@ -1,7 +1,10 @@
-// Stand-in for YunvaIM (the YunVa voice chat SDK): a singleton that always answers success.
-// Recording writes a small file at the given path and measures the held time; sending a voice
-// message to a channel delivers IM_CHANNEL_MESSAGE_NOTIFY to the listeners, as the channel would.
+// Stand-in for YunvaIM (the YunVa voice chat SDK): a singleton over the voice channel host of the servers'
+// stand-in (yunva.example, through http_proxy). Login joins the channels it names, LoginChannel/LogoutChannel
+// join and leave one; recording writes a small file at the given path and measures the held time; a voice
+// message is uploaded with its file to its channel; what the channel holds for the user is fetched every
+// second and handed to the listeners as IM_CHANNEL_MESSAGE_NOTIFY in the frames; playing a url fetches it.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
@@ -85,14 +88,16 @@ namespace YunvaIM
     {
         public string nickname;        // the sender's uid (the code parses it as one)
         public string ext1;            // the sender's uid
-        public string messageBody;     // the voice file path / url
+        public string messageBody;     // the message's url on the channel host
         public uint voiceDuration;     // ms
         public string attach;          // the sender's expand
     }
 
     public class YunVaImSDK : MonoSingleton<YunVaImSDK>
     {
+        const string Channel = "http://yunva.example/";
         string userId = string.Empty;
+        bool fetching;
         string recordPath;
         float recordStartTime;
 
@@ -106,21 +111,76 @@ namespace YunvaIM
             Action<ImChannelLoginResp> loginResponse, Action<ImChannelLoginResp> channelLoginResponse)
         {
             userId = (string)JObject.Parse(userInfo)["uid"];
-            ImChannelLoginResp resp = new ImChannelLoginResp { result = 0, wildcard = new List<string>(wildcard) };
-            if (loginResponse != null)
-                loginResponse(resp);
-            if (channelLoginResponse != null)
-                channelLoginResponse(resp);
+            if (!fetching)
+            {
+                fetching = true;
+                StartCoroutine(Fetch());
+            }
+            Join("login", wildcard, resp =>
+            {
+                if (loginResponse != null)
+                    loginResponse(resp);
+                if (channelLoginResponse != null)
+                    channelLoginResponse(resp);
+            });
         }
 
         public void LoginChannel(int operate, string wildcard, Action<ImChannelLoginResp> response)
         {
-            response(new ImChannelLoginResp { result = 0, wildcard = new List<string> { wildcard } });
+            Join("login", new[] { wildcard }, response);
         }
 
         public void LogoutChannel(int operate, string wildcard, Action<ImChannelLoginResp> response)
         {
-            response(new ImChannelLoginResp { result = 0, wildcard = new List<string> { wildcard } });
+            Join("logout", new[] { wildcard }, response);
+        }
+
+        void Join(string what, string[] wildcard, Action<ImChannelLoginResp> response)
+        {
+            WWWForm form = Form();
+            foreach (string w in wildcard)
+                form.AddField("wildcard", w);
+            StartCoroutine(Post(what, form, www => response(new ImChannelLoginResp { result = www.error == null ? 0 : 1, wildcard = new List<string>(wildcard) })));
+        }
+
+        WWWForm Form()
+        {
+            WWWForm form = new WWWForm();
+            form.AddField("uid", userId);
+            return form;
+        }
+
+        // a request to the channel host; done is told its answer in the frames
+        IEnumerator Post(string what, WWWForm form, Action<WWW> done)
+        {
+            WWW www = new WWW(Channel + what, form);
+            yield return www;
+            done(www);
+        }
+
+        // what the channel holds for the user, every second
+        IEnumerator Fetch()
+        {
+            while (true)
+            {
+                yield return new WaitForSeconds(1f);
+                yield return Post("fetch", Form(), www =>
+                {
+                    if (www.error != null)
+                        return;
+                    foreach (JToken m in JArray.Parse(www.text))
+                    {
+                        EventListenerManager.Invoke(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, new ImChannelMessageNotify
+                        {
+                            nickname = (string)m["uid"],
+                            ext1 = (string)m["uid"],
+                            messageBody = (string)m["url"],
+                            voiceDuration = (uint)m["duration"],
+                            attach = (string)m["expand"],
+                        });
+                    }
+                });
+            }
         }
 
         public void RecordStartRequest(string filePath, string ext)
@@ -150,19 +210,26 @@ namespace YunvaIM
         public void SendChannelVoiceMessage(string voiceFilePath, int voiceDurationTime, string wildcard, string text,
             Action<ImChannelSendMsgResp> response, string expand, string flag)
         {
-            response(new ImChannelSendMsgResp());
-            EventListenerManager.Invoke(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, new ImChannelMessageNotify
-            {
-                nickname = userId,
-                ext1 = userId,
-                messageBody = voiceFilePath,
-                voiceDuration = (uint)voiceDurationTime,
-                attach = expand,
-            });
+            WWWForm form = Form();
+            form.AddField("wildcard", wildcard);
+            form.AddField("duration", voiceDurationTime.ToString());
+            form.AddField("expand", expand);
+            form.AddField("file", Convert.ToBase64String(File.ReadAllBytes(voiceFilePath)));
+            StartCoroutine(Post("send", form, www => response(new ImChannelSendMsgResp())));
         }
 
+        // a file plays at once (nothing is heard here); a url is fetched first
         public void RecordStartPlayRequest(string filePath, string url, string ext, Action<ImRecordFinishPlayResp> response)
         {
+            if (string.IsNullOrEmpty(url))
+                response(new ImRecordFinishPlayResp());
+            else
+                StartCoroutine(Get(url, response));
+        }
+
+        IEnumerator Get(string url, Action<ImRecordFinishPlayResp> response)
+        {
+            yield return new WWW(url);
             response(new ImRecordFinishPlayResp());
         }
     }

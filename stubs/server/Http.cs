@@ -1,7 +1,7 @@
 // Part of the stand-in for the game's servers: the HTTP API hosts (*.example), reached through http_proxy.
 // Requests come in absolute form; a command is told by host plus the com/task form fields. Replies are
 // JSON as the client's classes read them: HttpRetData {status, data, msg} (the update host answers
-// HttpUpdateRet bare).
+// HttpUpdateRet bare). The voice channel's host (yunva.example) is VoiceChannel's.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -94,9 +94,16 @@ public class HttpFront
         string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
         NameValueCollection form = HttpUtility.ParseQueryString(body);
         object reply;
-        lock (hall.Sync)
+        if (request.Url.Host == VoiceChannel.Host)
         {
-            reply = Answer(request.Url.Host, form, request.RemoteEndPoint.Address.MapToIPv4().ToString());
+            reply = host.Voice.Answer(request.Url.AbsolutePath, form);
+        }
+        else
+        {
+            lock (hall.Sync)
+            {
+                reply = Answer(request.Url.Host, form, request.RemoteEndPoint.Address.MapToIPv4().ToString());
+            }
         }
         HttpListenerResponse response = context.Response;
         byte[] bytes;
@@ -105,6 +112,10 @@ public class HttpFront
             Console.WriteLine("server: http no answer for {0} com={1} task={2}", request.Url, form["com"], form["task"]);
             response.StatusCode = 404;
             bytes = Encoding.UTF8.GetBytes("not found");
+        }
+        else if (reply is byte[])
+        {
+            bytes = (byte[])reply;      // a file of the voice channel
         }
         else
         {

@@ -32,6 +32,7 @@ public static class ServerMain
         host.MinVersion = Program.Setting("XUELCH_MIN_VERSION", 0);
         host.Hall = new Hall();
         host.Hall.Notice = Environment.GetEnvironmentVariable("XUELCH_NOTICE");
+        host.Voice = new VoiceChannel();
         host.Game = new GameListener(host.Hall, gamePort);
         host.GamePort = host.Game.Port;
         host.Http = new HttpFront(host, httpPort);
@@ -47,6 +48,7 @@ public class ServerHost
     public int NewestVersion;   // the newest version code the update host knows
     public int MinVersion;      // a client below it must update
     public Hall Hall;
+    public VoiceChannel Voice;
     public HttpFront Http;
     public GameListener Game;
 
