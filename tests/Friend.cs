@@ -169,11 +169,11 @@ public class Friend : IDisposable
         }
     }
 
-    // 2 秒的语音, 如客户端的云娃替身所发: 登录时进 0x001, 0x002; 通配符是 Ui_game_speak 的 (只在登录时已在房里才进房间频道, 否则为空: 发到所在的频道)
-    public void Speak()
+    // 2 秒的语音, 如客户端的云娃替身所发: 进房间的频道 (Ui_game_speak.LoginChannel: "3075" + 房间), 发到那里
+    public void Speak(int roomId)
     {
-        Voice("login", "wildcard", "0x001", "wildcard", "0x002");
-        Voice("send", "wildcard", "", "duration", "2000", "expand", "12:00", "file", Convert.ToBase64String(Encoding.ASCII.GetBytes("#!AMR\n")));
+        Voice("login", "wildcard", "3075" + roomId);
+        Voice("send", "wildcard", "3075" + roomId, "duration", "2000", "expand", "12:00", "file", Convert.ToBase64String(Encoding.ASCII.GetBytes("#!AMR\n")));
     }
 
     void Voice(string what, params string[] fields)

@@ -165,12 +165,12 @@ public class RoomActionTests
         string[] otherVoice = { "tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_setting", "wait 0.1", "tap UIRoot/hall_setting(Clone)/root/playOwn/tab1", "tap UIRoot/hall_setting(Clone)/root/btn_close" };
 
         p.Do(otherVoice);                                       // 别人语音 关
-        friend.Speak();
+        friend.Speak(room.Id);
         Harness.WaitFor(() => { lock (Harness.Server.Voice.Sync) return !Harness.Server.Voice.Held.ContainsKey(GlobalData.Self.MyUID.ToString()); }, Net);
         Assert.False(Harness.WaitFor(() => Active(p, Users + "2/user", "speaker"), 3));
 
         p.Do(otherVoice);                                       // 开
-        friend.Speak();
+        friend.Speak(room.Id);
         Assert.True(Harness.WaitFor(() => Active(p, Users + "2/user", "speaker"), Net));
     }
 

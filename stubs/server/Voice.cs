@@ -1,7 +1,7 @@
 // Part of the stand-in for the game's servers: the YunVa voice chat service's channel host (yunva.example),
 // reached through http_proxy like the other hosts; the YunvaIM stand-in talks to it. Users join and leave
 // channels by name (the wildcard); a voice message sent to a channel is kept with its file and held for every
-// member, the sender included, until they fetch it. A message naming no channel goes to the sender's channels.
+// member, the sender included, until they fetch it.
 //   POST /login, /logout   uid, wildcard (one or more)
 //   POST /send             uid, wildcard, duration (ms), expand, file (base64)  -> {url}
 //   POST /fetch            uid  -> [{uid, url, duration, expand}] held for the user, then no longer held
@@ -70,9 +70,9 @@ public class VoiceChannel
         string url = string.Format("http://{0}/file/{1}", Host, files.Count);
         files.Add(Convert.FromBase64String(form["file"] ?? string.Empty));
         object message = new { uid = uid, url = url, duration = int.Parse(form["duration"] ?? "0"), expand = form["expand"] ?? string.Empty };
-        IEnumerable<string> to = wildcard == string.Empty ? members.Values.Where(m => m.Contains(uid)).SelectMany(m => m).Distinct()
-            : members.ContainsKey(wildcard) ? members[wildcard] : Enumerable.Empty<string>();
-        foreach (string member in to)
+        HashSet<string> to;
+        members.TryGetValue(wildcard, out to);
+        foreach (string member in to ?? new HashSet<string>())
         {
             if (!Held.ContainsKey(member))
             {

@@ -209,6 +209,7 @@ namespace xuelch
             Ui_game_Main.Self.Show();
             Ui_xuelch_user.Self.Show();
             Ui_xuelch_Indesk.Self.Show();
+            Ui_game_speak.Self.LoginChannel(val);
         }
 
         public void ShowSpeaker(int uid)
