@@ -1,7 +1,7 @@
 // Test helper: a second human at the table. The harness runs one Unity client per process, so this one speaks the
 // protocol itself with the project's MessageDate and clientSocket: it logs in, enters a room by its number and sits;
 // in a hand it stakes no piao, gives three of its shortest suit, discards what it draws and passes on every discard
-// it may take. What it is told of the moves is kept (Saw).
+// it may take. What it is told of the moves and of the room's end is kept (Saw).
 extern alias server;
 using System;
 using System.Collections.Generic;
@@ -17,10 +17,20 @@ public class Friend : IDisposable
     List<sbyte> dealt = new List<sbyte>();
     volatile clientSocket socket;
 
-    public Friend(string nick)
+    public Friend(string nick) : this(NewUser(nick))
     {
-        lock (Harness.Server.Hall.Sync) User = Harness.Server.Hall.Register(Guid.NewGuid().ToString("N"), string.Empty, nick, string.Empty, "1");
+    }
+
+    // 已有的账号 (在第二个客户端上登录)
+    public Friend(server::User user)
+    {
+        User = user;
         Login();
+    }
+
+    static server::User NewUser(string nick)
+    {
+        lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Register(Guid.NewGuid().ToString("N"), string.Empty, nick, string.Empty, "1");
     }
 
     // 连接并登录 (掉线后再来一次)
@@ -112,6 +122,10 @@ public class Friend : IDisposable
             case 3034:
                 if (m.ReadSByte() == 1) { m.ReadInt32(); m.ReadInt32(); Site = m.ReadSByte(); }
                 break;
+            case 3039:
+                m.ReadSByte();
+                lock (seen) seen.Add("3_39 " + m.ReadSByte());
+                break;
             case 4013: Answer(13); break;
             case 4014: Answer(15, 0); break;
             case 4010:
@@ -167,7 +181,7 @@ public class Friend : IDisposable
         }
     }
 
-    // 收到过: "4_21 site oper tile" (出牌, 碰杠胡), "4_40 site change×4" (胡的算分)
+    // 收到过: "4_21 site oper tile" (出牌, 碰杠胡), "4_40 site change×4" (胡的算分), "3_39 sucType" (1: 房间结束)
     public bool Saw(string what)
     {
         lock (seen) return seen.Contains(what);

@@ -113,6 +113,20 @@ public class HallTests
     }
 
     [Fact]
+    public void SameAccountOnASecondClientPushesTheFirstOffWithTheText()
+    {
+        Player p = Harness.Visitor();
+        server::User user = Harness.Server.Hall.FindUser(GlobalData.Self.MyUID);
+        using Friend second = new Friend(user);
+        Assert.Contains("您的账号在别处登录", p.Until("您的账号在别处登录", Tip, Net));     // 2_2
+        server::Conn conn = user.Conn;
+        p.Do("tap " + Tip + "btnOK");
+        Assert.True(Engine.QuitRequested);
+        Harness.WaitFor(() => false, 10);
+        Assert.Same(conn, user.Conn);       // 没有再登录回来: 第二个客户端接着玩
+    }
+
+    [Fact]
     public void CreateRoomSendsTheChosenOptionsAndEntersTheRoom()
     {
         Player p = Harness.Visitor();

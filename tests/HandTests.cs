@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using xuelch;
@@ -345,6 +346,28 @@ public class HandTests : IDisposable
         string panel = p.Until("2/user/piaofen/text label \"-1\"", Users, Net);
         Assert.Contains("0/user/piaofen/text label \"+1\"", panel);
         Assert.True(Harness.WaitFor(() => friend.Saw("4_40 0 1 0 -1 0"), Net));
+    }
+
+    [Fact]
+    public void WallEndChargesTheFriendStillHoldingThreeSuitsAsHuazhuInTheHandsScores()
+    {
+        // 好友 (2 号位) 换出 T1 T3 T5, 换进 T2 T4 T6: 三门单张, 摸什么打什么, 到底仍是花猪
+        bots[1] = new[] { T(1), T(3), T(5), T(7), W(1), W(3), W(5), W(7), O(1), O(3), O(5), O(7), O(9) };
+        Stack(Ready, T(8));
+        Player p = InRoom("tap UIRoot/hall_CreateRoom(Clone)/root/gaojiRoot/Toggle0");
+        Room room = MyRoom();
+        using Friend friend = new Friend("好友");
+        friend.Enter(room.Password);
+        friend.Sit(room.Id, 2);
+        Assert.True(SpinWait.SpinUntil(() => friend.Site == 2, 10000));
+        SitAndSwap(p);
+        Discard(p, O(8));
+        p.Until(Oper + "left/btns/Grid/3", Oper, Net);
+        p.Do("tap " + Oper + "left/btns/Grid/3");                           // 胡了以后自动摸打到底
+        p.Until("2/user/piaofen/huname label \"【花猪】\"", Users, Net);     // 4_40 查花猪
+        Assert.Contains("2/user/piaofen/text label \"-3\"", p.Do("wait 0.3", "show " + Users));   // 付给其他三家
+        p.Until(Main + "BottomAnchor/btn_next", Main, Net);
+        Assert.Equal(room.Seats.Select(s => s.Score), room.Hands[0].Scores);
     }
 
     [Fact]

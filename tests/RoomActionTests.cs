@@ -3,6 +3,7 @@
 extern alias server;
 using System;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using Room = server::Room;
@@ -31,6 +32,17 @@ public class RoomActionTests
         return p;
     }
 
+    // 好友进房看着, 房主坐 0 号位: 有人没坐, 不开局
+    static Friend SitWhileFriendWatches(Player p, Room room)
+    {
+        Friend friend = new Friend("好友");
+        friend.Enter(room.Password);
+        Assert.True(SpinWait.SpinUntil(() => { lock (Harness.Server.Hall.Sync) return room.Watchers.Count == 2; }, 10000));
+        p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0");
+        Harness.WaitFor(() => DeskHelper.Self.MySite == 0, Net);
+        return friend;
+    }
+
     static Room MyRoom()
     {
         lock (Harness.Server.Hall.Sync) return Harness.Server.Hall.Rooms.Last(r => r.HostUid == GlobalData.Self.MyUID);
@@ -53,7 +65,7 @@ public class RoomActionTests
     }
 
     [Fact]
-    public void MenuBeforeFirstHandOpensSettingsLeavesAndDissolvesBackToHall()
+    public void MenuBeforeFirstHandOpensSettingsLeavesAndDissolvesSeatedAtOnceBothBackToHall()
     {
         Player p = InRoom(false);
         p.Do("tap " + Main + "TopRightAnchor/btn_menu");
@@ -67,6 +79,7 @@ public class RoomActionTests
 
         p.Do("tap " + Hall + "left/roomList/ScrollView/Grid/0");
         p.Until("xuelch_Indesk(Clone)/root/sp_site0", "", Net);
+        using Friend friend = SitWhileFriendWatches(p, MyRoom());
         p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_jiesan");
         Assert.Contains("解散房间不扣钻石，是否解散？", p.Do("show " + Tip));
         p.Do("tap " + Tip + "btnOK2");
@@ -74,6 +87,43 @@ public class RoomActionTests
         p.Do("tap " + Tip + "btnOK");
         Assert.Contains("lbCoin label \"100\"", p.Until("btnCreate", Hall, Net));   // 不扣钻石
         Assert.True(MyRoom().Closed);
+        Assert.True(Harness.WaitFor(() => friend.Saw("3_39 1"), Net));
+    }
+
+    [Fact]
+    public void SeatedPlayerLeavesBeforeTheFirstHandAndAFriendTakesTheSeat()
+    {
+        Player p = Harness.InRoom();
+        Room room = MyRoom();
+        using Friend friend = SitWhileFriendWatches(p, room);
+        p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_likai");
+        Assert.DoesNotContain("game_main", p.Until("btnCreate", Hall, Net));
+        friend.Sit(room.Id, 0);
+        Assert.True(SpinWait.SpinUntil(() => friend.Site == 0, 10000));
+    }
+
+    [Fact]
+    public void VoteUnansweredForItsTimeDissolvesTheRoom()
+    {
+        Player p = Harness.InRoom();
+        Room room = MyRoom();
+        using Friend friend = SitWhileFriendWatches(p, room);
+        friend.Sit(room.Id, 2);         // 机器人坐满, 开局; 好友不投票
+        Assert.True(SpinWait.SpinUntil(() => friend.Site == 2, 10000));
+        Harness.WaitFor(() => DeskHelper.Self.IsGameBegin, Net);
+        int voteMs = Room.VoteMs;
+        Room.VoteMs = 2000;
+        try
+        {
+            p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_jiesan");
+            Assert.Matches("lb_time label \"[12]s\"", p.Until("lb_time", Vote, Net));     // 投票的时间
+            p.Until("房间已解散", Tip, Net);
+            Assert.True(room.Closed);
+        }
+        finally
+        {
+            Room.VoteMs = voteMs;
+        }
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Part of the stand-in for the game's servers: the hand engine of a room (the other part of Room) —
 // base stake, piao, the deal from a shuffled wall, the swap of three, turns with bots and humans, hu and plain scores,
-// the hand's end — as the cmd 4 messages the client reads (xuelch.GameMsg.DealMsg_4_x).
+// the wall-end check (查花猪/查大叫), the hand's end — as the cmd 4 messages the client reads (xuelch.GameMsg.DealMsg_4_x).
 // Everything runs under Hall.Sync: the hall's calls already hold it, the bots' timers take it.
 using System;
 using System.Collections.Generic;
@@ -676,6 +676,14 @@ public partial class Room
         m.WriteDate(0);
         m.WriteDate(from == site ? (sbyte)-1 : from);
         m.WriteDate(0L);
+        WriteScores(m, change);
+        m.WriteDate((sbyte)huNum);  // hus shown together (GameSDK.G_Piaofen's maybeHuNum)
+        Broadcast(m);
+    }
+
+    // each seat's score and change (the tail of 4_40)
+    void WriteScores(MessageDate m, int[] change)
+    {
         m.WriteDate((sbyte)4);
         for (sbyte i = 0; i < 4; i++)
         {
@@ -683,15 +691,77 @@ public partial class Room
             m.WriteDate(Seats[i].Score);
             m.WriteDate(change[i]);
         }
-        m.WriteDate((sbyte)huNum);  // hus shown together (GameSDK.G_Piaofen's maybeHuNum)
+    }
+
+    // 查花猪/查大叫 at the wall's end, of the seats that have not hu'd: one still holding three suits is 花猪 (state 3) and
+    // pays the stake to each seat that is not; another that is not ready is 未听 (state 4) and pays it to each ready seat.
+    // Ready as _MJHelper.getTingPaiList judges it, with the seat's own melds (that call reads the client's)
+    void CheckUnfinished()
+    {
+        sbyte[] state = new sbyte[4];
+        bool[] ready = new bool[4];
+        for (sbyte s = 0; s < 4; s++)
+        {
+            int[] perSuit = SuitCounts(hands[s]);
+            foreach (HandOp meld in melds[s])
+            {
+                perSuit[Suit(meld.Val)] += 3;
+            }
+            for (int b = 8; b <= 30; b += 11)
+            {
+                for (sbyte v = (sbyte)(b + 1); v <= b + 9; v++)
+                {
+                    ready[s] |= hands[s][v] < 4 && CanHu(s, v);
+                }
+            }
+            state[s] = (sbyte)(hasHu[s] ? 0 : Array.TrueForAll(perSuit, n => n > 0) ? 3 : ready[s] ? 0 : 4);
+        }
+        int[] change = new int[4];
+        for (int from = 0; from < 4; from++)
+        {
+            for (int to = 0; to < 4; to++)
+            {
+                if (state[from] == 3 && state[to] != 3 || state[from] == 4 && state[to] == 0 && ready[to])
+                {
+                    change[from] -= Dijin;
+                    change[to] += Dijin;
+                }
+            }
+        }
+        if (Array.TrueForAll(change, c => c == 0))
+        {
+            return;
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            Seats[i].Score += change[i];
+            handScores[i] += change[i];
+        }
+        ops.Add(new HandOp { Index = 1, Oper = _PaiOper.SUANFEN, Site = (sbyte)Array.FindIndex(state, st => st != 0), Hold = (sbyte)suanfenChange.Count });
+        suanfenChange.Add(change);
+        suanfenKind.Add(new int[4]);
+        MessageDate m = Conn.NewMessage(4, 40);
+        m.WriteDate((sbyte)-1);     // no seat of its own
+        m.WriteDate((byte)0);
+        m.WriteDate((sbyte)0);
+        m.WriteDate(0);
+        m.WriteDate(0);
+        m.WriteDate((sbyte)_PaiOper.CHAHUAZHU);
+        foreach (sbyte st in state)
+        {
+            m.WriteDate(st);
+        }
+        m.WriteDate(new byte[4]);   // no names: the client names 花猪 and 未听 by their state
+        WriteScores(m, change);
         Broadcast(m);
     }
 
-    // the wall is empty: hands revealed (4_49), the hand recorded, the hall told
+    // the wall is empty: the seats that have not hu'd are checked, hands revealed (4_49), the hand recorded, the hall told
     void EndHand()
     {
         HandRunning = false;
         handGen++;
+        CheckUnfinished();
         if (firstHu < 0)
         {
             MessageDate huang = Conn.NewMessage(4, 50);

@@ -1,7 +1,8 @@
 // Part of the stand-in for the game's servers: the hall of the TCP game server — accounts (made by the
-// HTTP visitor and WeChat registrations), login, user info, the notice, heartbeat, and rooms: create, enter,
-// leave, sit (bots fill the empty seats once every human in the room sat), ready, dissolve, room list, GPS;
-// cmd 4 goes to the room's game. Layouts are those HallMsg.cs reads and writes.
+// HTTP visitor and WeChat registrations), login (a second login of one account pushes the first off), user info,
+// the notice, heartbeat, and rooms: create, enter, leave, sit (bots fill the empty seats once every human in the
+// room sat), ready, dissolve, room list, GPS; cmd 4 goes to the room's game.
+// Layouts are those HallMsg.cs reads and writes.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -195,6 +196,10 @@ public class Hall
         if (u.Conn != null && u.Conn != conn)
         {
             Conn old = u.Conn;
+            MessageDate kick = Conn.NewMessage(2, 2);  // HallMsg.DealMsg_2_2: the old client shows it and quits, no re-login
+            kick.WriteDate((sbyte)1);
+            kick.WriteStringLen("您的账号在别处登录");
+            old.Send(kick);
             OnClosed(old);
             old.User = null;
             old.Close();
@@ -481,7 +486,8 @@ public class Hall
         }
     }
 
-    // 3_33: s8 10; i32 bfid; s8 type (0 leave the seat, 1 back to the hall)
+    // 3_33: s8 10; i32 bfid; s8 type (0 leave the seat, 1 back to the hall); a seat is freed before the room's first
+    // hand, refused once it started
     void Leave(User u, MessageDate m)
     {
         m.ReadSByte();
@@ -489,9 +495,10 @@ public class Hall
         sbyte type = m.ReadSByte();
         Room room = u.Room;
         Player p = room == null ? null : room.Find(u.Uid);
+        bool seated = p != null && p.Site >= 0 && !room.Closed;
         MessageDate r = Conn.NewMessage(3, 33);
         r.WriteDate(type);
-        if (type == 0 && p != null && p.Site >= 0 && !room.Closed)
+        if (type == 0 && seated && room.CurrJu > 0)
         {
             r.WriteDate((sbyte)2);
             r.WriteDate(0);
@@ -504,6 +511,12 @@ public class Hall
         {
             r.WriteDate(p == null ? (sbyte)-1 : p.Site);
             r.WriteDate(0);
+        }
+        if (seated && room.CurrJu == 0)
+        {
+            room.Seats[p.Site] = null;      // leaves as a watcher would
+            p.Site = -1;
+            room.Watchers.Add(p);
         }
         if (room != null)
         {
@@ -595,14 +608,14 @@ public class Hall
     }
 
     // 3_40: u8 10; u8 opt (0 ask, 1 agree, 2 refuse); i32 bfid; i32 bfidx; u8 site -> the vote (Room.Vote);
-    // the host, not seated, before the first hand: the room is dissolved at once and the diamonds returned
+    // the host, seated or not, before the first hand: the room is dissolved at once and the diamonds returned
     void Dissolve(User u, MessageDate m)
     {
         m.ReadByte();
         byte opt = m.ReadByte();
         Room room = u.Room;
         Player p = room == null ? null : room.Find(u.Uid);
-        if (opt == 0 && p != null && p.Site < 0 && room.HostUid == u.Uid && room.CurrJu == 0 && !room.Closed)
+        if (opt == 0 && p != null && room.HostUid == u.Uid && room.CurrJu == 0 && !room.Closed)
         {
             u.Coins += room.Cost;
             MessageDate coin = Conn.NewMessage(2, 12);

@@ -101,19 +101,26 @@ public partial class Room
         get { return vote != null; }
     }
 
+    public static int VoteMs = 60000;   // how long a vote waits for answers
+
     // 3_40 of a seat: opt 0 asks (the bots then agree one after another), 1 agrees, 2 refuses (the vote ends);
-    // all agreed: the room is dissolved
+    // all taken seats agreed, or the vote's time ran out with no refusal: the room is dissolved
     public void Vote(sbyte site, byte opt)
     {
         if (opt == 0)
         {
             vote = new sbyte[4];
             voteSite = site;
+            WhileVoting(VoteMs, vote, () =>
+            {
+                vote = null;
+                Close(2, "房间已解散");
+            });
         }
         sbyte[] states = vote;
         states[site] = (sbyte)(opt == 2 ? 2 : 1);
         Broadcast(Msg_3_40(voteSite, site, (sbyte)opt, states));
-        if (opt == 2 || Array.TrueForAll(states, s => s == 1))
+        if (opt == 2 || Array.TrueForAll(Seats, p => p == null || states[p.Site] == 1))
         {
             vote = null;
             if (opt != 2)
@@ -125,20 +132,26 @@ public partial class Room
         for (int i = 0, k = 1; opt == 0 && i < 4; i++)
         {
             sbyte bot = (sbyte)i;
-            if (Seats[i].IsBot && states[i] == 0)
+            if (Seats[i] != null && Seats[i].IsBot && states[i] == 0)
             {
-                System.Threading.Tasks.Task.Delay(BotDelayMs * k++).ContinueWith(_ =>
-                {
-                    lock (Hall.Sync)
-                    {
-                        if (vote == states && !Closed)
-                        {
-                            Vote(bot, 1);
-                        }
-                    }
-                });
+                WhileVoting(BotDelayMs * k++, states, () => Vote(bot, 1));
             }
         }
+    }
+
+    // the action after ms, if that vote is still running
+    void WhileVoting(int ms, sbyte[] states, Action action)
+    {
+        System.Threading.Tasks.Task.Delay(ms).ContinueWith(_ =>
+        {
+            lock (Hall.Sync)
+            {
+                if (vote == states && !Closed)
+                {
+                    action();
+                }
+            }
+        });
     }
 
     #region messages
@@ -238,7 +251,7 @@ public partial class Room
         m.WriteDate(reqSite);
         m.WriteDate(optSite);
         m.WriteDate(opt);
-        m.WriteDate((byte)60);
+        m.WriteDate((byte)(VoteMs / 1000));
         m.WriteDate((sbyte)states.Length);
         foreach (sbyte state in states)
         {
