@@ -89,6 +89,51 @@ public class HallMoreTests
         p.Do("tap " + Shop + "Toggle1");
         Assert.True(Harness.WaitFor(() => GlobalData.Self.payRecord.code == 0, Net));
         Assert.Equal(GlobalData.Self.ServerTime, Ui_hall_Shop.Self.lastflashTime);
+
+        // 测试让账单替身把这个订单标记为已付: 推送新的钻石数 (2_12) 和提示 (2_13, 记录要重新取)
+        Harness.Server.Billing.PayOrder(Regex.Match(android, "doAndroidMessage 4 (.*)").Groups[1].Value.Trim(), 33);
+        Assert.True(Harness.WaitFor(() => Ui_hall_Shop.Self.lastflashTime == 0, Net));
+        Assert.Equal(133, GlobalData.Self.GameUserInfoDic[GlobalData.Self.MyUID].coin);
+    }
+
+    // iOS 壳在购买后发来的收据
+    static string Receipt(string receipt)
+    {
+        return "native {\"type\":\"1002\",\"jsonstr\":\"" + receipt + "\"}";
+    }
+
+    [Fact]
+    public void PaidIosReceiptIsConfirmedDroppedPushedAndListedInTheRecordTab()
+    {
+        Player p = Harness.Visitor();
+        Harness.Server.Billing.PayReceipt("receipt-paid", 30);     // 账单替身: 只有测试自己能标记已付
+        p.Do(Receipt("receipt-paid"));
+        Assert.Contains("充值成功，获得30张房卡", p.Until("lbdesMid", Tip, Net));                  // 2_13
+        Assert.Contains("lbCoin label \"130\"", p.Do("show " + Main));                         // 2_12
+        Assert.True(Harness.WaitFor(() => StreamHelper.Self.GetIosPayConfig().arr.Count == 0, Net));   // ret 1
+
+        Assert.True(Harness.WaitFor(() => GlobalData.Self.ServerTime > 0, Net));
+        p.Do("tap " + Tip + "btnOK", "tap " + Main + "top/btnShop");
+        p.Until("购买房卡请联系客服", Shop, Net);
+        p.Do("tap " + Shop + "Toggle1");
+        string records = p.Until("Grid/0/lb_state label \"已支付\"", Shop, Net);              // 10001/5
+        Assert.Contains("Grid/0/lb_coin label \"30\"", records);
+        Assert.Contains("Grid/0/lb_idx label \"" + MessageDate.JalrevexPwdMd5("receipt-paid") + "\"", records);
+    }
+
+    [Fact]
+    public void UnpaidIosReceiptIsDroppedAfterItsTries()
+    {
+        Player p = Harness.Visitor();
+        string posts = Harness.Console(() =>
+        {
+            p.Do(Receipt("receipt-unpaid"));
+            Assert.Single(StreamHelper.Self.GetIosPayConfig().arr);
+            Assert.True(Harness.WaitFor(() => StreamHelper.Self.GetIosPayConfig().arr.Count == 0, Net));    // 5 秒一次
+            return string.Empty;
+        });
+        Assert.Equal(6, Regex.Matches(posts, "ret 2").Count);          // "2" 再试五次才放弃
+        Assert.Equal(100, GlobalData.Self.GameUserInfoDic[GlobalData.Self.MyUID].coin);
     }
 
     [Fact]

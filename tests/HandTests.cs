@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using xuelch;
@@ -19,6 +20,7 @@ public class HandTests : IDisposable
     const string Swap = "UIRoot/ui_xuelch_huanpai(Clone)/";
     const string Oper = "UIRoot/ui_xuelch_gameoper(Clone)/";
     const string Keys = "GameRunObj/root/keyPoint/";
+    const string Record = "UIRoot/xuelch_zhanji(Clone)/root/";
     const string Hand = Keys + "tHands0";
     const float Net = Harness.Net;
     readonly int botDelay = Room.BotDelayMs;
@@ -144,6 +146,15 @@ public class HandTests : IDisposable
         return p.Resolve(Users + i + "/user").transform.Find(mark).gameObject.activeSelf;
     }
 
+    // 房间结束后打开战绩 (3_41), 返回它显示的我最后的牌: 碰杠 (cpg) 和手牌 (hands) 的牌值
+    static string[] FinalTiles(Player p)
+    {
+        p.Until(Main + "BottomAnchor/btn_zhanji", Main, Net);
+        p.Do("tap " + Main + "BottomAnchor/btn_zhanji");
+        string record = p.Until("lbid", Record, Net);
+        return new[] { "cpg", "hands" }.Select(part => string.Join(" ", Regex.Matches(record, "max/" + part + "/\\d+ sprite (\\d+)").Select(m => m.Groups[1].Value))).ToArray();
+    }
+
     [Fact]
     public void SeatPickerSeatsMeAndBotsFillThePlayersPanelWithDealer()
     {
@@ -261,6 +272,8 @@ public class HandTests : IDisposable
         p.Do("tap " + gang);                                                  // 补杠, 补 T7
         Assert.True(Harness.WaitFor(() => Shown(p, "tCpg0").Length == 12 && Tiles(p).Contains(T(7)), Net));
         Assert.Equal(new[] { "16", "16", "16", "16", "27", "27", "27", "27", "38", "38", "38", "38" }, Shown(p, "tCpg0").OrderBy(v => v));
+        lock (Harness.Server.Hall.Sync) MyRoom().Close(2, "房间已解散");      // 房间结束: 战绩里是杠的顺序
+        Assert.Equal("38 38 38 38 16 16 16 16 27 27 27 27", FinalTiles(p)[0]);
     }
 
     [Fact]
@@ -381,9 +394,10 @@ public class HandTests : IDisposable
         string shown = p.Until(Main + "BottomAnchor/btn_zhanji", Main, Net); // 3_41, 3_39
         Assert.DoesNotContain("btn_next", shown);
 
-        p.Do("tap " + Main + "BottomAnchor/btn_zhanji");
-        const string Record = "UIRoot/xuelch_zhanji(Clone)/root/";
-        string record = p.Until("lbid", Record, Net);
+        sbyte[] hand = Tiles(p).OrderBy(v => v).ToArray();                   // 4_49 亮出的 (胡后自动打出的不一定是摸到的那张)
+        Assert.Equal(13, hand.Length);
+        Assert.Equal(new[] { "", string.Join(" ", hand) }, FinalTiles(p));     // 3_41: 手牌, 没有碰杠
+        string record = p.Do("show " + Record);
         Assert.Contains("info/lbid label \"" + room.Password + "\"", record);
         Assert.Contains("info/lbwanfa label \"漂1\"", record);
         int[] scores = room.Seats.Select(s => s.Score).ToArray();

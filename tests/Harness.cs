@@ -21,8 +21,9 @@ public static class Harness
         {
             if (server == null)
             {
-                server = ServerMain.Start(0, 0);
+                server = ServerMain.Start(0, 0, 0);
                 Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.HttpPort);
+                Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + server.HttpsPort);   // 证书: tests.runsettings 的 SSL_CERT_FILE
             }
             return server;
         }

@@ -24,6 +24,7 @@ public class User
     public string SmsCode;
     public Conn Conn;
     public Room Room;                   // the room the user is in now (seated or watching)
+    public List<object> Purchases = new List<object>();     // paid ones (Billing), rows of the shop's record tab
 }
 
 public class Hall

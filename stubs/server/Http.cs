@@ -1,4 +1,5 @@
-// Part of the stand-in for the game's servers: the HTTP API hosts (*.example), reached through http_proxy.
+// Part of the stand-in for the game's servers: the HTTP API hosts (*.example), reached through http_proxy (and the
+// https ones through HttpsFront).
 // Requests come in absolute form; a command is told by host plus the com/task form fields. Replies are
 // JSON as the client's classes read them: HttpRetData {status, data, msg} (the update host answers
 // HttpUpdateRet bare).
@@ -140,6 +141,10 @@ public class HttpFront
             return Update(form);
         }
         User u = hall.FindUser(ToInt(form["uid"]));
+        if (hostName == "iospay.jalrevex.example")
+        {
+            return host.Billing.Check(u, form);
+        }
         switch (hostName + " " + form["com"] + "/" + form["task"])
         {
             case "api.gamehall.example 10000/2":
@@ -161,7 +166,7 @@ public class HttpFront
             case "shop.game.example 10002/5":
                 return Ok(new { info = "购买房卡请联系客服" });
             case "shop.game.example 10001/5":
-                return Ok(new { code = 0, list = new object[0] });     // nothing is ever paid here
+                return u == null ? Error("用户不存在") : Ok(new { code = 0, list = u.Purchases });    // PayRecord: what the billing saw paid
             case "games.example 10002/1":
                 return Ok(new { list = new[] { new { id = 1, apkid = ToInt(form["apkid"]), cont = "欢迎来到约战血流成河！", time = Hall.Now } } });
             case "bug.example 10001/1":

@@ -267,7 +267,7 @@ public partial class Room
             m.WriteDate(p.Uid);
             m.WriteDate(p.Score);
             m.WriteDate((byte)30);
-            m.WriteDate(new byte[30]);  // melds (16) and hand (14): not kept here
+            m.WriteDate(FinalTiles(p.Site));
         }
         m.WriteDate((sbyte)Hands.Count);
         foreach (HandResult hand in Hands)
@@ -280,6 +280,34 @@ public partial class Room
             }
         }
         return m;
+    }
+
+    // a seat's melds (16: the tiles of each in order, three for a peng, four for a kong) and hand (14) as the last
+    // hand left them, 0 for none
+    byte[] FinalTiles(sbyte site)
+    {
+        byte[] tiles = new byte[30];
+        if (hands == null)
+        {
+            return tiles;
+        }
+        int n = 0;
+        foreach (HandOp meld in melds[site])
+        {
+            for (int k = meld.Oper == xuelch._PaiOper.PENG ? 3 : 4; k > 0; k--)
+            {
+                tiles[n++] = (byte)meld.Val;
+            }
+        }
+        n = 16;
+        for (int v = 1; v < 46; v++)
+        {
+            for (int k = 0; k < hands[site][v]; k++)
+            {
+                tiles[n++] = (byte)v;
+            }
+        }
+        return tiles;
     }
 
     // every seat's GPS (HallMsg.DealMsg_3_43)
