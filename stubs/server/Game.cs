@@ -569,7 +569,11 @@ public partial class Room
             }
         }
         Echo(site, _PaiOper.CHUPAI, tile, 0, wantOper);
-        if (wantOper == 15)
+        if (wantOper == 15 && Array.Exists(Seats, b => b.IsBot && b.Site != site && CanHu(b.Site, tile)))
+        {
+            Later(ResolveClaim);    // a bot takes a hu after it thinks, as a player's client offers it only 0.1 s after the discard
+        }
+        else if (wantOper == 15)
         {
             ResolveClaim();
         }
