@@ -658,14 +658,7 @@ public partial class Room
             }
         }
         kinds[site] = kind;
-        for (int i = 0; i < 4; i++)
-        {
-            Seats[i].Score += change[i];
-            handScores[i] += change[i];
-        }
-        ops.Add(new HandOp { Index = (byte)huNum, Oper = _PaiOper.SUANFEN, Site = site, Hold = (sbyte)suanfenChange.Count });
-        suanfenChange.Add(change);
-        suanfenKind.Add(kinds);
+        Charge(site, huNum, change, kinds);
 
         byte[] name = Encoding.UTF8.GetBytes(huNames[kind]);
         MessageDate m = Conn.NewMessage(4, 40);
@@ -683,6 +676,19 @@ public partial class Room
         WriteScores(m, change);
         m.WriteDate((sbyte)huNum);  // hus shown together (GameSDK.G_Piaofen's maybeHuNum)
         Broadcast(m);
+    }
+
+    // score changes on the seats, kept for the hand's end and its replay (a SUANFEN step)
+    void Charge(sbyte site, int huNum, int[] change, int[] kinds)
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            Seats[i].Score += change[i];
+            handScores[i] += change[i];
+        }
+        ops.Add(new HandOp { Index = (byte)huNum, Oper = _PaiOper.SUANFEN, Site = site, Hold = (sbyte)suanfenChange.Count });
+        suanfenChange.Add(change);
+        suanfenKind.Add(kinds);
     }
 
     // each seat's score and change (the tail of 4_40)
@@ -706,11 +712,7 @@ public partial class Room
         bool[] ready = new bool[4];
         for (sbyte s = 0; s < 4; s++)
         {
-            int[] perSuit = SuitCounts(hands[s]);
-            foreach (HandOp meld in melds[s])
-            {
-                perSuit[Suit(meld.Val)] += 3;
-            }
+            int[] perSuit = HeldSuits(s);
             for (int b = 8; b <= 30; b += 11)
             {
                 for (sbyte v = (sbyte)(b + 1); v <= b + 9; v++)
@@ -736,14 +738,7 @@ public partial class Room
         {
             return;
         }
-        for (int i = 0; i < 4; i++)
-        {
-            Seats[i].Score += change[i];
-            handScores[i] += change[i];
-        }
-        ops.Add(new HandOp { Index = 1, Oper = _PaiOper.SUANFEN, Site = (sbyte)Array.FindIndex(state, st => st != 0), Hold = (sbyte)suanfenChange.Count });
-        suanfenChange.Add(change);
-        suanfenKind.Add(new int[4]);
+        Charge((sbyte)Array.FindIndex(state, st => st != 0), 1, change, new int[4]);
         MessageDate m = Conn.NewMessage(4, 40);
         m.WriteDate((sbyte)-1);     // no seat of its own
         m.WriteDate((byte)0);
@@ -937,6 +932,17 @@ public partial class Room
         return perSuit;
     }
 
+    // the tiles a seat holds of each suit, its melds' too
+    int[] HeldSuits(sbyte site)
+    {
+        int[] perSuit = SuitCounts(hands[site]);
+        foreach (HandOp meld in melds[site])
+        {
+            perSuit[Suit(meld.Val)] += 3;
+        }
+        return perSuit;
+    }
+
     // after a hu the drawn tile; else a tile of a third suit, then the least connected tile
     sbyte BotDiscard(sbyte site)
     {
@@ -945,11 +951,7 @@ public partial class Room
         {
             return drawn;
         }
-        int[] perSuit = SuitCounts(h);
-        foreach (HandOp meld in melds[site])
-        {
-            perSuit[Suit(meld.Val)] += 3;
-        }
+        int[] perSuit = HeldSuits(site);
         int fewest = -1;
         for (int s = 0; s < 3; s++)
         {
