@@ -16,6 +16,7 @@ public class Friend : IDisposable
 {
     public readonly server::User User;
     public sbyte Site = -1;
+    public volatile int Seated;         // 最后一个 3_2 (座位表) 所说的坐下人数
     readonly List<string> seen = new List<string>();
     List<sbyte> dealt = new List<sbyte>();
     volatile clientSocket socket;
@@ -122,6 +123,10 @@ public class Friend : IDisposable
     {
         switch (m.MessageCmd * 1000 + m.MessageSCmd)
         {
+            case 3002:
+                m.ReadSByte(); m.ReadInt32();
+                Seated = m.ReadInt16();
+                break;
             case 3034:
                 if (m.ReadSByte() == 1) { m.ReadInt32(); m.ReadInt32(); Site = m.ReadSByte(); }
                 break;

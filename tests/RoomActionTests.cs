@@ -97,8 +97,10 @@ public class RoomActionTests
         Player p = Harness.InRoom();
         Room room = MyRoom();
         using Friend friend = SitWhileFriendWatches(p, room);
+        Assert.True(SpinWait.SpinUntil(() => friend.Seated == 1, 10000));
         p.Do("tap " + Main + "TopRightAnchor/btn_menu", "tap " + Menu + "sp_likai");
         Assert.DoesNotContain("game_main", p.Until("btnCreate", Hall, Net));
+        Assert.True(SpinWait.SpinUntil(() => friend.Seated == 0, 10000));      // 好友的桌上座位空了
         friend.Sit(room.Id, 0);
         Assert.True(SpinWait.SpinUntil(() => friend.Site == 0, 10000));
     }

@@ -517,6 +517,7 @@ public class Hall
         {
             room.Seats[p.Site] = null;      // leaves as a watcher would
             p.Site = -1;
+            room.Watchers.Add(p);
         }
         if (room != null)
         {
