@@ -515,8 +515,8 @@ public class Hall
         }
         if (seated && room.CurrJu == 0)
         {
-            room.Seats[p.Site] = null;      // leaves as a watcher would
-            p.Site = -1;
+            room.Seats[p.Site] = null;      // leaves as a watcher would: LeaveView finds it among the watchers, takes
+            p.Site = -1;                    // it out and sends the freed seat to the others (3_2)
             room.Watchers.Add(p);
         }
         if (room != null)
