@@ -60,6 +60,7 @@ namespace xuelch
         void OnClick_Site(GameObject go)
         {
             GpsManager.Self.GpsStart();
+            Hide();
             switch (go.name)
             {
                 case "sp_site0":
@@ -83,7 +84,6 @@ namespace xuelch
             {
                 VelnetraSDK.Self.StartCoroutine(ui_xuelch_tip.Self.showGpsTip("您暂未开GPS功能"));
             }
-            Hide();
         }
         void InSite(int site)
         {

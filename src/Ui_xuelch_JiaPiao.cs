@@ -151,7 +151,7 @@ namespace xuelch
         //漂倒计时结束自动发送不漂
         public void AutoOperJiaPiao()
         {
-            if (this.bupiaoBtn.gameObject.activeSelf)
+            if (this.btnRoot.activeSelf)
             {
                 OnBuPiaoBtnClick(this.bupiaoBtn.gameObject);
             }
@@ -171,6 +171,7 @@ namespace xuelch
             this.piaoaniSprArr[pid].MakePixelPerfect();
             this.piaoaniSprArr[pid].transform.localScale = UnityEngine.Vector3.one;
             this.ShowAniRoot();
+            mySequenceArr[pid] = DOTween.Sequence();
             mySequenceArr[pid].Append(this.piaoaniSprArr[pid].transform.DOScale(new UnityEngine.Vector3(1, 1, 1), 0.2f).SetEase(Ease.Linear));
             //漂的个数(漂的时候播动画判断)
             sbyte VpiaoValue = 0;

@@ -270,7 +270,7 @@ namespace xuelch
                         {
                             AllPai[playerSite][indexes[start + i]].Visible = false;
                         }
-                        result = start;
+                        result = indexes[start];
                     }
                 }
                 else
@@ -288,7 +288,7 @@ namespace xuelch
                             {
                                 AllPai[playerSite][indexes[start + i]].Visible = false;
                             }
-                            result = start;
+                            result = indexes[start];
                         }
                     }
                 }
@@ -303,7 +303,7 @@ namespace xuelch
                     {
                         AllPai[playerSite][indexes[start + i]].Visible = false;
                     }
-                    result = start;
+                    result = indexes[start];
                 }
             }
             return result;

@@ -85,6 +85,8 @@ public class HallTests
         p.Until(Login + "btn_WeChat", "", Net);
         Assert.DoesNotContain("btn_Visitors", p.Do("show"));
         Assert.Contains("android: doAndroidMessage 5 ", Harness.Console(() => p.Do("tap " + Login + "agreement/Toggle", "tap " + Login + "btn_WeChat")));  // 壳去微信登录
+        // 注册失败 (status 非 0): 过一会儿再请壳登录
+        Assert.Contains("android: doAndroidMessage 5 ", Harness.Console(() => p.Do("native {\"type\":\"8880\",\"jsonstr\":\"{\\\"status\\\":1,\\\"msg\\\":\\\"\\\"}\"}", "wait 3")));
         // 壳向注册服务器注册, 把回答交给客户端 (8880)
         Dictionary<string, string> form = new Dictionary<string, string> { { "com", "10000" }, { "task", "3" }, { "uname", "微信玩家" }, { "uuid", "wx-" + Guid.NewGuid().ToString("N") }, { "tsex", "1" } };
         string answer = new HttpClient().PostAsync("http://api.gamehall.example/", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;

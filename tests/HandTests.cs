@@ -178,6 +178,21 @@ public class HandTests : IDisposable
     }
 
     [Fact]
+    public void SeatBesideAPlayerOfTheSameIpIsRefusedAndThePickerStays()
+    {
+        Player p = InRoom();                                                 // 防作弊 开 (默认)
+        Room room = MyRoom();
+        using Friend friend = new Friend("好友");                           // 同一台机器: 同 IP
+        friend.Enter(room.Password);
+        friend.Sit(room.Id, 2);
+        p.Until(Users + "2/user/lb_name label \"好友\"", "", Net);
+        string shown = p.Do("tap UIRoot/xuelch_Indesk(Clone)/root/sp_site0", "show");
+        Assert.Contains("IP相似或地理位置太近的玩家无法进入同一个牌桌。", shown);
+        Assert.Contains("UIRoot/xuelch_Indesk(Clone)/root/sp_site0 [tap]", shown);   // 可以再选
+        Assert.Equal(-1, DeskHelper.Self.MySite);
+    }
+
+    [Fact]
     public void StakePiaoRoundAndDiceDealShowTheHandSorted()
     {
         Stack(Ready);

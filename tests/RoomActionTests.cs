@@ -290,4 +290,11 @@ public class RoomActionTests
             Environment.SetEnvironmentVariable("XUELCH_GPS", null);
         }
     }
+
+    [Fact]
+    public void GpsDistanceOfPlayersAFewHundredMetresApartAndAcrossTheEquator()
+    {
+        Assert.InRange(GpsManager.Self.GetDis(104f, 30.5f, 104f, 30.503f), 300f, 370f);    // 0.003° ≈ 334 m: 不算过近
+        Assert.InRange(GpsManager.Self.GetDis(104f, 0.1f, 104f, -0.1f), 21000f, 23500f);   // 赤道南北各 0.1° ≈ 22 km
+    }
 }

@@ -89,6 +89,17 @@ public class RulesTests
         Draw(ai, 12);                                       // keeping 4 tiao instead of 1 wan, it may hu (tiao + the tong peng)
         Mine(ai, _PaiOper.CHUPAI, 20);
         Assert.Contains(_PaiOper.HU, Other(ai, 12));
+
+        // the melds' suits given by the caller (the server's seats) stay as they were: with a tong meld, a tiao hand
+        // and then a wan hand may each hu
+        List<_HuaSe> melds = new List<_HuaSe> { _HuaSe.Tong };
+        foreach (sbyte b in new sbyte[] { 8, 19 })
+        {
+            sbyte[] hand = new sbyte[46];
+            foreach (int r in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 5, 5 }) hand[b + r]++;
+            Assert.True(_MJHelper.Self.CanHu(hand, 0, melds));
+        }
+        Assert.Equal(new[] { _HuaSe.Tong }, melds);
     }
 
     [Fact]

@@ -42,7 +42,7 @@ namespace xuelch
         }
 
         /// <summary>
-        /// 同上, 吃碰杠的花色 huase 由调用者给出(会被加入手牌的花色)
+        /// 同上, 吃碰杠的花色 huase 由调用者给出(不会被改动)
         /// </summary>
         public bool CanHu(sbyte[] hands, sbyte pai, List<_HuaSe> huase)
         {
@@ -55,6 +55,7 @@ namespace xuelch
         //手牌 = n 组(刻子或同花色的顺子) + 1 对将; 手牌加上吃碰杠不能有三门花色
         private bool checkHu(sbyte[] hands, List<_HuaSe> huase)
         {
+            huase = new List<_HuaSe>(huase);
             int count = 0;
             for (sbyte i = 1; i < 46; i++)
             {

@@ -100,6 +100,12 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public void StopCoroutine(Coroutine coroutine)
+        {
+            coroutine.Stop();
+            engineCoroutines.Remove(coroutine);
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in engineCoroutines.ToArray()) c.Stop();

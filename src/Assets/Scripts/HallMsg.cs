@@ -87,7 +87,7 @@ public class HallMsg
 
         if (VelnetraSDK.InitResult == 0)
         {
-            string userinfo = string.Format("{{\"nickname\":\"{0}\", \"uid\":\"{1}\"}}", UserNick, UserId);
+            string userinfo = JsonMapper.ToJson(new Dictionary<string, string> { { "nickname", UserNick }, { "uid", UserId.ToString() } });
             try
             {
                 YunvaIM.MonoSingleton<YunvaIM.YunVaImSDK>.instance.YunVaOnLogin(userinfo, GameServerId, Wildcard, 0, null, delegate(YunvaIM.ImChannelLoginResp data)
@@ -1230,6 +1230,9 @@ public class HallMsg
         }
         sbyte round = msg.ReadSByte();
         _record.currju = round;
+        _record.zhanjiId.Clear();
+        _record.jutime.Clear();
+        _record.jifen.Clear();
         //战绩Id
         for (sbyte j = 0; j < round; j++)
         {

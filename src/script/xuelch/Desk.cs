@@ -39,6 +39,9 @@ namespace xuelch
 			return self;
 		}
 		public static void UnloadGame(){
+			if(self != null){
+				VelnetraSDK.Self.OnTimeTickCount -= self.Self_OnTimeTickCount;
+			}
 			self = null;
 		}
 		private void loadGame(){

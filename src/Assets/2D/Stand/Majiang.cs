@@ -312,6 +312,7 @@ public class Majiang : MonoBehaviour {
                 {
                     objLaiziFlg.SetActive(false);
                 }
+                updateHuase();
             }
         }
     }
@@ -602,7 +603,7 @@ public class Majiang : MonoBehaviour {
         yield return new WaitForSeconds(time);
         if (ani != null)
         {
-            ani.time = 1;  // 设置到尾帧
+            ani.time = time;  // 设置到尾帧
             aniSelf.Sample(); // 采样体现
             aniSelf.enabled = false;  // 立刻关闭动画
         }
@@ -711,8 +712,8 @@ public class Majiang : MonoBehaviour {
         if (time > 0 && Visible)
         {
             TweenPosition.Begin(objSelf, time, pos).delay = delay;
-            TweenScale.Begin(objSelf, time, new Vector3(1, 1, 1));
-            TweenRotation.Begin(objSelf, time, Quaternion.identity);
+            TweenScale.Begin(objSelf, time, new Vector3(1, 1, 1)).delay = delay;
+            TweenRotation.Begin(objSelf, time, Quaternion.identity).delay = delay;
         }
         else
         {

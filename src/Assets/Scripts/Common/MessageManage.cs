@@ -205,6 +205,7 @@ public static class MessageManage
             }
             catch (Exception)
             {
+                socket_ConnectFinish(clientSocket, false);
             }
             clientSocket.SocketClose += new clientSocket.CloseHandle(MessageManage.Socket_SocketClose);
         }

@@ -170,7 +170,7 @@ public class VelnetraSDK : MonoBehaviour
     form.Add("sp", GlobalData.Self.GameSP);
     form.Add("qdid", GlobalData.Self.GameQD);
     form.Add("mach", GlobalData.Self.Mach.ToString());
-    HttpHelper.Self.GetHttpCmd("http://up2016.jalrevex.example/pophp/update/update.php", "checkUpdate", form, (WWW www, string tag) =>
+    HttpHelper.Self.GetHttpCmd("https://up2016.jalrevex.example/pophp/update/update.php", "checkUpdate", form, (WWW www, string tag) =>
 	  {
 	    Ui_hall_Wait.Self.Hide();
 	    try

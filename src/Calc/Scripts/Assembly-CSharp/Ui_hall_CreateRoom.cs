@@ -120,6 +120,7 @@ public class Ui_hall_CreateRoom : UIBase
 	public override void Hide()
 	{
 		this.ui_gaoji.HideHelp();
+		this.ui_wanfa.HideHelp();
 		base.Hide();
 	}
 

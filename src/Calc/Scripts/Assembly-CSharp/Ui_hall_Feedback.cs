@@ -13,6 +13,8 @@ public class Ui_hall_Feedback : UIBase
 
 	private UILabel lb_err;
 
+	private Coroutine errCoroutine;
+
 	private static Ui_hall_Feedback self = null;
 
 	public static Ui_hall_Feedback Self
@@ -47,7 +49,11 @@ public class Ui_hall_Feedback : UIBase
 	public void setErr(string err)
 	{
 		this.lb_err.text = err;
-		VelnetraSDK.Self.StartCoroutine(this.ieSetErr());
+		if (this.errCoroutine != null)
+		{
+			VelnetraSDK.Self.StopCoroutine(this.errCoroutine);
+		}
+		this.errCoroutine = VelnetraSDK.Self.StartCoroutine(this.ieSetErr());
 	}
 
 	private IEnumerator ieSetErr()

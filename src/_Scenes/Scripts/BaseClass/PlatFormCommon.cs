@@ -289,7 +289,7 @@ public class user_Record : UserBase
             //{"uid":100001,"tsex":"0","nick":"kkk","thead":"xyz","site":0,
             //"jifen":215625,"pai":"0e1f28322b3134a1abacadb7b8bfc0c1c2d3d4d5"}
             byte[] aa = GlobalData.Self.ConverString16ToBytes(pai);
-            if (aa.Length > 30)
+            if (aa.Length >= 30)
             {
                 for (int i = 0; i < 16; i++)
                 {

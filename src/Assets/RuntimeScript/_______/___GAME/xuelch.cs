@@ -479,6 +479,7 @@ namespace xuelch
 			{
 				SaiziArr[i]=0;
 				HuStateArray[i]=false;
+				isTingpai[i]=false;
 
 				jiapiao[i] = false;
 			}

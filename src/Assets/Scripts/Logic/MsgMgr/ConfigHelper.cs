@@ -323,13 +323,13 @@ public class GpsManager
 
         if (radLat1 < 0)
             radLat1 = Mathf.PI / 2 + Mathf.Abs(radLat1);// south
-        if (radLat1 > 0)
+        else if (radLat1 > 0)
             radLat1 = Mathf.PI / 2 - Mathf.Abs(radLat1);// north
         if (radLon1 < 0)
             radLon1 = Mathf.PI * 2 - Mathf.Abs(radLon1);// west
         if (radLat2 < 0)
             radLat2 = Mathf.PI / 2 + Mathf.Abs(radLat2);// south
-        if (radLat2 > 0)
+        else if (radLat2 > 0)
             radLat2 = Mathf.PI / 2 - Mathf.Abs(radLat2);// north
         if (radLon2 < 0)
             radLon2 = Mathf.PI * 2 - Mathf.Abs(radLon2);// west
@@ -343,9 +343,8 @@ public class GpsManager
 
         float d = Mathf.Sqrt((x1 - x2) * (x1 - x2) + (y1 - y2) * (y1 - y2)
          + (z1 - z2) * (z1 - z2));
-        //余弦定理求夹角
-        float theta = Mathf.Acos((EARTH_RADIUS * EARTH_RADIUS + EARTH_RADIUS * EARTH_RADIUS - d * d)
-         / (2 * EARTH_RADIUS * EARTH_RADIUS));
+        //由弦长求夹角
+        float theta = 2 * Mathf.Asin(d / (2 * EARTH_RADIUS));
         float dist = theta * EARTH_RADIUS;
         return dist;
 

@@ -95,6 +95,7 @@ public class ShareManage
     IEnumerator saveJpg(Texture2D tex, int width, int height)
     {
         JPGEncoder je = new JPGEncoder(tex.GetPixels(), width, height, 20);
+        Object.Destroy(tex);
         je.doEncoding();
         while (!je.isDone)
         {

@@ -5,6 +5,7 @@ using UnityEngine;
 public class Ui_hall_JoinRoom : UIBase
 {
     UILabel lb_err;
+    Coroutine errCoroutine;
     GameObject[] btns= new GameObject[12];
     string fanghaoNum = string.Empty;
     UILabel[] lbsNum = new UILabel[6];
@@ -119,7 +120,11 @@ public class Ui_hall_JoinRoom : UIBase
 
     public void setErr(string err_desc)
     {
-        VelnetraSDK.Self.StartCoroutine(ieSetErr(err_desc));
+        if (errCoroutine != null)
+        {
+            VelnetraSDK.Self.StopCoroutine(errCoroutine);
+        }
+        errCoroutine = VelnetraSDK.Self.StartCoroutine(ieSetErr(err_desc));
     }
 
     IEnumerator ieSetErr(string err_desc)

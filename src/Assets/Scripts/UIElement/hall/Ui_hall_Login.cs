@@ -72,10 +72,12 @@ public class Ui_hall_Login : UIBase {
                     VelnetraSDK.Self.CallLogin();
                 }
                 else {
+                    TryRegist(1);
                 }
             }
             catch (System.Exception ex) {
                 Debug.LogError("regist ret err = " + ex.Message);
+                TryRegist(1);
             }
         }
         else if (data.type.Equals("8882")) {

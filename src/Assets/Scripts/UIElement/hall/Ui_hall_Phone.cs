@@ -26,6 +26,7 @@ public class Ui_hall_Phone : UIBase {
     UITexture inviteTex;
 
     UILabel lb_err;
+    Coroutine errCoroutine;
 
     #region 单例
     private static Ui_hall_Phone self = null;
@@ -76,7 +77,10 @@ public class Ui_hall_Phone : UIBase {
     /// </summary>
     public void setErr (string err) {
         lb_err.text = err;
-        VelnetraSDK.Self.StartCoroutine(ieSetErr());
+        if (errCoroutine != null) {
+            VelnetraSDK.Self.StopCoroutine(errCoroutine);
+        }
+        errCoroutine = VelnetraSDK.Self.StartCoroutine(ieSetErr());
     }
 
     /// <summary>
@@ -153,6 +157,7 @@ public class Ui_hall_Phone : UIBase {
             }
             else {
                 string ni = GlobalData.Self.PhoneCode;
+                lb_phoneOkNum.gameObject.SetActive(true);
                 lb_phoneOkNum.text = ni.Substring(0, 3) + "*****" + ni.Substring(8);
             }
 
@@ -172,9 +177,9 @@ public class Ui_hall_Phone : UIBase {
         base.Show();
         Set(isBangding);
         if (!bangding) {
-            bangding = true;
             try {
                 StreamHelper.Self.SetTextureImg(inviteTex, GlobalData.Self.picInfo.list["2"].url);
+                bangding = true;
             }
             catch {
 

@@ -69,7 +69,7 @@ public class Ui_hall_UserInfo : UIBase
         else
         {
             string temp = GlobalData.Self.PhoneCode.ToString();
-            lb_phone.text = temp.Replace(temp.Substring(3, 5), "*****");
+            lb_phone.text = temp.Substring(0, 3) + "*****" + temp.Substring(8);
         }
     }
     public override void Show()

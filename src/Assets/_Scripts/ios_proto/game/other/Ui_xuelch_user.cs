@@ -75,6 +75,7 @@ namespace xuelch
                 ui_userItemArr[i].SetSpeak(false);
                 ui_userItemArr[i].SetPiao(false);
             }
+            CurrOperIdx = -1;
         }
 
         void even_PlayerChanged(sbyte site, Desk_Event type)

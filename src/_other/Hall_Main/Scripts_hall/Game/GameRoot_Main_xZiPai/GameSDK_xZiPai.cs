@@ -1360,9 +1360,9 @@ namespace xuelch
             }
             if (flag2)
             {
-                Reconnect_oper oper3 = data.operList[data.operList.Count - 2];
+                Reconnect_oper oper3 = data.operList.Count > 1 ? data.operList[data.operList.Count - 2] : null;
                 sbyte[] zimoPai = new sbyte[4];
-                if ((oper3.oper == _PaiOper.HU) && (oper3.site == oper3.hold))
+                if ((oper3 != null) && (oper3.oper == _PaiOper.HU) && (oper3.site == oper3.hold))
                 {
                     zimoPai[oper3.site] = oper3.pai_val;
                 }

@@ -379,6 +379,7 @@ namespace xuelch
                     break;
                 case _PaiOper.ZHAHU:
                     _PaiArr.ReColor();
+                    currRunState = runStata.oper;
                     break;
                 case _PaiOper.SUANFEN:
                     Piaofen(tmpoper.hold, tmpoper.pai_index);
@@ -691,7 +692,7 @@ namespace xuelch
                 yield return new WaitForSeconds(3f);
             }
             DeskData.Self.replay_ispiaoIng = false;
-            if (piaofenIdx < replayData.suanfenIdx)
+            if (piaofenIdx < replayData.suanfenIdx - 1 || currOperIdx < replayData.operList.Count)
             {
                 currRunState = runStata.oper;
             }

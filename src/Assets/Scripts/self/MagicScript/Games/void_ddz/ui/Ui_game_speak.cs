@@ -307,7 +307,7 @@ public Ui_game_speak() {}
 				}
 			});
 
-			wildcard = string.Empty;
+			Wildcard = string.Empty;
 		} 
 		catch (System.Exception e) 
 		{
@@ -337,6 +337,7 @@ public Ui_game_speak() {}
 					if(Duration<600){return;}
 					MsgTime = System.DateTime.Now.ToShortTimeString();
 
+					int chatIdx = ChatList.Count;
 					ChatList.Add(totext);
 					
 					YunVaImSDK.instance.SpeechStartRequest(FilePath,string.Empty,(data3)=>
@@ -352,7 +353,10 @@ public Ui_game_speak() {}
 						}
 
 						ReceivedMsgs.Add(string.Format("{0}:{1}", GlobalData.Self.LoginUserInfo.nick, totext));
-						ChatList[ChatList.Count-1] = totext;
+						if (chatIdx < ChatList.Count)
+						{
+							ChatList[chatIdx] = totext;
+						}
 
 						if(GlobalData.Self.settingConfig.playOwnSpeak == 0)
 						{

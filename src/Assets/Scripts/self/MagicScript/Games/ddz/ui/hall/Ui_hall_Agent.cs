@@ -11,6 +11,7 @@ public class Ui_hall_Agent : UIBase
 	private GameObject btn_ok;
 	private GameObject btn_no;
 	private UILabel lb_err;
+	private Coroutine errCoroutine;
 	private UITexture inviteTex;
 
 	private bool bangding=false;
@@ -55,7 +56,10 @@ public class Ui_hall_Agent : UIBase
 	public void setErr(string err)
 	{
 		lb_err.text = err;
-		VelnetraSDK.Self.StartCoroutine (ieSetErr ());
+		if (errCoroutine != null) {
+			VelnetraSDK.Self.StopCoroutine (errCoroutine);
+		}
+		errCoroutine = VelnetraSDK.Self.StartCoroutine (ieSetErr ());
 	}
 
 	IEnumerator ieSetErr()
@@ -106,9 +110,9 @@ public class Ui_hall_Agent : UIBase
 		Set (isBangding);
 
 		if (!bangding) {
-			bangding = true;
 			try{
 			StreamHelper.Self.SetTextureImg (inviteTex, GlobalData.Self.picInfo.list ["1"].url);
+			bangding = true;
 			}catch{}
 		}
 	}
