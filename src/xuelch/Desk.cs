@@ -6,7 +6,7 @@ namespace xuelch
 	public class Desk
 	{
 		public int time = -1;
-		private TweenAlphaVelnetra[] twColor;
+		private TweenAlpha[] twColor;
 		private float[] offset = new float[]{0.88f,0,0.099f,0.194f,0.292f,0.389f,0.488f,0.587f,0.685f,0.783f};
 		private MeshRenderer[] leftNum;
 		private int CurrOperSite = -1;
@@ -47,7 +47,7 @@ namespace xuelch
 		private void loadGame(){
 
 			VelnetraSDK.Self.OnTimeTickCount += Self_OnTimeTickCount;
-			twColor = new TweenAlphaVelnetra[4];
+			twColor = new TweenAlpha[4];
 			leftNum = new MeshRenderer[2];
 			tranSaizi = new Transform[2];
 			for(int i = 0;i<2;i++){
@@ -56,7 +56,7 @@ namespace xuelch
 			deskAni = GameRunObj.Self.Tranself.Find("root/desk").GetComponent<Animation>();
 			string[] strc = new string[]{"root/desk/light/0","root/desk/light/1","root/desk/light/2","root/desk/light/3"};
 			for(int i = 0;i<4;i++){
-				twColor[i] = GameRunObj.Self.Tranself.Find(strc[i]).GetComponent<TweenAlphaVelnetra>();
+				twColor[i] = GameRunObj.Self.Tranself.Find(strc[i]).GetComponent<TweenAlpha>();
 			}
 
 			glassMid = null;
@@ -91,16 +91,16 @@ namespace xuelch
 			gameCamera3d.localPosition = Vector3.Lerp(new Vector3(0.0f, 13.23f, -13.65f), new Vector3(0.0f, 11.518f, -11.938f), t);
         }
 		public void HideGlass(){
-			TweenAlphaVelnetra.Begin(midGlass,0.5f,0);
+			TweenAlpha.Begin(midGlass,0.5f,0);
 		}
 		public void ShowGlass(){
-			TweenAlphaVelnetra.Begin(midGlass,0.5f,0.5f);
+			TweenAlpha.Begin(midGlass,0.5f,0.5f);
 		}
 		public void Init(){
 			leftNum[0].gameObject.SetActive(false);
 			leftNum[1].gameObject.SetActive(false);
 			time = -1;
-			foreach(TweenAlphaVelnetra tw in twColor){
+			foreach(TweenAlpha tw in twColor){
 				if(tw.enabled){					
 					tw.style = UITweener.Style.Once;
 					tw.PlayForward();

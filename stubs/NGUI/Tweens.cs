@@ -117,6 +117,15 @@ public class TweenAlpha : UITweener
         }
     }
 
+    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+    {
+        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
+        comp.from = comp.value;
+        comp.to = alpha;
+        comp.FinishIfInstant();
+        return comp;
+    }
+
     protected override void OnUpdate(float factor)
     {
         value = from + (to - from) * factor;
