@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Text;
-using DG.Tweening;
-using System.Linq;
-using System.Net.Sockets;
 using LitJson;
 
 public class HallMsg
@@ -474,7 +470,7 @@ public class HallMsg
         Int64 losecoin = msg.ReadInt64();
         int ip = msg.ReadInt32();
         int index = msg.ReadInt32();
-        sbyte accType = msg.ReadSByte();
+        sbyte netState = msg.ReadSByte();
         sbyte gameState = msg.ReadSByte();
         sbyte tsex = msg.ReadSByte();
 
@@ -486,7 +482,7 @@ public class HallMsg
         user.coin = money;
         user.ip = ip;
         user.uindex = index;
-        user.netState = (PlayerNetState)accType;
+        user.netState = (PlayerNetState)netState;
         user.gameState = gameState;
         user.tsex = tsex.ToString();
 
@@ -604,13 +600,13 @@ public class HallMsg
 
     void DealMsg_2_52(MessageDate msg)
     {
-        sbyte t = msg.ReadSByte();
+        sbyte type = msg.ReadSByte();
         sbyte res = msg.ReadSByte();
         int nlen = msg.ReadInt32();
-        short nlen2 = msg.ReadInt16();
-        string strAll = msg.ReadUTf8String(nlen2);
+        short tlen = msg.ReadInt16();
+        string strAll = msg.ReadUTf8String(tlen);
 
-        if (t == 1)
+        if (type == 1)
         {
             Ui_hall_main.Self.ShowNotice(strAll);
         }
@@ -632,8 +628,8 @@ public class HallMsg
     void DealMsg_2_100(MessageDate msg)
     {
         int userid = msg.ReadInt32();
-        int t = msg.ReadInt32();
-        GlobalData.Self.ServerTime = t;
+        int serverTime = msg.ReadInt32();
+        GlobalData.Self.ServerTime = serverTime;
     }
 
     //发送IP
@@ -662,8 +658,8 @@ public class HallMsg
         int roomid = msg.ReadInt32();
         short cnt = msg.ReadInt16();
         byte other = msg.ReadByte();
-        sbyte flag = msg.ReadSByte();
-        for (int i = 0; i < flag; i++)
+        sbyte playerCount = msg.ReadSByte();
+        for (int i = 0; i < playerCount; i++)
         {
             sbyte site = msg.ReadSByte();
             seatArr.Add(site);
@@ -674,7 +670,7 @@ public class HallMsg
             short sex = msg.ReadInt16();
             int jifen = msg.ReadInt32();
             int paytype = msg.ReadInt32();
-            byte rdstate = (byte)msg.ReadByte();
+            byte rdstate = msg.ReadByte();
             sbyte tsex = msg.ReadSByte();
 
             int ip = msg.ReadInt32();
@@ -1040,13 +1036,13 @@ public class HallMsg
         int _bfid = msg.ReadInt32();
         short action = msg.ReadInt16();
         sbyte count = msg.ReadSByte();
-        sbyte flag = msg.ReadSByte();
+        sbyte playerCount = msg.ReadSByte();
 
-        for (int i = 0; i < flag; i++)
+        for (int i = 0; i < playerCount; i++)
         {
             sbyte site = msg.ReadSByte();
             sbyte netstate = msg.ReadSByte();
-            sbyte gammeState = msg.ReadSByte();
+            sbyte gameState = msg.ReadSByte();
             int uid = msg.ReadInt32();
             string nick = msg.ReadUTf8String(32);
             short sex = msg.ReadInt16();
@@ -1072,7 +1068,7 @@ public class HallMsg
 
             user.netState = (PlayerNetState)netstate;
             user.readyState = readystate == 2 ? ReadyState.over : ReadyState.waitting;
-            user.gameState = gammeState;
+            user.gameState = gameState;
             user.tsex = tsex.ToString();
 
             DeskHelper.Self.EnterDesk(site, uid);
@@ -1128,7 +1124,7 @@ public class HallMsg
         {
 
             sbyte ret = msg.ReadSByte();
-            int reqid = msg.ReadInt32();
+            int bfid = msg.ReadInt32();
             int index = msg.ReadInt32();
             sbyte resite = msg.ReadSByte();
             sbyte osite = msg.ReadSByte();
@@ -1137,7 +1133,7 @@ public class HallMsg
             sbyte count = msg.ReadSByte();
 
             Msg_3_40 info = new Msg_3_40();
-            info.BF_id = reqid;
+            info.BF_id = bfid;
             info.BF_index = index;
             info.resite = resite;
             info.optSite = osite;
@@ -1173,29 +1169,29 @@ public class HallMsg
         }
         byte retype = msg.ReadByte();
         int bfid = msg.ReadInt32();
-        int bfidx = msg.ReadInt32();
+        int dijin = msg.ReadInt32();
         int pwd = msg.ReadInt32();
-        int ustota = msg.ReadInt32();
+        int createTime = msg.ReadInt32();
         string nick = msg.ReadUTf8String(32);
 
-        int zhanjiCount = msg.ReadByte();
-        if (zhanjiCount == 0)
+        int playerCount = msg.ReadByte();
+        if (playerCount == 0)
         {
             return;
         }
         BF_Record _record = GlobalData.Self.GetRecord(bfid.ToString());
         _record.bfid = bfid;
-        _record.dijin = (short)bfidx;
+        _record.dijin = (short)dijin;
         _record.bfpwd = pwd;
-        _record.btime = ustota;
+        _record.btime = createTime;
         _record.hostnick = nick;
         _record.uarr = new Dictionary<string, user_Record>();
-        for (sbyte i = 0; i < zhanjiCount; i++)
+        for (sbyte i = 0; i < playerCount; i++)
         {
             //玩家信息
             int uid = msg.ReadInt32();
-            int permit = msg.ReadInt32();
-            int bool_hu = msg.ReadByte();
+            int score = msg.ReadInt32();
+            int tileCount = msg.ReadByte();
 
             sbyte[] v_cpgPai = new sbyte[16];
             sbyte[] v_handsPai = new sbyte[14];
@@ -1207,7 +1203,7 @@ public class HallMsg
             {
                 v_handsPai[j] = msg.ReadSByte();
             }
-            for (int j = 30; j < bool_hu; j++)
+            for (int j = 30; j < tileCount; j++)
             {
                 msg.ReadSByte();
             }
@@ -1215,7 +1211,7 @@ public class HallMsg
 
             user_Record user = new user_Record()
             {
-                jifen = permit,
+                jifen = score,
                 nick = userInfo.nick,
                 pai = string.Empty,
                 site = i,

@@ -1,7 +1,4 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using LitJson;
 using UnityEngine;
 
 public delegate void onHttpDownload(WWW www, string tag);
@@ -50,8 +47,7 @@ public class HttpHelper : MonoBehaviour
 
       }
     }
-    int tmpcn = currTask.Count;
-    for (var i = tmpcn - 1; i > -1; i--)
+    for (var i = currTask.Count - 1; i > -1; i--)
     {
       if (currTask[i].www.isDone)
       {
@@ -169,12 +165,12 @@ public class downTask
     this.tag = tag;
     this.onload = onload;
     this.form = new WWWForm();
-    string tmp = string.Empty;
-    foreach (KeyValuePair<string, string> tmpobj in dic)
+    string query = string.Empty;
+    foreach (KeyValuePair<string, string> field in dic)
     {
-      this.form.AddField(tmpobj.Key, tmpobj.Value);
-      tmp += tmpobj.Key + "=" + tmpobj.Value + "&";
+      this.form.AddField(field.Key, field.Value);
+      query += field.Key + "=" + field.Value + "&";
     }
-    url_get = url + "?" + tmp;
+    url_get = url + "?" + query;
   }
 }
