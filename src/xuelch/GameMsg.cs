@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace xuelch
 {
@@ -77,7 +76,7 @@ namespace xuelch
         {
             MessageDate tmpMsg = new MessageDate();
             MessageManage.InitMessageHead(tmpMsg, 4, 3);
-            sbyte val = (sbyte)( 4 );
+            sbyte val = 4;
             tmpMsg.WriteDate(val);
 
             MessageManage.SendGameMessage(tmpMsg);
@@ -103,9 +102,8 @@ namespace xuelch
         private void DealMsg_4_10(MessageDate msg)
         {
             DeskData.Self.isbegingame = true;
-            sbyte currZhuang;
             sbyte srcSeat = msg.ReadSByte();
-            currZhuang = msg.ReadSByte();
+            sbyte currZhuang = msg.ReadSByte();
             DeskData.Self.CurrZhuangSite = currZhuang;
             sbyte[] saizi = new sbyte[4];
             saizi[0] = msg.ReadSByte();
@@ -114,9 +112,9 @@ namespace xuelch
             saizi[3] = msg.ReadSByte();
             short currju = msg.ReadInt16();
             sbyte deskstate = msg.ReadSByte();
-            sbyte num = msg.ReadSByte();//手牌数
+            sbyte paiNum = msg.ReadSByte();//手牌数
             List<IndexPai> paiList = new List<IndexPai>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < paiNum; i++)
             {
                 IndexPai tp = new IndexPai(msg.ReadSByte(), msg.ReadSByte(), msg.ReadInt16());
                 paiList.Add(tp);
@@ -218,17 +216,17 @@ namespace xuelch
         private void DealMsg_4_17(MessageDate msg)
         {
             sbyte site = msg.ReadSByte();
-            sbyte srcSite = msg.ReadSByte();
-            sbyte dir = msg.ReadSByte();
+            sbyte orient = msg.ReadSByte();
+            sbyte toSite = msg.ReadSByte();
             List<sbyte> paiList = new List<sbyte>();
             for(sbyte i = 0; i < 3; i++)
             {
                 paiList.Add(msg.ReadSByte());
             }
-            byte leftnum = msg.ReadByte();
-            if (dir == DeskHelper.Self.MySite)
+            byte isguanzhan = msg.ReadByte();
+            if (toSite == DeskHelper.Self.MySite)
             {
-                GameSDK.Self.G_EndHuanpai(srcSite, paiList, leftnum);
+                GameSDK.Self.G_EndHuanpai(orient, paiList, isguanzhan);
             }
         }
         //发消息4_17 换牌结束
@@ -247,9 +245,9 @@ namespace xuelch
             _PaiOper paiOper = (_PaiOper)msg.ReadSByte();
             sbyte paiVal = msg.ReadSByte();
             short paiIndex = msg.ReadInt16();
-            short seatID = msg.ReadInt16();
-            sbyte hold = msg.ReadSByte();
-            GameSDK.Self.G_Qipai(srcSite, paiOper, paiVal, paiIndex, seatID, hold);
+            short leftNum = msg.ReadInt16();
+            sbyte wantOper = msg.ReadSByte();
+            GameSDK.Self.G_Qipai(srcSite, paiOper, paiVal, paiIndex, leftNum, wantOper);
         }
         //发消息4_21 玩家操作
         public void SendMsg_4_21(_PlayerOper playerOper,sbyte hold = 0)
@@ -258,7 +256,7 @@ namespace xuelch
             MessageManage.InitMessageHead(tmpMsg, 4, 21);
             sbyte site = DeskHelper.Self.MySite;
             tmpMsg.WriteDate(site);
-            tmpMsg.WriteDate((sbyte)(int)playerOper.PaiOper);
+            tmpMsg.WriteDate((sbyte)playerOper.PaiOper);
             tmpMsg.WriteDate(playerOper.PaiVal);
             tmpMsg.WriteDate((short)playerOper.Psite);
             tmpMsg.WriteDate(hold);
@@ -268,12 +266,12 @@ namespace xuelch
         {
             sbyte srcSite = msg.ReadSByte();
             _PaiOper paiOper = (_PaiOper)msg.ReadByte();
-            sbyte indexVal = msg.ReadSByte();
+            sbyte paiVal = msg.ReadSByte();
             short paiIndex = msg.ReadInt16();
-            sbyte seatID = msg.ReadSByte();
-            sbyte from = msg.ReadSByte();
+            sbyte hold = msg.ReadSByte();
+            sbyte wantOper = msg.ReadSByte();
 
-            GameSDK.Self.G_Oper(srcSite, paiOper, indexVal, paiIndex, seatID, from);
+            GameSDK.Self.G_Oper(srcSite, paiOper, paiVal, paiIndex, hold, wantOper);
         }
         //发消息4_22 胡牌
         public void SendMsg_4_22(sbyte paiVal)
@@ -288,12 +286,12 @@ namespace xuelch
 
         private void DealMsg_4_22(MessageDate msg)
         {
-            sbyte flag = msg.ReadSByte();
-            sbyte pai = msg.ReadSByte();
+            sbyte site = msg.ReadSByte();
+            sbyte canHu = msg.ReadSByte();
 
-            if (flag == DeskHelper.Self.MySite)
+            if (site == DeskHelper.Self.MySite)
             {
-                GameSDK.Self.AskHuCallBack(pai, 0L, 0L, 0L);
+                GameSDK.Self.AskHuCallBack(canHu, 0L, 0L, 0L);
             }
         }
 
@@ -550,9 +548,9 @@ namespace xuelch
         }
         private void DealMsg_4_110(MessageDate msg)
         {
-            short num = msg.ReadInt16();
-            string str = msg.ReadUTf8String(num);
-            chatData chatdata = LitJson.JsonMapper.ToObject<chatData>(str);
+            short len = msg.ReadInt16();
+            string json = msg.ReadUTf8String(len);
+            chatData chatdata = LitJson.JsonMapper.ToObject<chatData>(json);
             if (chatdata.systype == 1)
             {
                 Ui_xuelch_user.Self.ShowVoice(chatdata.effID, chatdata.from, chatdata.textval);

@@ -536,17 +536,17 @@ namespace xuelch
 
         public void G_ReEndJiaPiao(sbyte[] piao_state)
         {
-            bool flag = false;
-            for (sbyte i = 0; i < 4; i = (sbyte)(i + 1))
+            bool anyUnchosen = false;
+            for (sbyte i = 0; i < 4; i++)
             {
                 if (piao_state[i] == -1)
                 {
-                    flag = true;
+                    anyUnchosen = true;
                 }
             }
-            if (flag)
+            if (anyUnchosen)
             {
-                for (sbyte j = 0; j < 4; j = (sbyte)(j + 1))
+                for (sbyte j = 0; j < 4; j++)
                 {
                     if (piao_state[j] != -1)
                     {
@@ -628,7 +628,7 @@ namespace xuelch
             yield return new WaitForSeconds(0.4f);
             Ui_xuelch_HuanPai.Self.SetHuanpaiFlag(huanpaiorient);
             Ui_xuelch_HuanPai.Self.ShowHuanpaiInfoRoot();
-            for (sbyte pidx = 0; pidx < 4; pidx = (sbyte)(pidx + 1))
+            for (sbyte pidx = 0; pidx < 4; pidx++)
             {
                 _HandsPai.Self.SortHandsPai(pidx, true);
             }
@@ -738,14 +738,14 @@ namespace xuelch
             _PaiArr.ReColor();
             _PaiArr.UnLockColor();
             _EffectHelper.Self.HideCurrDachu();
-            sbyte playerIndex = DeskData.Self.CurrPlayerSite;
+            sbyte playerSite = DeskData.Self.CurrPlayerSite;
             DeskData.Self.HuStateArray[DeskData.Self.CurrHuSite] = true;
-            if (playerIndex == DeskHelper.Self.MySite)
+            if (playerSite == DeskHelper.Self.MySite)
             {
                 _HandsPai.Self.OpenEvents(false);
             }
             yield return 1;
-            _HandsPai.Self.SortHandsPai(playerIndex, false);
+            _HandsPai.Self.SortHandsPai(playerSite, false);
         }
 
         private IEnumerator playFapaiAni(sbyte zhuangSite, sbyte[] saizi, List<IndexPai> paiArr)
@@ -788,7 +788,7 @@ namespace xuelch
             nowPlayerIndex = (sbyte)((nowPlayerIndex + 1) % 4);
             zhuangSite = (sbyte)((zhuangSite + 1) % 4);
             yield return new WaitForSeconds(aniDeltaTime);
-            for (int i = 0; i < 3; i = (sbyte)(i + 1))
+            for (int i = 0; i < 3; i++)
             {
                 _DeskPai.Self.Fapai(paiArr[nowPaiIdx].paiIndex);
                 nowPaiIdx += 1;
@@ -864,12 +864,12 @@ namespace xuelch
             {
                 if (DeskHelper.Self.MySite > -1)
                 {
-                    var tmpflg = 0;
+                    var myBit = 0;
                     if (DeskHelper.Self.MySite > -1)
                     {
-                        tmpflg = 1 << DeskHelper.Self.MySite;
+                        myBit = 1 << DeskHelper.Self.MySite;
                     }
-                    if ((wantOper & tmpflg) == 0)
+                    if ((wantOper & myBit) == 0)
                     {
                         CurrAiPlayer.CheckOperOther(val);
                         Ui_xuelch_uiGameOper.Self.ShowOper(wantOper);
@@ -915,12 +915,12 @@ namespace xuelch
                     {
                         if (DeskHelper.Self.MySite > -1)
                         {
-                            var tmpflg = 0;
+                            var myBit = 0;
                             if (DeskHelper.Self.MySite > -1)
                             {
-                                tmpflg = 1 << DeskHelper.Self.MySite;
+                                myBit = 1 << DeskHelper.Self.MySite;
                             }
-                            if ((wantOper & tmpflg) == 0)
+                            if ((wantOper & myBit) == 0)
                             {
                                 CurrAiPlayer.CheckOperOther(pai);
                                 Ui_xuelch_uiGameOper.Self.ShowOper(wantOper);
@@ -938,16 +938,15 @@ namespace xuelch
 
         public void AskHuCallBack(sbyte ret, long hutype0 = 0L, long hutype1 = 0L, long hutype2 = 0L)
         {
-            var flag = false;
+            var refused = false;
             if (ret != 1)
             {
-                flag = true;
+                refused = true;
             }
 
-            if (flag)
+            if (refused)
             {
-                var num = CurrAiPlayer.AllCanOper.Count - 1;
-                for (var i = num; i > -1; i--)
+                for (var i = CurrAiPlayer.AllCanOper.Count - 1; i > -1; i--)
                 {
                     if (CurrAiPlayer.AllCanOper[i].PaiOper == _PaiOper.HU)
                     {
@@ -1137,12 +1136,12 @@ namespace xuelch
 
         public sbyte GetLeftNumByPaiVal(sbyte paiVal)
         {
-            sbyte num = this.CurrAiPlayer.HandsPai[paiVal];
-            sbyte num2 = DeskData.Self.CurrDeskShow[paiVal];
-            int num3 = 4 - (num + num2);
-            if (num3 > 0)
+            sbyte inHands = this.CurrAiPlayer.HandsPai[paiVal];
+            sbyte onDesk = DeskData.Self.CurrDeskShow[paiVal];
+            int left = 4 - (inHands + onDesk);
+            if (left > 0)
             {
-                return (sbyte)num3;
+                return (sbyte)left;
             }
             return 0;
         }
@@ -1158,10 +1157,8 @@ namespace xuelch
                     {
                         this.currpiaoData.defen[i] = data.defen[i];
                     }
-                    suanfenData currpiaoData = this.currpiaoData;
-                    currpiaoData.change[i] += data.change[i];
-                    suanfenData data3 = this.currpiaoData;
-                    data3.strName[i] += data.strName[i];
+                    this.currpiaoData.change[i] += data.change[i];
+                    this.currpiaoData.strName[i] += data.strName[i];
                 }
                 if (this.piaonum == maybeHuNum)
                 {
@@ -1191,7 +1188,7 @@ namespace xuelch
             while (this.piaolist.Count > 0)
             {
                 SoundHelper.Self.PlaySound("getcoin2", 3, 1f, 1.5f);
-                for (sbyte i = 0; i < 4; i = (sbyte)(i + 1))
+                for (sbyte i = 0; i < 4; i++)
                 {
                     DeskHelper.Self.SetJifen(i, this.piaolist[0].defen[i]);
                     if (this.piaolist[0].change[i] != 0)
@@ -1220,7 +1217,7 @@ namespace xuelch
         private IEnumerator playDaopaiAni(List<IndexPai> left)
         {
             yield return new WaitForSeconds(1f);
-            for (sbyte i = 0; i < 4; i = (sbyte)(i + 1))
+            for (sbyte i = 0; i < 4; i++)
             {
                 _HandsPai.Self.PlayEnd(i, false);
             }
@@ -1265,20 +1262,20 @@ namespace xuelch
             Ui_xuelch_uiGameOper.Self.Hide();
             Ui_game_Main.Self.SetJushu();
             Ui_game_Visitor.Self.Show();
-            for (sbyte i = 0; i < 4; i = (sbyte)(i + 1))
+            for (sbyte i = 0; i < 4; i++)
             {
                 DeskData.Self.jiapiao[GetIndexBySite(i)] = data.piaoState[i] == 1;
                 DeskHelper.Self.SetJifen(i, data.currjifen[i]);
                 Ui_xuelch_user.Self.SetPlayersPiao();
             }
-            bool flag2 = false;
-            if ((data.deskstate <= 10) || (data.deskstate >= 0x37))
+            bool handOver = false;
+            if ((data.deskstate <= 10) || (data.deskstate >= 55))
             {
-                flag2 = true;
+                handOver = true;
             }
             else
             {
-                for (sbyte j = 0; j < 4; j = (sbyte)(j + 1))
+                for (sbyte j = 0; j < 4; j++)
                 {
                     DeskHelper.Self.SetReadyState(j, ReadyState.begin);
                 }
@@ -1293,7 +1290,7 @@ namespace xuelch
             }
             _DeskPai.Self.SetSaiziArr(data.zhuangsite, data.saizi);
             DeskData.Self.CantPengArr = data.cantPengArr;
-            if ((data.deskstate != 0x23) && (data.deskstate != 0x24) && (data.deskstate != 0x21))
+            if ((data.deskstate != 35) && (data.deskstate != 36) && (data.deskstate != 33))
             {
                 _DeskPai.Self.Show();
             }
@@ -1301,7 +1298,7 @@ namespace xuelch
             Ui_game_Main.Self.SetLeftNum(data.leftnum);
             if ((data.curropt != 15) && (data.curropt != 13))
             {
-                for (sbyte k = 0; k < 53; k = (sbyte)(k + 1))
+                for (sbyte k = 0; k < 53; k++)
                 {
                     _DeskPai.Self.Fapai(k);
                 }
@@ -1316,20 +1313,20 @@ namespace xuelch
             {
                 CurrAiPlayer.ReFapai(data.handsArr[DeskHelper.Self.MySite]);
             }
-            for (sbyte l = 0; l < 4; l = (sbyte)(l + 1))
+            for (sbyte l = 0; l < 4; l++)
             {
                 _HandsPai.Self.ReFapai(l, data.handsArr[l], reoper, needPlayIe);
             }
-            foreach (Reconnect_oper oper2 in data.operList)
+            foreach (Reconnect_oper oper in data.operList)
             {
-                switch (oper2.oper)
+                switch (oper.oper)
                 {
                     case _PaiOper.HUANPAI:
-                        G_ReHuanpai(oper2);
+                        G_ReHuanpai(oper);
                         break;
 
                     case _PaiOper.FAPAI_2:
-                        G_ReQipai(oper2);
+                        G_ReQipai(oper);
                         break;
 
                     case _PaiOper.CHUPAI:
@@ -1342,7 +1339,7 @@ namespace xuelch
                     case _PaiOper.BUHUA:
                     case _PaiOper.HU:
                     case _PaiOper.CHAHUAZHU:
-                        G_ReOper(oper2);
+                        G_ReOper(oper);
                         break;
                 }
             }
@@ -1358,19 +1355,19 @@ namespace xuelch
                     lastQiPai = reoper.pai_val;
                 }
             }
-            if (flag2)
+            if (handOver)
             {
-                Reconnect_oper oper3 = data.operList.Count > 1 ? data.operList[data.operList.Count - 2] : null;
+                Reconnect_oper prevOper = data.operList.Count > 1 ? data.operList[data.operList.Count - 2] : null;
                 sbyte[] zimoPai = new sbyte[4];
-                if ((oper3 != null) && (oper3.oper == _PaiOper.HU) && (oper3.site == oper3.hold))
+                if ((prevOper != null) && (prevOper.oper == _PaiOper.HU) && (prevOper.site == prevOper.hold))
                 {
-                    zimoPai[oper3.site] = oper3.pai_val;
+                    zimoPai[prevOper.site] = prevOper.pai_val;
                 }
                 _HandsPai.Self.SetLeftPai(data.handsArr, zimoPai);
                 _DeskPai.Self.SetLeftPai(data.leftArr);
                 VelnetraSDK.Self.StartCoroutine(this.Rec_playDaopaiAni(data.leftArr));
             }
-            if (data.deskstate == 0x23)
+            if (data.deskstate == 35)
             {
                 G_ReEndJiaPiao(data.piaoState);
             }
@@ -1408,15 +1405,15 @@ namespace xuelch
                         G_BeginJiaPiao();
                         return;
 
-                    case 0x10:
+                    case 16:
                         G_BeginHuanpai();
                         return;
 
-                    case 0x11:
+                    case 17:
                         GameMsg.Self.SendMsg_4_17();
                         return;
 
-                    case 0x3c:
+                    case 60:
                         if (DeskHelper.Self.PlayerArr[DeskHelper.Self.MySite].readyState != ReadyState.ready)
                         {
                             Ui_game_Main.Self.ShowNextBeginBtn();
@@ -1428,7 +1425,7 @@ namespace xuelch
 
         private IEnumerator Rec_playDaopaiAni(List<IndexPai> left)
         {
-            for (sbyte i = 0; i < 4; i = (sbyte)(i + 1))
+            for (sbyte i = 0; i < 4; i++)
             {
                 _HandsPai.Self.PlayEnd(i, false);
             }

@@ -22,12 +22,12 @@ namespace xuelch
             currBfid = callBfid;
             currju = callcurrju;
             currbf_Record = GlobalData.Self.CurrRecordArr.arr[callBfid];
-            byte[] replaydata = GlobalData.Self.CurrRecordArr.arr[callBfid].replayData[callcurrju];
+            byte[] recordBytes = GlobalData.Self.CurrRecordArr.arr[callBfid].replayData[callcurrju];
 
             MessageDate data = new MessageDate();
             data.InitMessageHead(1, 1, 4096, 0, 0);
 
-            data.WriteDate(replaydata);
+            data.WriteDate(recordBytes);
             replayData = new ReplayData();
 
             //时间
@@ -92,15 +92,15 @@ namespace xuelch
             replayData.suanfenIdx = data.ReadSByte();
             for (int i = 0; i < replayData.suanfenIdx; i++)
             {
-                int[] hulist = new int[4];
+                int[] changelist = new int[4];
                 int[] strlist = new int[4];
                 for (int j = 0; j < 4; j++)
                 {
                     sbyte sit = data.ReadSByte();
-                    hulist[j] = data.ReadInt32();
+                    changelist[j] = data.ReadInt32();
                     strlist[j] = data.ReadInt32();
                 }
-                replayData.changefenArr.Add(hulist);
+                replayData.changefenArr.Add(changelist);
                 replayData.huStr.Add(strlist);
             }
             currdefen = replayData.beginjifen;
@@ -252,7 +252,6 @@ namespace xuelch
                 sbyte playerSite = replayData.operList[i].site;
                 sbyte paiVal = replayData.operList[i].pai_val;
                 short paiIndex = replayData.operList[i].pai_index;
-                sbyte hold = replayData.operList[i].hold;
                 paiArr.Add(new IndexPai(playerSite, paiVal, paiIndex));
             }
             _DeskPai.Self.SetSaiziArr(replayData.zhuangsite, replayData.saizi);
@@ -468,7 +467,7 @@ namespace xuelch
             _HandsPai.Self.Replay_Chupai(playerSite, val);
             _DachuPai.Self.Replay_Chupai(playerSite, val);
             yield return new WaitForSeconds(0.1f);
-            if (!DeskData.Self.HuStateArray[(int)playerSite])
+            if (!DeskData.Self.HuStateArray[playerSite])
             {
                 _HandsPai.Self.RePlay_SortHandsPai(playerSite, true);
             }
@@ -522,7 +521,7 @@ namespace xuelch
             _PaiArr.ReColor();
             _PaiArr.UnLockColor();
             _EffectHelper.Self.HideCurrDachu();
-            DeskData.Self.HuStateArray[(int)playersite] = true;
+            DeskData.Self.HuStateArray[playersite] = true;
             if (playersite == DeskHelper.Self.MySite)
             {
                 _HandsPai.Self.OpenEvents(false);
@@ -617,20 +616,20 @@ namespace xuelch
         }
 
         #region piaofen
-        string[] str = new string[] { string.Empty, "屁胡", "碰碰胡", "清一色", "清碰" };
+        string[] huNames = new string[] { string.Empty, "屁胡", "碰碰胡", "清一色", "清碰" };
         int[] currdefen = new int[4];
 
         private void Piaofen(sbyte piaofenIdx, short maybeHuNum)
         {
             suanfenData tmpdata = new suanfenData();
-            int[] sitearr = replayData.changefenArr[piaofenIdx];
+            int[] changes = replayData.changefenArr[piaofenIdx];
             int[] strarr = replayData.huStr[piaofenIdx];
             for (int j = 0; j < 4; j++)
             {
-                currdefen[j] += sitearr[j];
+                currdefen[j] += changes[j];
                 tmpdata.defen[j] = currdefen[j];
-                tmpdata.change[j] = sitearr[j];
-                tmpdata.strName[j] = str[strarr[j]];
+                tmpdata.change[j] = changes[j];
+                tmpdata.strName[j] = huNames[strarr[j]];
             }
 
             G_Piaofen(tmpdata, (sbyte)maybeHuNum, piaofenIdx);
