@@ -54,9 +54,9 @@ namespace xuelch
 				leftNum[i] = GameRunObj.Self.Tranself.Find("croot/daojishi/num"+i).GetComponent<MeshRenderer>();
 			}
 			deskAni = GameRunObj.Self.Tranself.Find("root/desk").GetComponent<Animation>();
-			string[] strc = new string[]{"root/desk/light/0","root/desk/light/1","root/desk/light/2","root/desk/light/3"};
+			string[] lightPaths = new string[]{"root/desk/light/0","root/desk/light/1","root/desk/light/2","root/desk/light/3"};
 			for(int i = 0;i<4;i++){
-				twColor[i] = GameRunObj.Self.Tranself.Find(strc[i]).GetComponent<TweenAlpha>();
+				twColor[i] = GameRunObj.Self.Tranself.Find(lightPaths[i]).GetComponent<TweenAlpha>();
 			}
 
 			glassMid = null;

@@ -653,7 +653,7 @@ namespace xuelch
             Majiang first = AllPai[playerSite][0];
             if (_PaiArr.CurrDachuPai != null)
             {
-                first.MoveTo((UnityEngine.Transform)null, _PaiArr.CurrDachuPai.transform, -1f);
+                first.MoveTo(null, _PaiArr.CurrDachuPai.transform, -1f);
                 first.Visible = true;
                 first.PaiVal = pai;
                 first.MoveBack(allPaiPos[0], -1f);

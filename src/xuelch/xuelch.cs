@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using DG.Tweening;
 namespace xuelch
 {
  public class _EffectHelper{
@@ -85,8 +83,8 @@ namespace xuelch
 				}
 				for(int i=0;i<4;i++)
 				{
-					int cout=self.KeyPoint[i].childCount;
-					for (int j = 0; j < cout; j++)
+					int count=self.KeyPoint[i].childCount;
+					for (int j = 0; j < count; j++)
 					{
 						GameObject go=self.KeyPoint[i].GetChild(j).gameObject;
 						if(go!=null){
@@ -104,8 +102,8 @@ namespace xuelch
 			if(self!=null){
 				for (int i = 0; i < 4; i++)
 				{
-					int cout=self.KeyPoint[i].childCount;
-					for (int j = 0; j < cout; j++)
+					int count=self.KeyPoint[i].childCount;
+					for (int j = 0; j < count; j++)
 					{
 						GameObject go=self.KeyPoint[i].GetChild(j).gameObject;
 						if(go!=null){
@@ -150,7 +148,7 @@ namespace xuelch
 			if(gobj!=null){
 				gobj.SetActive(true);
 				Transform tmpTran=gobj.transform;
-				tmpTran.parent=KeyPoint[(int)GameSDK.Self.GetIndexBySite(playerSite)];
+				tmpTran.parent=KeyPoint[GameSDK.Self.GetIndexBySite(playerSite)];
 				tmpTran.localPosition=Vector3.zero;
 				tmpTran.localRotation=Quaternion.Euler(0f, 180f, 0f);
 				tmpTran.localScale=Vector3.one*8;
@@ -192,7 +190,7 @@ namespace xuelch
 			if(gobj!=null){
 				gobj.SetActive(true);
 				Transform tmpTran=gobj.transform;
-				tmpTran.parent=KeyPoint[(int)GameSDK.Self.GetIndexBySite(playerSite)];
+				tmpTran.parent=KeyPoint[GameSDK.Self.GetIndexBySite(playerSite)];
 				tmpTran.localPosition=Vector3.zero;
 				tmpTran.localRotation=Quaternion.Euler(0f, 180f, 0f);
 				tmpTran.localScale=Vector3.one*8;
@@ -218,9 +216,9 @@ namespace xuelch
 		/// <param name="idx">Index.特效类型</param>
 		private GameObject GetEffect(EffectNameIndex idx){
 			GameObject ans=null;
-			var temp=this.dicAlleff[idx];
+			var grp=this.dicAlleff[idx];
 			//遍历找到已隐藏的特效
-			foreach (var item in temp)
+			foreach (var item in grp)
 			{
 				if(!item.activeSelf){
 					ans=item;
@@ -264,7 +262,7 @@ namespace xuelch
 				GameObject gobj=GetEffect(eff);
 				if(gobj!=null){
 					Transform tmpTran=gobj.transform;
-					tmpTran.parent=KeyPoint[(int)GameSDK.Self.GetIndexBySite(site)];
+					tmpTran.parent=KeyPoint[GameSDK.Self.GetIndexBySite(site)];
 					tmpTran.position=trans.position;
 					gobj.SetActive(true);
 					GameIEn.Self.StartCoroutine(laterHide(eff,gobj,time));
@@ -294,7 +292,7 @@ namespace xuelch
 				GameObject gobj=GetEffect(eff);
 				if(gobj!=null){
 					Transform tmpTran=gobj.transform;
-					tmpTran.parent=KeyPoint[(int)GameSDK.Self.GetIndexBySite(site)];
+					tmpTran.parent=KeyPoint[GameSDK.Self.GetIndexBySite(site)];
 					tmpTran.position=trans.position;
 					gobj.SetActive(true);
 					ReplaySDK.Self.StartCoroutine(laterHide(eff,gobj,time));
