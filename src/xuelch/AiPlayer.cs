@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace xuelch
 {
@@ -52,12 +51,12 @@ namespace xuelch
 
         public List<sbyte> GetHandPaiInList()
         {
-            sbyte idx = 0;
+            sbyte count = 0;
             List<sbyte> plist = new List<sbyte>();
             for (sbyte i = 1; i < 46; i++)
             {
-                idx = HandsPai[i];
-                for (sbyte n = 0; n < idx; n++)
+                count = HandsPai[i];
+                for (sbyte n = 0; n < count; n++)
                 {
                     plist.Add(i);
                 }

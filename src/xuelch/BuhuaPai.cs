@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -50,7 +49,7 @@ namespace xuelch
             InitAllPos();
             InitAllPai();
         }
-        public static new void UnloadGame()
+        public static void UnloadGame()
         {
             _PaiArr._UnloadGame();
             for (int i = 0; i < 4; i++)

@@ -68,7 +68,7 @@ namespace xuelch
             }
         }
 
-        public static new void UnloadGame()
+        public static void UnloadGame()
         {
             _PaiArr._UnloadGame();
             for (int i = 0; i < 4; i++)
@@ -175,8 +175,8 @@ namespace xuelch
                 AllPai[playerSite][useidx + 1].PaiVal = val;
                 AllPai[playerSite][useidx + 2].PaiVal = val;
                 currOper[playerSite].Add(new _PlayerOper(playerSite, oper, val, 0));
-                byte num = 3;
-                for (int ni = 0; ni < num; ni++)
+                byte paiNum = 3;
+                for (int ni = 0; ni < paiNum; ni++)
                 {
                     AllPai[playerSite][useidx + ni].Visible = true;
                 }
@@ -197,8 +197,8 @@ namespace xuelch
                 AllPai[playerSite][useidx + 2].PaiVal = val;
                 AllPai[playerSite][useidx + 3].PaiVal = val;
                 currOper[playerSite].Add(new _PlayerOper(playerSite, oper, val, 0));
-                byte num = 4;
-                for (int ni = 0; ni < num; ni++)
+                byte paiNum = 4;
+                for (int ni = 0; ni < paiNum; ni++)
                 {
                     AllPai[playerSite][useidx + ni].Visible = true;
                 }
@@ -293,17 +293,17 @@ namespace xuelch
         {
             List<Majiang> majiangs = AllPai[site];
             int useidx = currOper[site].Count * 4;
-            byte num = 0;
+            byte paiNum = 0;
             if (paioper == _PaiOper.PENG)
             {
                 majiangs[useidx].PaiVal = paival;
                 majiangs[useidx + 1].PaiVal = paival;
                 majiangs[useidx + 2].PaiVal = paival;
                 currOper[site].Add(new _PlayerOper(site, paioper, paival, 0));
-                num = 3;
-                if (num > 0)
+                paiNum = 3;
+                if (paiNum > 0)
                 {
-                    for (int ni = 0; ni < num; ni++)
+                    for (int ni = 0; ni < paiNum; ni++)
                     {
                         majiangs[useidx + ni].Visible = true;
                     }
@@ -318,10 +318,10 @@ namespace xuelch
                 majiangs[useidx + 2].PaiVal = paival;
                 majiangs[useidx + 3].PaiVal = paival;
                 currOper[site].Add(new _PlayerOper(site, paioper, paival, 0));
-                num = 4;
-                if (num > 0)
+                paiNum = 4;
+                if (paiNum > 0)
                 {
-                    for (int ni = 0; ni < num; ni++)
+                    for (int ni = 0; ni < paiNum; ni++)
                     {
                         majiangs[useidx + ni].Visible = true;
                     }
@@ -336,10 +336,10 @@ namespace xuelch
                     if (currOper[site][ni].PaiOper == _PaiOper.PENG && currOper[site][ni].PaiVal == paival)
                     {
                         currOper[site][ni].PaiOper = paioper;
-                        int nidx2 = ni * 4 + 3;
-                        majiangs[nidx2].PaiVal = paival;
-                        majiangs[nidx2].Visible = true;
-                        _PaiArr.CurrDachuPai = majiangs[nidx2];
+                        int gangIdx = ni * 4 + 3;
+                        majiangs[gangIdx].PaiVal = paival;
+                        majiangs[gangIdx].Visible = true;
+                        _PaiArr.CurrDachuPai = majiangs[gangIdx];
                         break;
                     }
                 }
@@ -367,7 +367,7 @@ namespace xuelch
             sbyte ret = -1;
             for (int ni = 1; ni < 4; ni++)
             {
-                if ((c1 + (sbyte)ni) % 4 == c2)
+                if ((c1 + ni) % 4 == c2)
                 {
                     if (ni == 1)
                     {

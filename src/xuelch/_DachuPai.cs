@@ -249,12 +249,12 @@ namespace xuelch
             ++DachuIndex[playerSite];
         }
 
-        IEnumerator PlaySound(float time, Transform tmp)
+        IEnumerator PlaySound(float time, Transform paiTrans)
         {
             yield return new WaitForSeconds(time);
 
             SoundHelper.Self.PlaySound("dapai", 3, 1f, 1.5f);
-            _EffectHelper.Self.ShowCurrDachu(tmp);
+            _EffectHelper.Self.ShowCurrDachu(paiTrans);
         }
 
 

@@ -91,26 +91,26 @@ namespace xuelch
 
         private void InitAllPai()
         {
-            int num = 0;
+            int stackNum = 0;
             for (sbyte site = 0; site < 4; site++)
             {
                 if (site % 2 == 0)
                 {
-                    num = cnRowNum;
+                    stackNum = cnRowNum;
                 }
                 else
                 {
-                    num = cnRowNum - 1;
+                    stackNum = cnRowNum - 1;
                 }
 
-                for (int digit = 0; digit < num; digit++)
+                for (int digit = 0; digit < stackNum; digit++)
                 {
                     for (int floor = 0; floor < cnLayerNum; floor++)
                     {
                         int index = digit * cnLayerNum + floor;
 
                         Majiang m = ResHelper.Self.GetMajiang();
-                        m.SetParent(keyPoint[(int)site], site);
+                        m.SetParent(keyPoint[site], site);
                         m.LocalPos = allPaiPos[index];
                         m.Visible = false;
                         AllPai.Add(m);
@@ -215,32 +215,32 @@ namespace xuelch
             int digit = lenth - 1 - minVal;
 
 
-            int n = 0;
+            int sideStart = 0;
             switch (currWayRealSite)
             {
                 case 0:
-                    n = 0;
+                    sideStart = 0;
                     break;
                 case 1:
-                    n = 28;
+                    sideStart = 28;
                     break;
                 case 2:
-                    n = 54;
+                    sideStart = 54;
                     break;
                 case 3:
-                    n = 82;
+                    sideStart = 82;
                     break;
             }
 
-            int m = n + digit * 2 + 1;
+            int dealStart = sideStart + digit * 2 + 1;
 
             //设置牌的定位器
-            for (int i = m; i > -1; i--)
+            for (int i = dealStart; i > -1; i--)
             {
                 PaiIndex.Add(i);
             }
 
-            for (int i = 107; i > m; i--)
+            for (int i = 107; i > dealStart; i--)
             {
                 PaiIndex.Add(i);
             }

@@ -161,22 +161,22 @@ namespace xuelch
             }
 		}
 
-        private int[] getDisPlayersite(sbyte huanpaiorient)
+        private int[] getDestinPlayersite(sbyte huanpaiorient)
         {
-            int[] disPlaysiteArr = new int[UpLimit];
+            int[] destinSiteArr = new int[UpLimit];
             if(huanpaiorient == 1)
             {
-                disPlaysiteArr = new int[]{1,2,3,0};
+                destinSiteArr = new int[]{1,2,3,0};
             }
             if(huanpaiorient == 3)
             {
-                disPlaysiteArr = new int[]{3,0,1,2};
+                destinSiteArr = new int[]{3,0,1,2};
             }
             if(huanpaiorient == 2)
             {
-                disPlaysiteArr = new int[]{2,3,0,1};
+                destinSiteArr = new int[]{2,3,0,1};
             }
-            return disPlaysiteArr;
+            return destinSiteArr;
         }
 
         public void Replay_ShowDecideHuanpai(sbyte playersite,List<sbyte> huanpailist){
@@ -202,13 +202,13 @@ namespace xuelch
 					destinPosArr[pidx] = new List<Vector3>(); 	destinEulArr[pidx] = new List<Vector3>();
 			}
 
-			int[] dispsite = getDisPlayersite(huanpaiorient);
+			int[] destinSite = getDestinPlayersite(huanpaiorient);
 			if(huanpaiorient == 2){
 				needFly = true;
 			}
 			for (sbyte soucePindex = 0; soucePindex < UpLimit; soucePindex++)
             {
-				int destinPindx = dispsite[soucePindex];
+				int destinPindx = destinSite[soucePindex];
 				for (sbyte mjIndex = 0; mjIndex < AllPai[soucePindex].Count; mjIndex++)
                 {
 					sourcePosArr[soucePindex].Add(AllPai[soucePindex][mjIndex].transform.position);
@@ -293,10 +293,10 @@ namespace xuelch
 			if(huanpaiorient == 2){
 				needFly = true;
 			}
-			int[] dispsite = getDisPlayersite(huanpaiorient);
+			int[] destinSite = getDestinPlayersite(huanpaiorient);
             for (sbyte soucePindex = 0; soucePindex < UpLimit; soucePindex++)
             {
-                int destinPindx = dispsite[soucePindex];
+                int destinPindx = destinSite[soucePindex];
                 for (sbyte mjIndex = 0; mjIndex < AllPai[soucePindex].Count; mjIndex++)
                 {
 					sourcePosArr[soucePindex].Add(AllPai[soucePindex][mjIndex].transform.position);
