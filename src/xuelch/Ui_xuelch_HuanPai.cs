@@ -78,21 +78,20 @@ public class Ui_xuelch_HuanPai : UIBase
         base.LoadGame();
 
         //初始化换牌按钮
-        Transform buttonroot = this.TranSelf;
-        Transform tBuutonRoot = buttonroot.transform;
+        Transform root = this.TranSelf;
 
-        huanpaiBtnRoot = tBuutonRoot.Find("HuanPaiBtnArr").gameObject;
+        huanpaiBtnRoot = root.Find("HuanPaiBtnArr").gameObject;
         //初始化按钮
-        reSelectBtn = tBuutonRoot.Find("HuanPaiBtnArr/bt0").gameObject.GetComponent<UISprite>();
-        huanpaiBtn = tBuutonRoot.Find("HuanPaiBtnArr/bt1").gameObject.GetComponent<UISprite>();
-		huanpaiInfoRoot = tBuutonRoot.Find("showHuanpai").gameObject;
-		huanpaiFlagBtn = tBuutonRoot.Find("showHuanpai/flagBtn").gameObject.GetComponent<UISprite>();
-		huanpaiValRoot = tBuutonRoot.Find("showHuanpai/flagBtn/paiarr").gameObject;
+        reSelectBtn = root.Find("HuanPaiBtnArr/bt0").gameObject.GetComponent<UISprite>();
+        huanpaiBtn = root.Find("HuanPaiBtnArr/bt1").gameObject.GetComponent<UISprite>();
+		huanpaiInfoRoot = root.Find("showHuanpai").gameObject;
+		huanpaiFlagBtn = root.Find("showHuanpai/flagBtn").gameObject.GetComponent<UISprite>();
+		huanpaiValRoot = root.Find("showHuanpai/flagBtn/paiarr").gameObject;
 		//初始化3张牌
 		paiSprArr = new UISprite[paiNum];
 		for (int i = 0 ; i < paiNum ; i++)
 		{
-			paiSprArr[i] = tBuutonRoot.Find("showHuanpai/flagBtn/paiarr/pai" + i).gameObject.GetComponent<UISprite>();
+			paiSprArr[i] = root.Find("showHuanpai/flagBtn/paiarr/pai" + i).gameObject.GetComponent<UISprite>();
 		}
 
         //倒计时

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
@@ -42,8 +41,7 @@ namespace xuelch
             this.formName = "ui_xuelch_jiaopiao";
             base.LoadGame();
 
-            Transform h_tran = this.TranSelf;
-            Transform tra = h_tran.transform;
+            Transform tra = this.TranSelf;
             btnRoot = tra.Find("BtnArr").gameObject;
             bupiaoBtn = tra.Find("BtnArr/bt0").gameObject.GetComponent<UISprite>();
             jiapiaoBtn = tra.Find("BtnArr/bt1").gameObject.GetComponent<UISprite>();
@@ -158,31 +156,31 @@ namespace xuelch
         }
         public IEnumerator playJiaPiaoAni(sbyte playsite, sbyte isPiao)
         {
-            sbyte pid = GameSDK.Self.GetIndexBySite(playsite);
-            this.piaoaniSprArr[pid].gameObject.SetActive(true);
+            sbyte idx = GameSDK.Self.GetIndexBySite(playsite);
+            this.piaoaniSprArr[idx].gameObject.SetActive(true);
             if (isPiao == 1)
             {
-                this.piaoaniSprArr[pid].spriteName = "g_jiapiao";
+                this.piaoaniSprArr[idx].spriteName = "g_jiapiao";
             }
             else if (isPiao == 0)
             {
-                this.piaoaniSprArr[pid].spriteName = "g_bupiao";
+                this.piaoaniSprArr[idx].spriteName = "g_bupiao";
             }
-            this.piaoaniSprArr[pid].MakePixelPerfect();
-            this.piaoaniSprArr[pid].transform.localScale = UnityEngine.Vector3.one;
+            this.piaoaniSprArr[idx].MakePixelPerfect();
+            this.piaoaniSprArr[idx].transform.localScale = UnityEngine.Vector3.one;
             this.ShowAniRoot();
-            mySequenceArr[pid] = DOTween.Sequence();
-            mySequenceArr[pid].Append(this.piaoaniSprArr[pid].transform.DOScale(new UnityEngine.Vector3(1, 1, 1), 0.2f).SetEase(Ease.Linear));
+            mySequenceArr[idx] = DOTween.Sequence();
+            mySequenceArr[idx].Append(this.piaoaniSprArr[idx].transform.DOScale(new UnityEngine.Vector3(1, 1, 1), 0.2f).SetEase(Ease.Linear));
             //漂的个数(漂的时候播动画判断)
-            sbyte VpiaoValue = 0;
+            sbyte shownCount = 0;
             for (sbyte _i = 0; _i < 4; _i++)
             {
                 if (this.piaoaniSprArr[_i].gameObject.activeSelf)
                 {
-                    VpiaoValue++;
+                    shownCount++;
                 }
             }
-            if (VpiaoValue == 4)
+            if (shownCount == 4)
             {
                 yield return new UnityEngine.WaitForSeconds(2f);
                 this.HideAniRoot();
@@ -190,29 +188,29 @@ namespace xuelch
         }
         public void SetPiaoState(sbyte psite, sbyte ispiao)
         {
-            sbyte tid = GameSDK.Self.GetIndexBySite(psite);
+            sbyte idx = GameSDK.Self.GetIndexBySite(psite);
             this.ShowAniRoot();
             if (ispiao == 1)
             {
-                this.piaoaniSprArr[tid].spriteName = "g_jiapiao";
+                this.piaoaniSprArr[idx].spriteName = "g_jiapiao";
             }
             else if (ispiao == 0)
             {
-                this.piaoaniSprArr[tid].spriteName = "g_bupiao";
+                this.piaoaniSprArr[idx].spriteName = "g_bupiao";
             }
-            this.piaoaniSprArr[tid].MakePixelPerfect();
-            this.piaoaniSprArr[tid].transform.localScale = UnityEngine.Vector3.one;
-            this.piaoaniSprArr[tid].gameObject.SetActive(true);
+            this.piaoaniSprArr[idx].MakePixelPerfect();
+            this.piaoaniSprArr[idx].transform.localScale = UnityEngine.Vector3.one;
+            this.piaoaniSprArr[idx].gameObject.SetActive(true);
             //漂的个数(漂的时候播动画判断)
-            sbyte VpiaoValue = 0;
+            sbyte shownCount = 0;
             for (sbyte _i = 0; _i < 4; _i++)
             {
                 if (this.piaoaniSprArr[_i].gameObject.activeSelf)
                 {
-                    VpiaoValue++;
+                    shownCount++;
                 }
             }
-            if (VpiaoValue == 4)
+            if (shownCount == 4)
             {
                 this.HideAniRoot();
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System;
 using UnityEngine;
 
 namespace xuelch
@@ -96,9 +95,7 @@ namespace xuelch
                 lb_difnen.text = tmpBfRecord.dijin.ToString();
                 lb_ju.text = tmpBfRecord.currju.ToString();
                 string[] wanfaArr = new string[]{ "不漂", "漂1", "漂2", "漂3", "漂4", "漂5" };
-                string strTmp = string.Empty;
-                strTmp = wanfaArr[tmpBfRecord.rule2];
-                lb_wanfa.text = strTmp;
+                lb_wanfa.text = wanfaArr[tmpBfRecord.rule2];
                 //用于排序
                 List<user_Record> list = new List<user_Record>();
                 list.AddRange(tmpBfRecord.uarr.Values);
@@ -148,20 +145,20 @@ namespace xuelch
                 string userIdStr = GlobalData.Self.LoginUserInfo.uid.ToString();
                 if (tmpBfRecord.uarr.ContainsKey(userIdStr))
                 {
-                    user_Record tmpUset = tmpBfRecord.uarr[userIdStr];
-                    tmpUset.GetTcpPaiArr();
+                    user_Record myRecord = tmpBfRecord.uarr[userIdStr];
+                    myRecord.GetTcpPaiArr();
                     for (int i = 0; i < this.sp_handsPaiArr.Length; i++)
                     {
                         sp_handsPaiArr[i].gameObject.SetActive(false);
                     }
-                    if (tmpUset.tcp_handsPai != null)
+                    if (myRecord.tcp_handsPai != null)
                     {
                         for (int i = 0; i < this.sp_handsPaiArr.Length; i++)
                         {
-                            if (tmpUset.tcp_handsPai[i] != 0)
+                            if (myRecord.tcp_handsPai[i] != 0)
                             {
                                 sp_handsPaiArr[i].gameObject.SetActive(true);
-                                sp_handsPaiArr[i].spriteName = tmpUset.tcp_handsPai[i].ToString();
+                                sp_handsPaiArr[i].spriteName = myRecord.tcp_handsPai[i].ToString();
                             }
                         }
                     }
@@ -170,14 +167,14 @@ namespace xuelch
                     {
                         sp_cpgPaiArr[i].gameObject.SetActive(false);
                     }
-                    if (tmpUset.tcp_cpgPai != null)
+                    if (myRecord.tcp_cpgPai != null)
                     {
                         for (int i = 0; i < this.sp_cpgPaiArr.Length; i++)
                         {
-                            if (tmpUset.tcp_cpgPai[i] != 0)
+                            if (myRecord.tcp_cpgPai[i] != 0)
                             {
                                 sp_cpgPaiArr[i].gameObject.SetActive(true);
-                                sp_cpgPaiArr[i].spriteName = tmpUset.tcp_cpgPai[i].ToString();
+                                sp_cpgPaiArr[i].spriteName = myRecord.tcp_cpgPai[i].ToString();
                             }
                         }
                     }

@@ -61,7 +61,7 @@ namespace xuelch
 
         #region 变量
 
-        int beginTime;
+        int leftTime;
 
         bool isDaojishi = false;
 
@@ -114,12 +114,12 @@ namespace xuelch
         {
             if (isDaojishi)
             {
-                beginTime--;
-                if (beginTime == 0)
+                leftTime--;
+                if (leftTime == 0)
                 {
                     this.Hide();
                 }
-                this.lb_time.text = beginTime + "s";
+                this.lb_time.text = leftTime + "s";
             }
         }
         void OnClick_btn_ok(GameObject go)
@@ -181,8 +181,8 @@ namespace xuelch
         public void Show(Msg_3_40 data)
         {
             base.Show();
-            beginTime = data.time;
-            this.lb_time.text = beginTime + "s";
+            leftTime = data.time;
+            this.lb_time.text = leftTime + "s";
             isDaojishi = true;
             Set(data);
         }

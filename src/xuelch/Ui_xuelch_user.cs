@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
@@ -138,16 +137,15 @@ namespace xuelch
                 ui_userItemArr[idx].Show_Gps(true);
             }
         }
-        public void showGpsDis(string num,sbyte site, bool five)
+        public void showGpsDis(string dis,sbyte idx, bool five)
         {
 
-            string getlm = num;
-            sbyte siteN = GameSDK.Self.GetSiteByIndex(site);
-            if (GpsManager.Self.PlayerGPS[siteN].openstate == 0)
+            sbyte site = GameSDK.Self.GetSiteByIndex(idx);
+            if (GpsManager.Self.PlayerGPS[site].openstate == 0)
             {
                 return;
             }
-            ui_userItemArr[site].Show_GpsDis(true, getlm, five);
+            ui_userItemArr[idx].Show_GpsDis(true, dis, five);
         }
         public void playAni(sbyte site)
         {
@@ -193,15 +191,15 @@ namespace xuelch
       
             ui_userItemArr[idx].rot(idx, otheridx);
         }
-        void showGpsOtherDis(sbyte site, sbyte i)
+        void showGpsOtherDis(sbyte idx, sbyte otherIdx)
         {
-            sbyte siteN = GameSDK.Self.GetSiteByIndex(site);
-            sbyte otheriSite = GameSDK.Self.GetSiteByIndex(i);
-            if ((GpsManager.Self.DisDate[siteN, otheriSite] == 0 && GpsManager.Self.PlayerGPS[siteN].openstate == 2) || (GpsManager.Self.PlayerGPS[otheriSite].openstate == 2))
+            sbyte site = GameSDK.Self.GetSiteByIndex(idx);
+            sbyte otherSite = GameSDK.Self.GetSiteByIndex(otherIdx);
+            if ((GpsManager.Self.DisDate[site, otherSite] == 0 && GpsManager.Self.PlayerGPS[site].openstate == 2) || (GpsManager.Self.PlayerGPS[otherSite].openstate == 2))
             {
                 return;
             }
-            float updis = Mathf.Round(GpsManager.Self.DisDate[siteN, otheriSite]);
+            float updis = Mathf.Round(GpsManager.Self.DisDate[site, otherSite]);
             bool fiveToShow;
             if (updis >= 50)
             {
@@ -214,54 +212,54 @@ namespace xuelch
             if (updis >= 1000)
             {
                 string dis = (updis * 0.001).ToString("#0") + "km";
-                Self.showGpsDis(dis, i, fiveToShow);
-                Self.playGuang(i);
+                Self.showGpsDis(dis, otherIdx, fiveToShow);
+                Self.playGuang(otherIdx);
             }
             else
             {
                 string dis = updis.ToString() + "m";
-                Self.showGpsDis(dis, i, fiveToShow);
-                Self.playGuang(i);
+                Self.showGpsDis(dis, otherIdx, fiveToShow);
+                Self.playGuang(otherIdx);
             }
         }
 
         public void shootLine(sbyte site, sbyte i, float disNum)
         {
             sbyte idx = GameSDK.Self.GetIndexBySite(site);
-            sbyte otheridi = GameSDK.Self.GetIndexBySite(i);
-            Transform trans = self.ui_userItemArr[idx].gps_whiteLine[otheridi].transform;
-            float srcWidth = self.ui_userItemArr[idx].gps_grayLine[otheridi].width;
+            sbyte otherIdx = GameSDK.Self.GetIndexBySite(i);
+            Transform trans = self.ui_userItemArr[idx].gps_whiteLine[otherIdx].transform;
+            float srcWidth = self.ui_userItemArr[idx].gps_grayLine[otherIdx].width;
             Debug.LogError( srcWidth);
             Color32 clGreen = new Color32(80,179,26,255);//"#50B31A"
             Color32 clRed = new Color32(255, 33, 33, 255);//"#FF2121"
   
             if (disNum >= 50)
             {
-                self.ui_userItemArr[idx].gps_whiteLine[otheridi].color = clGreen;
+                self.ui_userItemArr[idx].gps_whiteLine[otherIdx].color = clGreen;
             }
             else
             {
                 trans.GetComponent<UISprite>().color = clRed;
             }
-            int num = (int)srcWidth ;
+            int lineWidth = (int)srcWidth ;
             trans.gameObject.SetActive(true);
-            VelnetraSDK.Self.StartCoroutine(moveLines(num, trans, idx, otheridi));
+            VelnetraSDK.Self.StartCoroutine(moveLines(lineWidth, trans, idx, otherIdx));
         }
-        IEnumerator moveLines(int num, Transform trans, sbyte site, sbyte i)
+        IEnumerator moveLines(int lineWidth, Transform trans, sbyte idx, sbyte otherIdx)
         {
-            for (sbyte j = 0; j < num / 60; j++)
+            for (sbyte j = 0; j < lineWidth / 60; j++)
             {
 
                 yield return new WaitForSeconds(0.05f);
                 trans.localPosition = new Vector3(60 + trans.localPosition.x, 0f, 0f);
-                if (trans.localPosition.x + 208 >= num)
+                if (trans.localPosition.x + 208 >= lineWidth)
                 {
                     break;
                 }
             }
             trans.gameObject.SetActive(false);
             trans.localPosition = new Vector3(0,0,0);
-            showGpsOtherDis(site, i);
+            showGpsOtherDis(idx, otherIdx);
            
             yield return null;
         }
@@ -616,9 +614,9 @@ namespace xuelch
             {
                 sp_zhuang.SetActive(zhuang);
             }
-            public void SetPiao(bool zhuang)
+            public void SetPiao(bool piao)
             {
-                sp_piao.SetActive(zhuang);
+                sp_piao.SetActive(piao);
             }
 
             public void Show_Gps(bool gpsIsOpen)
@@ -627,11 +625,11 @@ namespace xuelch
                 sp_gps_show.SetActive(gpsIsOpen);
                 gps_word.SetActive(gpsIsOpen);
             }
-            public void Show_GpsDis(bool getDis, string num, bool five)
+            public void Show_GpsDis(bool getDis, string dis, bool five)
             {
 
                 gps_word.SetActive(!getDis);
-                gps_dis.text = num;
+                gps_dis.text = dis;
 
                 if (five)
                 {
