@@ -1,5 +1,3 @@
-using UnityEngine;
-using System;
 using System.Collections.Generic;
 using LitJson;
 
@@ -193,16 +191,16 @@ public class BF_RoomList
 
     public List<int> GetBfIDs()
     {
-        List<int> ra = new List<int>();
+        List<int> ids = new List<int>();
         foreach (string item in Bf_RoomDic.Keys)
         {
-            ra.Add(int.Parse(item));
+            ids.Add(int.Parse(item));
         }
-        ra.Sort(delegate(int a, int b)
+        ids.Sort(delegate(int a, int b)
         {
             return b - a;
         });
-        return ra;
+        return ids;
     }
 }
 
@@ -288,17 +286,17 @@ public class user_Record : UserBase
             }
             //{"uid":100001,"tsex":"0","nick":"kkk","thead":"xyz","site":0,
             //"jifen":215625,"pai":"0e1f28322b3134a1abacadb7b8bfc0c1c2d3d4d5"}
-            byte[] aa = GlobalData.Self.ConverString16ToBytes(pai);
-            if (aa.Length >= 30)
+            byte[] bytes = GlobalData.Self.ConverString16ToBytes(pai);
+            if (bytes.Length >= 30)
             {
                 for (int i = 0; i < 16; i++)
                 {
-                    tcp_cpgPai[i] = (sbyte)aa[i];
+                    tcp_cpgPai[i] = (sbyte)bytes[i];
                 }
                 int index = 0;
                 for (int i = 16; i < 30; i++)
                 {
-                    tcp_handsPai[index] = (sbyte)aa[i];
+                    tcp_handsPai[index] = (sbyte)bytes[i];
                     index++;
                 }
             }

@@ -25,7 +25,7 @@ public class VelnetraSDK : MonoBehaviour
 
   //初始化语音
 	public static int InitResult = -1;
-	private float listTickTime;
+	private float lastTickTime;
   private string openstate = string.Empty;
 	//GPS信息 纬度
 	private string latitude = string.Empty;
@@ -97,9 +97,9 @@ public class VelnetraSDK : MonoBehaviour
 			if(OnReturnClick!=null)
 				OnReturnClick();
 		}
-		if (Time.time - listTickTime > 1.0f)
+		if (Time.time - lastTickTime > 1.0f)
 		{
-			listTickTime = Time.time;
+			lastTickTime = Time.time;
 			if (OnTimeTickCount != null)
 			{
 				OnTimeTickCount();
@@ -152,11 +152,11 @@ public class VelnetraSDK : MonoBehaviour
 	//检测服务器配置
 	private void CheckServerConfig()
 	{
-    httpServerConfig tmp = StreamHelper.Self.GetLocalServerConfig();
-    if (tmp != null)
+    httpServerConfig config = StreamHelper.Self.GetLocalServerConfig();
+    if (config != null)
     {
-      DataHelpher.GameIp = GlobalData.Self.IntToIpServerOnly(tmp.list[0].gip);
-      DataHelpher.GamePort = tmp.list[0].gport;
+      DataHelpher.GameIp = GlobalData.Self.IntToIpServerOnly(config.list[0].gip);
+      DataHelpher.GamePort = config.list[0].gport;
     }
 	}
 	//检测是否需要更新
@@ -183,10 +183,10 @@ public class VelnetraSDK : MonoBehaviour
 	      else
 	      {
 	        string des = hur.des.Replace('|', '\n');
-          string tmp = "发现新版本";
+          string title = "发现新版本";
 	        if (hur.upstate == 1)
 	        {
-	          Ui_hall_Tip.Self.Show(des, tmp, 1,
+	          Ui_hall_Tip.Self.Show(des, title, 1,
 	            (int btn) =>
 	            {
                 CallPlatform_API(DataHelpher.Android_ClassName, 3, www.text);
@@ -196,7 +196,7 @@ public class VelnetraSDK : MonoBehaviour
 	        }
 	        else
 	        {
-	          Ui_hall_Tip.Self.Show(des,tmp,0,(int btn)=>{
+	          Ui_hall_Tip.Self.Show(des,title,0,(int btn)=>{
 	            if (btn == 0)
 	            {
 	              loadGame();
@@ -283,7 +283,7 @@ public class VelnetraSDK : MonoBehaviour
 	//夸平台调用安卓方法
 	static public string CallPlatform_API(string packageName, int type, string json)
 	{
-		string tmp = string.Empty;
+		string ret = string.Empty;
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			using(AndroidJavaClass Plugin = new AndroidJavaClass(packageName))
@@ -294,7 +294,7 @@ public class VelnetraSDK : MonoBehaviour
 				}
 				try
 				{
-					tmp = Plugin.CallStatic<string>("doAndroidMessage", type, json);
+					ret = Plugin.CallStatic<string>("doAndroidMessage", type, json);
 				}
 				catch (System.Exception ex)
 				{
@@ -302,17 +302,17 @@ public class VelnetraSDK : MonoBehaviour
 				}
 			}
 		}
-		return tmp;
+		return ret;
 	}
 	//平台调用
 	public void PlatCallUnity3d_API(string json)
 	{
 		try
 		{
-			PlatRetData tmp = JsonMapper.ToObject<PlatRetData> (json);
+			PlatRetData data = JsonMapper.ToObject<PlatRetData> (json);
       if (EventCallUnity3d != null)
       {
-        EventCallUnity3d(tmp);
+        EventCallUnity3d(data);
       }
 	    
 		}

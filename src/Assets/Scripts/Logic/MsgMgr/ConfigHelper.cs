@@ -160,7 +160,7 @@ public class GpsManager
     public GpsData[] PlayerGPS = new GpsData[4];
     public List<float> DisList = new List<float>();//用来计算两人之间的距离
     public float[,] DisDate = new float[4, 4];
-    private List<string> noGps = new List<string>();
+    private List<string> nicks = new List<string>();
     #region
     private static GpsManager self = null;
     public static GpsManager Self {
@@ -230,11 +230,11 @@ public class GpsManager
     }
     public void addName()
     {
-        noGps.Clear();
-        noGps.Add(DeskHelper.Self.PlayerArr[0].nick);
-        noGps.Add(DeskHelper.Self.PlayerArr[1].nick);
-        noGps.Add(DeskHelper.Self.PlayerArr[2].nick);
-        noGps.Add(DeskHelper.Self.PlayerArr[3].nick);
+        nicks.Clear();
+        nicks.Add(DeskHelper.Self.PlayerArr[0].nick);
+        nicks.Add(DeskHelper.Self.PlayerArr[1].nick);
+        nicks.Add(DeskHelper.Self.PlayerArr[2].nick);
+        nicks.Add(DeskHelper.Self.PlayerArr[3].nick);
     }
     public string GpsNo()
     {
@@ -244,7 +244,7 @@ public class GpsManager
             if (PlayerGPS[i].openstate == 0)
             {
 
-                names = names  + noGps[i] + "  ";
+                names = names  + nicks[i] + "  ";
             }
         }
         return names;
@@ -257,12 +257,12 @@ public class GpsManager
             if (PlayerGPS[i].openstate == 2)
             {
 
-                names =  names + noGps[i] + "  ";
+                names =  names + nicks[i] + "  ";
             }
         }
         return names;
     }
-    public string closed()
+    public string tooClose()
     {
         string names = string.Empty;
         for (int i = 0; i < 4; i++)
@@ -273,7 +273,7 @@ public class GpsManager
                 {
                     if (DisDate[i, j] <= 50)
                     {
-                        names = names + noGps[i] + "和" + noGps[j] + "   ";
+                        names = names + nicks[i] + "和" + nicks[j] + "   ";
                     }
                 }
                 else continue;
@@ -287,7 +287,7 @@ public class GpsManager
         addName();
         string end = string.Empty;
 
-        if (GpsNo() == string.Empty && GpsNoGet() == string.Empty && closed() == string.Empty)
+        if (GpsNo() == string.Empty && GpsNoGet() == string.Empty && tooClose() == string.Empty)
         {
             return end;
         }
@@ -299,9 +299,9 @@ public class GpsManager
         {
             end = end + GpsNoGet() + "玩家未获取GPS数据" + "           ";
         }
-        if (closed() != string.Empty)
+        if (tooClose() != string.Empty)
         {
-            end = end + closed() + "玩家距离过近";
+            end = end + tooClose() + "玩家距离过近";
         }
         return end;
     }

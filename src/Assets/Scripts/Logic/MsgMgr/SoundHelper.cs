@@ -252,12 +252,12 @@ public class SoundHelper : MonoBehaviour
         }
         else
         {
-            List<AudioSource> lt=playerAudio;
+            List<AudioSource> sources=playerAudio;
             
             float val = SoundValPlayer;
             if (type == 3)
             {
-                lt = otherAudio;
+                sources = otherAudio;
                 val=soundval==1?SoundValOther:soundval;
             }
 
@@ -266,7 +266,7 @@ public class SoundHelper : MonoBehaviour
             {
                 AudioSource ad = null;
 
-                foreach (AudioSource ad1 in lt)
+                foreach (AudioSource ad1 in sources)
                 {
                     if (!ad1.enabled)
                     {
@@ -278,7 +278,7 @@ public class SoundHelper : MonoBehaviour
                 {
                     ad = Instantiate<AudioSource>(sourceAudio);
                     ad.transform.parent = transform;
-                    lt.Add(ad);
+                    sources.Add(ad);
                 }
 
                 if (ad != null)
@@ -289,7 +289,7 @@ public class SoundHelper : MonoBehaviour
                     ad.loop = false;
                     ad.volume = val;
 
-                    StartCoroutine(enabledSource(ad, ac.length + 0.1f));
+                    StartCoroutine(disableSourceAfter(ad, ac.length + 0.1f));
                 }
             }
         }
@@ -297,7 +297,7 @@ public class SoundHelper : MonoBehaviour
         
     }
 
-    IEnumerator enabledSource(AudioSource ad, float time)
+    IEnumerator disableSourceAfter(AudioSource ad, float time)
     {
         yield return new WaitForSeconds(time);
 
