@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 
@@ -14,7 +13,7 @@ public class Ui_hall_Agent : UIBase
 	private Coroutine errCoroutine;
 	private UITexture inviteTex;
 
-	private bool bangding=false;
+	private bool inviteTexLoaded=false;
 	
 	private static Ui_hall_Agent self = null;
 	public static Ui_hall_Agent Self
@@ -109,10 +108,10 @@ public class Ui_hall_Agent : UIBase
 		base.Show ();
 		Set (isBangding);
 
-		if (!bangding) {
+		if (!inviteTexLoaded) {
 			try{
 			StreamHelper.Self.SetTextureImg (inviteTex, GlobalData.Self.picInfo.list ["1"].url);
-			bangding = true;
+			inviteTexLoaded = true;
 			}catch{}
 		}
 	}

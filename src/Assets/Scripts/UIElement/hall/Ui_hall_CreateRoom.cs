@@ -235,9 +235,9 @@ public class Ui_hall_CreateRoom : UIBase
 					this.jushu1.color = Ui_hall_CreateRoom.self.colorArr[1];
 					this.cost1.color = Ui_hall_CreateRoom.self.colorArr[1];
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					Debug.LogError(string.Format("err:CurrBFConfig.JuArr:{0}", ex2.Message));
+					Debug.LogError(string.Format("err:CurrBFConfig.JuArr:{0}", ex.Message));
 				}
 			}
 		}

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using System.Collections;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -61,7 +60,6 @@ public class Ui_hall_Feedback : UIBase
 		this.lb_err.gameObject.SetActive(true);
 		yield return new WaitForSeconds(2f);
 		this.lb_err.gameObject.SetActive(false);
-		yield break;
 	}
 
 	private void OnClick_btn_ok(GameObject go)

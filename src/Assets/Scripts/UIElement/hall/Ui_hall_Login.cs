@@ -64,9 +64,9 @@ public class Ui_hall_Login : UIBase {
         if (data.type.Equals("8880")) {
             //注册
             try {
-                HttpRetData l = LitJson.JsonMapper.ToObject<HttpRetData>(data.jsonstr);
-                if (l.status == 0) {
-                    LocalUserInfo user = LitJson.JsonMapper.ToObject<LocalUserInfo>(l.data.ToJson());
+                HttpRetData ret = LitJson.JsonMapper.ToObject<HttpRetData>(data.jsonstr);
+                if (ret.status == 0) {
+                    LocalUserInfo user = LitJson.JsonMapper.ToObject<LocalUserInfo>(ret.data.ToJson());
                     user.type = 1;
                     GlobalData.Self.LoginUserInfo = user;
                     VelnetraSDK.Self.CallLogin();
@@ -100,9 +100,9 @@ public class Ui_hall_Login : UIBase {
             args.Add("tsex", "0");
             HttpHelper.Self.GetHttpCmd("http://api.gamehall.example/", "visitor_regist", args, delegate (WWW www, string tag) {
                 try {
-                    HttpRetData l = LitJson.JsonMapper.ToObject<HttpRetData>(www.text);
-                    if (l.status == 0) {
-                        LocalUserInfo user = LitJson.JsonMapper.ToObject<LocalUserInfo>(l.data.ToJson());
+                    HttpRetData ret = LitJson.JsonMapper.ToObject<HttpRetData>(www.text);
+                    if (ret.status == 0) {
+                        LocalUserInfo user = LitJson.JsonMapper.ToObject<LocalUserInfo>(ret.data.ToJson());
                         user.type = 0;
                         GlobalData.Self.LoginUserInfo = user;
                         VelnetraSDK.Self.CallLogin();

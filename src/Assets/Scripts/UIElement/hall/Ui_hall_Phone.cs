@@ -125,10 +125,10 @@ public class Ui_hall_Phone : UIBase {
         }
     }
 
-    bool bangding = false;
+    bool inviteTexLoaded = false;
     void OnClick_obj_getPhoneCode(GameObject go) {
-        string patn = input_phone.value;
-        if (!System.Text.RegularExpressions.Regex.IsMatch(patn, @"^1\d{10}$")) {
+        string phone = input_phone.value;
+        if (!System.Text.RegularExpressions.Regex.IsMatch(phone, @"^1\d{10}$")) {
             setErr("请填写正确的手机号！");
         }
         else {
@@ -139,8 +139,8 @@ public class Ui_hall_Phone : UIBase {
         }
     }
     void OnClick_btn_ok(GameObject go) {
-        string patn = input_phone.value;
-        if (!System.Text.RegularExpressions.Regex.IsMatch(patn, @"^1\d{10}$")) {
+        string phone = input_phone.value;
+        if (!System.Text.RegularExpressions.Regex.IsMatch(phone, @"^1\d{10}$")) {
             setErr("请填写正确的手机号！");
         }
         else {
@@ -156,9 +156,9 @@ public class Ui_hall_Phone : UIBase {
                 lb_phoneOkNum.gameObject.SetActive(false);
             }
             else {
-                string ni = GlobalData.Self.PhoneCode;
+                string phone = GlobalData.Self.PhoneCode;
                 lb_phoneOkNum.gameObject.SetActive(true);
-                lb_phoneOkNum.text = ni.Substring(0, 3) + "*****" + ni.Substring(8);
+                lb_phoneOkNum.text = phone.Substring(0, 3) + "*****" + phone.Substring(8);
             }
 
             btn_ok.SetActive(false);
@@ -176,10 +176,10 @@ public class Ui_hall_Phone : UIBase {
     public void Show(bool isBangding) {
         base.Show();
         Set(isBangding);
-        if (!bangding) {
+        if (!inviteTexLoaded) {
             try {
                 StreamHelper.Self.SetTextureImg(inviteTex, GlobalData.Self.picInfo.list["2"].url);
-                bangding = true;
+                inviteTexLoaded = true;
             }
             catch {
 

@@ -50,7 +50,7 @@ public class Ui_hall_RecordDetails : UIBase {
     }
     void SetRecordDetails() {
         foreach (var l in GlobalData.Self.CurrRecordArr.arr[baofangId.ToString()].uarr.Values) {
-            playerName[((int)l.site)].text = l.nick;
+            playerName[l.site].text = l.nick;
         }
         
         int count = GlobalData.Self.CurrRecordArr.arr[baofangId.ToString()].currju;//局数
@@ -111,25 +111,25 @@ public class Ui_hall_RecordDetails : UIBase {
         }
         void OnClick_btn_playback(GameObject go) {
             string bf = Ui_hall_RecordDetails.self.baofangId.ToString();
-            int yuanyinId = GlobalData.Self.CurrRecordArr.arr[bf].zhanjiId[Currid];
+            int zhanjiId = GlobalData.Self.CurrRecordArr.arr[bf].zhanjiId[Currid];
             if (GlobalData.Self.CurrRecordArr.arr[bf].replayData.ContainsKey(junumber)) {
                 VelnetraSDK.Self.CurrGameReplay.Replayer(bf, junumber);
             }else {
-                HallMsg.Self.GetPlayBack(bf, yuanyinId, junumber);
+                HallMsg.Self.GetPlayBack(bf, zhanjiId, junumber);
             }
         }
-        public void Set(int id, BF_Record jifenArr) {
+        public void Set(int id, BF_Record record) {
             if (id == -1) {
                 objSelf.SetActive(false);
                 return;
             }
             for (int i = 0; i < 4; i++) {
-                lb_scoreArr[i].text = jifenArr.jifen[id][i].ToString();
+                lb_scoreArr[i].text = record.jifen[id][i].ToString();
             }
             Currid = id;
-            junumber = jifenArr.currju - id;
-            lb_time.text = GlobalData.Self.ConvertIntToDateTime(jifenArr.jutime[id]).ToString("HH:mm");
-            lb_number.text = string.Format("第{0}局", jifenArr.currju - id);
+            junumber = record.currju - id;
+            lb_time.text = GlobalData.Self.ConvertIntToDateTime(record.jutime[id]).ToString("HH:mm");
+            lb_number.text = string.Format("第{0}局", record.currju - id);
             if (id % 2 == 0) {
                 obj_bg.SetActive(false);
             }

@@ -51,14 +51,14 @@ public class Ui_hall_Update : UIBase
         base.Show();
         int prInt = int.Parse(pr);
         float prF = prInt / 100f;
-        string temp = string.Format("正在下载最新的游戏包...", size);
+        string des = string.Format("正在下载最新的游戏包...", size);
         if(!size.Equals(string.Empty))
         {
-            temp = string.Format("正在下载最新的游戏包...\n(大小：{0}M)" , size);
+            des = string.Format("正在下载最新的游戏包...\n(大小：{0}M)" , size);
         }
         prgsBar.value = prF;
         lbInfo.text = string.Format("已下载{0:P0}", prF); ;
-        lbDes.text = temp;
+        lbDes.text = des;
 
     }
 

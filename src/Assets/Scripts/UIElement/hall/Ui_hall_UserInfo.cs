@@ -68,8 +68,8 @@ public class Ui_hall_UserInfo : UIBase
         }
         else
         {
-            string temp = GlobalData.Self.PhoneCode.ToString();
-            lb_phone.text = temp.Substring(0, 3) + "*****" + temp.Substring(8);
+            string phone = GlobalData.Self.PhoneCode;
+            lb_phone.text = phone.Substring(0, 3) + "*****" + phone.Substring(8);
         }
     }
     public override void Show()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 public class Ui_hall_share : UIBase
 {
@@ -33,8 +32,8 @@ public class Ui_hall_share : UIBase
         btn_wexin = TranSelf.FindChild("root/iconWeChat").gameObject;
         UIEventListener.Get(btn_wexin).onClick = OnClick_weixin;
 
-        btn_wexin = TranSelf.FindChild("root/iconCircles").gameObject;
-        UIEventListener.Get(btn_wexin).onClick = OnClick_pengyq;
+        btn_pengyouquan = TranSelf.FindChild("root/iconCircles").gameObject;
+        UIEventListener.Get(btn_pengyouquan).onClick = OnClick_pengyq;
     }
 
     private void OnClick_weixin(GameObject go)
