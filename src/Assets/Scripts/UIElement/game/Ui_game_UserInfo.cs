@@ -1,6 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine;
 using xuelch;
 
@@ -125,7 +123,7 @@ public class Ui_game_UserInfo : UIBase
     {
         for (sbyte i = 0; i < 4; i++)
         {
-            if (theLinesDoNot(site, i))
+            if (noLineBetween(site, i))
                 continue;
             Ui_xuelch_user.Self.lookPos(site, i);
         }
@@ -134,13 +132,13 @@ public class Ui_game_UserInfo : UIBase
     {
         for (sbyte i = 0; i < 4; i++)
         {
-            if (theLinesDoNot(site, i))
+            if (noLineBetween(site, i))
                 continue;
             var Distance = GpsManager.Self.DisDate[site, i];
             Ui_xuelch_user.Self.shootLine(site, i, Distance);
         }
     }
-    bool theLinesDoNot(sbyte site, sbyte i)
+    bool noLineBetween(sbyte site, sbyte i)
     {
         return site == i || GpsManager.Self.PlayerGPS[i].openstate == 0;
     }

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 public class Ui_game_Visitor : UIBase
@@ -38,14 +37,14 @@ public class Ui_game_Visitor : UIBase
 
 		for (int i = 1; i < 4; i++)
 		{
-			GameObject obj_c = TranSelf.FindChild("root/" + i).gameObject;
-			UIEventListener.Get(obj_c).onClick = btn_click;
+			GameObject btn_site = TranSelf.FindChild("root/" + i).gameObject;
+			UIEventListener.Get(btn_site).onClick = OnClick_site;
 		}
 	}
 
-    void btn_click(GameObject obj)
+    void OnClick_site(GameObject go)
     {
-        sbyte site = sbyte.Parse(obj.name);
+        sbyte site = sbyte.Parse(go.name);
         DeskHelper.Self.CurrViewSite = VelnetraSDK.Self.CurrGameSDK.GetSiteByIndex(site);
         VelnetraSDK.Self.CurrGameSDK.DeskRotate(DeskHelper.Self.CurrViewSite, true);
     }

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine;
-using DG;
 
 public class Ui_game_Voice : UIBase
 {
@@ -62,14 +59,13 @@ public class Ui_game_Voice : UIBase
 			{
 				for (int i = ui_voiceItemList.Count; i < count; i++)
 				{
-					object obj_c = GameObject.Instantiate(germObj);
-					GameObject obj = obj_c as GameObject;
-					obj.name = i.ToString();
-					obj.transform.parent = currGrid.transform;
-					obj.transform.localScale = Vector3.one;
-					obj.transform.localPosition = Vector3.zero;
-					obj.SetActive(true);
-					ui_voiceItemList.Add(new Ui_voiceItem(obj.transform));
+					GameObject item = GameObject.Instantiate(germObj);
+					item.name = i.ToString();
+					item.transform.parent = currGrid.transform;
+					item.transform.localScale = Vector3.one;
+					item.transform.localPosition = Vector3.zero;
+					item.SetActive(true);
+					ui_voiceItemList.Add(new Ui_voiceItem(item.transform));
 				}
 			}
 			int k = 0;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 
 using YunvaIM;
 
@@ -36,7 +35,7 @@ public class Ui_game_speak : UIBase
 	private UITexture sp_showAni;
 
 	private UISlider sl_speak;
-	private float tmpVal;
+	private float sliderVal;
 	Vector2 offset = Vector2.zero;
 
 	public Dictionary<int, speakHistory> dicspeakHistory = new Dictionary<int, speakHistory>();
@@ -91,12 +90,12 @@ public Ui_game_speak() {}
 		
 		if (Visible) 
 		{
-			if (tmpVal > 1f)
-				tmpVal = 0f;
+			if (sliderVal > 1f)
+				sliderVal = 0f;
 			
-			sl_speak.value = tmpVal;
+			sl_speak.value = sliderVal;
 			
-			tmpVal += 0.2f;	
+			sliderVal += 0.2f;	
 		}
 
 	}
@@ -187,12 +186,12 @@ public Ui_game_speak() {}
 	{
 		if(GlobalData.Self.settingConfig.playOtherSpeak == 0)
 		{
-			ImChannelMessageNotify obj = data as ImChannelMessageNotify;
-			string nickname = obj.nickname;
-			string msgTime = obj.attach;
-			string openId = obj.ext1;
-			string filePath = obj.messageBody;
-			int duration = int.Parse (obj.voiceDuration.ToString ());
+			ImChannelMessageNotify notify = data as ImChannelMessageNotify;
+			string nickname = notify.nickname;
+			string msgTime = notify.attach;
+			string openId = notify.ext1;
+			string filePath = notify.messageBody;
+			int duration = int.Parse (notify.voiceDuration.ToString ());
 			
 			if(dicspeakHistory.ContainsKey(int.Parse(nickname)))
 			{
@@ -218,16 +217,16 @@ public Ui_game_speak() {}
 		SoundHelper.Self.SetVoice(true);
 		VelnetraSDK.Self.StartCoroutine(ResetVoice(duration));
 		
-		YunVaImSDK.instance.RecordStartPlayRequest(file, url, string.Empty, (data2)=>
+		YunVaImSDK.instance.RecordStartPlayRequest(file, url, string.Empty, (data)=>
 		                                           {
 		});
 	}
 
 	IEnumerator ResetVoice(int duration)
 	{
-		float se = duration/1000f;
+		float seconds = duration/1000f;
 
-		yield return new WaitForSeconds (se);
+		yield return new WaitForSeconds (seconds);
 
 		SoundHelper.Self.SetVoice(false);
 		VelnetraSDK.Self.CurrGameSDK.HideSpeaker();
@@ -340,11 +339,11 @@ public Ui_game_speak() {}
 					int chatIdx = ChatList.Count;
 					ChatList.Add(totext);
 					
-					YunVaImSDK.instance.SpeechStartRequest(FilePath,string.Empty,(data3)=>
+					YunVaImSDK.instance.SpeechStartRequest(FilePath,string.Empty,(speech)=>
 					{
-						if (data3.result == 0) 
+						if (speech.result == 0) 
 						{
-							totext = data3.text;
+							totext = speech.text;
 							
 						} 
 						else 
@@ -375,7 +374,7 @@ public Ui_game_speak() {}
 							}
 						}
 
-						YunVaImSDK.instance.SendChannelVoiceMessage(FilePath, Duration, Wildcard, totext, (data4) => 
+						YunVaImSDK.instance.SendChannelVoiceMessage(FilePath, Duration, Wildcard, totext, (sent) => 
 						{
 						}, MsgTime, "is flag");
 					},0,string.Empty);
