@@ -457,7 +457,7 @@ namespace xuelch
 
 
             CurrMsg_4_60 = new MessageDate();
-            CurrMsg_4_60.InitMessageHead((ushort)1, (ushort)1, 2048, 1, 1);
+            CurrMsg_4_60.InitMessageHead(1, 1, 2048, 1, 1);
             CurrMsg_4_60.WriteDate(tmpBytes);
         }
         private void DealMsg_4_61(MessageDate tmpMsg)

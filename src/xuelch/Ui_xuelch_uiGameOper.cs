@@ -94,21 +94,21 @@ namespace xuelch
                     switch (item.PaiOper)
                     {
                         case _PaiOper.PENG:
-                            btnShow[(int)_MjBtnClick.PENG] = true; btnShow[(int)_MjBtnClick.GUO] = true;
+                            btnShow[_MjBtnClick.PENG] = true; btnShow[_MjBtnClick.GUO] = true;
                             break;
                         case _PaiOper.MGANG:
                         case _PaiOper.BGANG:
                         case _PaiOper.AGANG:
-                            btnShow[(int)_MjBtnClick.GANG] = true; btnShow[(int)_MjBtnClick.GUO] = true;
+                            btnShow[_MjBtnClick.GANG] = true; btnShow[_MjBtnClick.GUO] = true;
                             break;
                         case _PaiOper.HU:
                             sound = "btnHu";
-                            btnShow[(int)_MjBtnClick.HU] = true; btnShow[(int)_MjBtnClick.GUO] = true;
+                            btnShow[_MjBtnClick.HU] = true; btnShow[_MjBtnClick.GUO] = true;
                             break;
                         case _PaiOper.CTING:
                             if (!DeskData.Self.HuStateArray[DeskHelper.Self.MySite])
                             {
-                                btnShow[(int)_MjBtnClick.CTING] = true;
+                                btnShow[_MjBtnClick.CTING] = true;
                                 _HandsPai.Self.SetTingFlagPai();
                             }
                             break;
@@ -117,24 +117,24 @@ namespace xuelch
 
                 if (DeskData.Self.HuStateArray[DeskHelper.Self.MySite])
                 {
-                    if (btnShow[(int)_MjBtnClick.HU])
+                    if (btnShow[_MjBtnClick.HU])
                         DeskData.Self.TingPaiOper |= (int)_TPaiOper.HU;
-                    if (btnShow[(int)_MjBtnClick.GANG])
+                    if (btnShow[_MjBtnClick.GANG])
                         DeskData.Self.TingPaiOper = (DeskData.Self.TingPaiOper | (int)_TPaiOper.GANG) & (int)_TPaiOper.GANG;
-                    if (btnShow[(int)_MjBtnClick.HU])
-                        btnShow[(int)_MjBtnClick.GUO] = false;
+                    if (btnShow[_MjBtnClick.HU])
+                        btnShow[_MjBtnClick.GUO] = false;
 
                 }
 
                 sbyte count = 0;
                 for (sbyte i = _MjBtnClick.GUO; i >= _MjBtnClick.NONE; i--)
                 {
-                    if (btnShow[(int)i])
+                    if (btnShow[i])
                     {
                         objBtns[i].transform.localPosition = new Vector3(-135 * count, 0, 0);
                         count++;
                     }
-                    objBtns[i].SetActive(btnShow[(int)i]);
+                    objBtns[i].SetActive(btnShow[i]);
                 }
                 ObjTingFrm.Hide();
                 Show();
@@ -163,7 +163,7 @@ namespace xuelch
             int btnVal = int.Parse(btn.name);
             switch (btnVal)
             {
-                case (int)_MjBtnClick.PENG:
+                case _MjBtnClick.PENG:
                     _PaiArr.ReColor();
                     foreach (_PlayerOper item in ret)
                     {
@@ -177,7 +177,7 @@ namespace xuelch
                     break;
 
 
-                case (int)_MjBtnClick.GANG:
+                case _MjBtnClick.GANG:
                     if (ret.Count > 0)
                     {
                         List<sbyte> idx = new List<sbyte>();
@@ -206,7 +206,7 @@ namespace xuelch
                     }
                     break;
 
-                case (int)_MjBtnClick.HU:
+                case _MjBtnClick.HU:
                     _PaiArr.ReColor();
                     foreach (_PlayerOper item in ret)
                     {
@@ -219,18 +219,18 @@ namespace xuelch
                     }
                     break;
 
-                case (int)_MjBtnClick.CTING:
+                case _MjBtnClick.CTING:
                     if (_HandsPai.Self.CanChupai && !DeskData.Self.HuStateArray[DeskHelper.Self.MySite])
                     {
                         DeskData.Self.InChaTing = true;
                         _PaiArr.ReColor();
-                        HideOperBtn((int)_MjBtnClick.CTING, (int)_MjBtnClick.CTING);
+                        HideOperBtn(_MjBtnClick.CTING, _MjBtnClick.CTING);
 
                         updataBtnPos();
                     }
                     break;
 
-                case (int)_MjBtnClick.GUO:
+                case _MjBtnClick.GUO:
                     if (ObjSelectFrm.objSelf.activeSelf)
                     {
                         ObjSelectFrm.Show(null);
@@ -286,7 +286,7 @@ namespace xuelch
                 List<_PlayerOper> ret = GameSDK.Self.GetPlayerCanOper();
                 switch (btnVal)
                 {
-                    case (int)_MjBtnClick.PENG:
+                    case _MjBtnClick.PENG:
                         if (ret.Count > 0)
                         {
                             foreach (_PlayerOper item in ret)
@@ -302,7 +302,7 @@ namespace xuelch
                         break;
 
 
-                    case (int)_MjBtnClick.GANG:
+                    case _MjBtnClick.GANG:
                         if (ret.Count > 0)
                         {
                             List<_PlayerOper> toShow = new List<_PlayerOper>();
@@ -324,7 +324,7 @@ namespace xuelch
                         }
                         break;
 
-                    case (int)_MjBtnClick.CTING:
+                    case _MjBtnClick.CTING:
                         if (!DeskData.Self.InChaTing)
                             ObjTingFrm.Show(_MJHelper.Self.getTingPaiList(GameSDK.Self.CurrAiPlayer.HandsPai));//听  结合
                         break;
@@ -334,9 +334,9 @@ namespace xuelch
             {
                 switch (btnVal)
                 {
-                    case (int)_MjBtnClick.NONE:
-                    case (int)_MjBtnClick.PENG:
-                    case (int)_MjBtnClick.GANG:
+                    case _MjBtnClick.NONE:
+                    case _MjBtnClick.PENG:
+                    case _MjBtnClick.GANG:
                         _PaiArr.ReColor();
                         if (DeskData.Self.isTingpai[DeskHelper.Self.MySite])
                             _HandsPai.Self.TingColor();
@@ -348,7 +348,7 @@ namespace xuelch
         private void OnButtonPress(GameObject btn, bool val)
         {
             int btnVal = int.Parse(btn.name);
-            if (btnVal == (int)_MjBtnClick.CTING)
+            if (btnVal == _MjBtnClick.CTING)
             {
                 if (val)
                 {
@@ -383,8 +383,8 @@ namespace xuelch
 
         private void HideOperBtn(int _min, int _max)//隐藏特定操作按钮
         {
-            if (_min >= (int)_MjBtnClick.NONE && _min <= (int)_MjBtnClick.COUNT
-                && _max >= (int)_MjBtnClick.NONE && _max <= (int)_MjBtnClick.COUNT
+            if (_min >= _MjBtnClick.NONE && _min <= _MjBtnClick.COUNT
+                && _max >= _MjBtnClick.NONE && _max <= _MjBtnClick.COUNT
                 && _min <= _max)
             {
                 for (int i = _min; i <= _max; i++)
@@ -410,9 +410,9 @@ namespace xuelch
 
         public void AutoHuClick()
         {
-            if (objBtns[(int)_MjBtnClick.HU].activeSelf)
+            if (objBtns[_MjBtnClick.HU].activeSelf)
             {
-                OnButtonClick(objBtns[(int)_MjBtnClick.HU]);
+                OnButtonClick(objBtns[_MjBtnClick.HU]);
             }
         }
 

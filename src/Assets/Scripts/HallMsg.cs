@@ -1334,8 +1334,8 @@ public class HallMsg
             sbyte os = msg.ReadSByte();
             long lat = msg.ReadInt64();
             long lon = msg.ReadInt64();
-            float fLat = (float)lat * 0.00000001f;
-            float fLon = (float)lon * 0.00000001f;
+            float fLat = lat * 0.00000001f;
+            float fLon = lon * 0.00000001f;
             GpsManager.Self.PlayerGPS[i] = new GpsData(fLat, fLon, os);
             Debug.LogError(string.Format("DealMsg_3_43,  openstate={0}, lat={1}, lon={2}", os, lat, lon));
         }

@@ -55,7 +55,7 @@ public class Ui_hall_Record : UIBase
         if (ui_recordItemArr.Count < count)
         {
             for(int i = 0,e = count - ui_recordItemArr.Count;i<e;i++){
-                GameObject item = GameObject.Instantiate(germObj) as GameObject;
+                GameObject item = GameObject.Instantiate(germObj);
                 item.name = ui_recordItemArr.Count.ToString();
                 item.transform.parent = currGrid.transform;
                 item.transform.localScale = Vector3.one;

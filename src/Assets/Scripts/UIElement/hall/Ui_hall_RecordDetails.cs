@@ -56,7 +56,7 @@ public class Ui_hall_RecordDetails : UIBase {
         int count = GlobalData.Self.CurrRecordArr.arr[baofangId.ToString()].currju;//局数
         if (ui_RecordDetailsItemArr.Count < count) {
             for (int i = 0, e = count - ui_RecordDetailsItemArr.Count; i < e; i++) {
-                GameObject item = GameObject.Instantiate(germObj) as GameObject;
+                GameObject item = GameObject.Instantiate(germObj);
                 item.name = ui_RecordDetailsItemArr.Count.ToString();
                 item.transform.parent = currGrid.transform;
                 item.transform.localScale = Vector3.one;

@@ -235,7 +235,7 @@ public class Ui_hall_Shop : UIBase
                 int addNum = mLen - ui_shopItemArr.Count;
                 for (int i = 0; i < addNum; i++)
                 {
-                    GameObject obj = Object.Instantiate(germObj) as GameObject;
+                    GameObject obj = Object.Instantiate(germObj);
                     obj.name = ui_shopItemArr.Count.ToString();
                     obj.transform.parent = currGrid.transform;
                     obj.transform.localScale = Vector3.one;
@@ -375,7 +375,7 @@ public class Ui_hall_Shop : UIBase
                 int addNum = mLen - ui_shopRecordItem.Count;
                 for (int i = 0; i < addNum; i++)
                 {
-                    GameObject obj = Object.Instantiate(germObj) as GameObject;
+                    GameObject obj = Object.Instantiate(germObj);
                     obj.name = ui_shopRecordItem.Count.ToString();
                     obj.transform.parent = currGrid.transform;
                     obj.transform.localScale = Vector3.one;

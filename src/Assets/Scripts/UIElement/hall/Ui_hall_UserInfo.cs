@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class Ui_hall_UserInfo : UIBase
 {
 

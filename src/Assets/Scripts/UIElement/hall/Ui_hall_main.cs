@@ -387,7 +387,7 @@ public class Ui_hall_main : UIBase
             {
                 for (int i = ui_roomListItemList.Count; i < count; i++)
                 {
-                    GameObject go = UnityEngine.Object.Instantiate(germObj) as GameObject;
+                    GameObject go = UnityEngine.Object.Instantiate(germObj);
                     go.name = i.ToString();
                     go.transform.parent = currGrid.transform;
                     go.transform.localScale = Vector3.one;
