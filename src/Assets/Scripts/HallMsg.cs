@@ -1339,7 +1339,7 @@ public class HallMsg
             GpsManager.Self.PlayerGPS[i] = new GpsData(fLat, fLon, os);
             Debug.LogError(string.Format("DealMsg_3_43,  openstate={0}, lat={1}, lon={2}", os, lat, lon));
         }
-        GpsManager.Self.DisLis();
+        GpsManager.Self.FillDisList();
     }
 
 

@@ -198,7 +198,7 @@ public class GpsManager
 
     }
    
-    public void DisLis()//填充距离list
+    public void FillDisList()//填充距离list
     {
         DisList.Clear();
         for (int i = 0; i < 4; i++)
