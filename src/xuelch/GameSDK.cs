@@ -259,14 +259,14 @@ namespace xuelch
             }
             if (DeskData.Self.HuStateArray[DeskHelper.Self.MySite])
             {
-                if (_HandsPai.Self.CanChupai && DeskData.Self.TingPaiOper == 1 && DeskData.Self.IsNeedOpt == 0)
+                if (_HandsPai.Self.CanChupai && DeskData.Self.TingPaiOper == (int)_TPaiOper.TING && DeskData.Self.IsNeedOpt == 0)
                 {
-                    DeskData.Self.TingPaiOper = 0;
+                    DeskData.Self.TingPaiOper = (int)_TPaiOper.NONE;
                     _HandsPai.Self.AutoChupai();
                 }
-                else if (((DeskData.Self.TingPaiOper & 2) == 2) && ((DeskData.Self.TingPaiOper & 4) != 4))
+                else if (((DeskData.Self.TingPaiOper & (int)_TPaiOper.HU) == (int)_TPaiOper.HU) && ((DeskData.Self.TingPaiOper & (int)_TPaiOper.GANG) != (int)_TPaiOper.GANG))
                 {
-                    DeskData.Self.TingPaiOper = 0;
+                    DeskData.Self.TingPaiOper = (int)_TPaiOper.NONE;
                     Ui_xuelch_uiGameOper.Self.AutoHuClick();
                 }
             }
