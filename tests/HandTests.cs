@@ -314,6 +314,17 @@ public class HandTests : IDisposable
     }
 
     [Fact]
+    public void FourteenTilesWithMoreThanNineWaitsShowTheTingFramesNineTiles()
+    {
+        // 换后 T1 T2 T3 T4 T4 W2 W3 W3 W4 W4 W5 W5 W6 W7: 打任一张后听 T1..T4 W1..W8, 共 12 种
+        Player p = Seated(new[] { T(1), T(2), T(3), T(4), T(4), W(3), W(3), W(4), W(5), W(5), W(7), O(1), O(3), O(5) });
+        p.Do("press " + Main + "BottomAnchor/sp_ting");
+        string[] waits = p.Do("show " + Main + "BottomAnchor/tingpais").Split('\n').Where(l => Regex.IsMatch(l, "Grid/\\d sprite")).ToArray();
+        Assert.Equal(9, waits.Length);
+        Assert.Contains("anchor/Grid/8 sprite 24", waits[8]);
+    }
+
+    [Fact]
     public void HuOnADiscardCostsTheDiscarderTwoHusShowTogetherSelfDrawnCostsAllAndPlayGoesOn()
     {
         bots[1] = new[] { T(3), T(7), W(1), W(2), W(3), W(4), W(5), W(6), W(9), W(9), O(2), O(4), O(6) };  // 换后听 T5 T8

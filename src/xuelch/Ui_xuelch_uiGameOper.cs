@@ -479,7 +479,7 @@ namespace xuelch
                     item.enabled = false;
                 }
 
-                for (int i = 0; i < arr.Count; i++)  //添加不重复出牌
+                for (int i = 0; i < arr.Count && i < paiNum; i++)  //添加不重复出牌
                 {
                     paiArr[i].spriteName = arr[i].ToString();
                     paiArr[i].enabled = true;
